@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class ExorcismEffectA : MonoBehaviour {
+
+    public SpriteRenderer portrait;
+    public SpriteRenderer portrait_flat;
+    public Transform portraitGlowTransform;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ExorcismEffectC : MonoBehaviour {
+
+    public SpriteRenderer portrait;
+}

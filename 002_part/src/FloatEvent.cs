@@ -1,0 +1,8 @@
+using UnityEngine.Events;
+
+/// <summary>
+/// UnityEvent with a float argument.
+/// </summary>
+public class FloatEvent : UnityEvent<float>
+{
+}

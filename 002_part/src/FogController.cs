@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component; adds no behaviour of its own.
+/// </summary>
+public class FogController : MonoBehaviour {
+}

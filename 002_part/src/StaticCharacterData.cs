@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class StaticCharacterData : ScriptableObject
+{
+    public CharacterData data;
+}

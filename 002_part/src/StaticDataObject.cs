@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class StaticDataObject<T> : ScriptableObject
+{
+    [SerializeField]
+    public T data;
+}

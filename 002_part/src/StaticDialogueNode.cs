@@ -1,0 +1,7 @@
+using Sirenix.OdinInspector;
+using UnityEngine;
+
+public class StaticDialogueNode : SerializedScriptableObject
+{
+    public DialogueNode data;
+}

@@ -1,0 +1,8 @@
+using UnityEngine.Events;
+
+/// <summary>
+/// UnityEvent with a string argument.
+/// </summary>
+public class StringEvent : UnityEvent<string>
+{
+}
