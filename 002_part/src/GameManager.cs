@@ -6,8 +6,8 @@ using Rewired;
 using Newtonsoft.Json.Utilities;
 
 public enum GameMode { System, Gameplay, Editing }
-public enum BuildMode { DEV, DEMO, RELEASE }
-public enum DemoType { PORTFOLIO, ONLINE }
+public enum BuildMode { DEV, DEMO, RELEASE, QA }
+public enum DemoType { PORTFOLIO, ONLINE, CONVENTION, DEMO_1, Technical }
 
 /// <summary>
 /// Handles game loading, initialization and unloading at transitions

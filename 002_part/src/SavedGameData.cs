@@ -1,4 +1,5 @@
 using System.Security.Cryptography;
+using UnityEngine;
 
 /// <summary>
 /// Field names and types form the binary save layout; renaming or retyping a field changes what

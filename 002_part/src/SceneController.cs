@@ -198,10 +198,11 @@ public class SceneController : MonoBehaviour
 			//Invoke our event, if there is one
 			if (loadCompleteAction != null)
 			{
-				// Cleared after invoking so the callback fires once; a callback that starts a new
-				// load still has its own action replaced by this line.
-				loadCompleteAction.Invoke();
+				// Cleared before invoking so the callback fires once, and a callback that starts a new
+				// load keeps its own action.
+				UnityAction action = loadCompleteAction;
 				loadCompleteAction = null;
+				action.Invoke();
 			}
 		}
 	}

@@ -426,7 +426,7 @@ public class ScheduleActionGroupData
     /// <summary>
     /// Shifts every action without clamping; the group end moves only when adjustEndTime is set.
     /// </summary>
-    public void OffsetTimeByStartTimeDifference(float newStartTime, bool adjustEndTime)
+    public void OffsetTimeByStartTimeDifference(float newStartTime, bool adjustEndTime = true)
     {
         float startTimeOffset = newStartTime - this.startTime;
 

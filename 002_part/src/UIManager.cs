@@ -429,7 +429,7 @@ public class UIManager : MonoBehaviour
 		// Hiding the panel completes the event in OnPanelHidden.
 		var event_t = new UnityAction(() => {
 			messagePanel.ShowPanel("Pop up", "Pop Up test",
-				new Tuple<string, UnityAction>("OK", null));
+				Tuple<string, UnityAction>.Create("OK", null));
 		});
 		em.AddManuallyCompletedEvent("showMessage", event_t, EventInsertionType.First);
 	}

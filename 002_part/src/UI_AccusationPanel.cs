@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using TMPro;
 using I2.Loc;
 
-using AccusationMode = InterrogationController.AccusationMode;
 
 /// <summary>
 /// Handles player accusation interface

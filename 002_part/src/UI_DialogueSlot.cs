@@ -134,7 +134,7 @@ public class UI_DialogueSlot : MonoBehaviour
 
             // On the Potato quality setting the typewriter is skipped, so the whole line appears
             // at once.
-            if (sc.GraphicsQuality == SettingsController.GraphicsQualityType.Potato)
+            if (sc.GraphicsQuality == Quality.Potato)
             {
                 textAnimatorPlayer.SkipTypewriter();
             }

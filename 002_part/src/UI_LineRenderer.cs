@@ -94,8 +94,8 @@ public class UI_LineRenderer : MonoBehaviour {
 		allPoints.Clear ();
 	}
 
-	protected void AddPoint (Vector2 point, bool isKeyPoint) {
-		if (isKeyPoint)
+	protected void AddPoint (Vector2 point, bool keyPoint = false) {
+		if (keyPoint)
 			keyPoints.Add (point);
 		allPoints.Add (point);
 	}

@@ -42,7 +42,7 @@ public class UI_TutorialDialogueSlot : MonoBehaviour
             textAnimatorPlayerFinished = false;
 
             // On low graphics quality the typewriter is skipped so the full line shows at once.
-            if (sc.GraphicsQuality == SettingsController.QualityOptions.Low)
+            if (sc.GraphicsQuality == Quality.Low)
             {
                 textAnimatorPlayer.SkipTypewriter();
             }

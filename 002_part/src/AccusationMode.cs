@@ -1,0 +1,1 @@
+public enum AccusationMode { Suspect, Opportunity, Means, Motive, Finished }

@@ -1,0 +1,1 @@
+public enum CameraMode { Tracking, Scripted, Debug }

@@ -1,0 +1,1 @@
+public enum DialogueConditionType { Always, ContradictionTriggered, KnowledgeFound }

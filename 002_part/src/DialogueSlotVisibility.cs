@@ -1,0 +1,1 @@
+public enum DialogueSlotVisibility { FullyVisible, HalfVisible, NearlyInvisible }

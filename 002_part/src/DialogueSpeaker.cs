@@ -1,0 +1,1 @@
+public enum DialogueSpeaker { Left, Right }

@@ -1,0 +1,1 @@
+public enum EventInsertionType { First, Last }

@@ -1,0 +1,1 @@
+public enum EventTerminationType { Immediate, Timed, WaitForCompletion }

@@ -1,0 +1,1 @@
+public enum EventTransitionType { Immediate, AfterDelay, WaitForInput }

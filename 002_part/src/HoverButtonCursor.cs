@@ -1,0 +1,1 @@
+public enum HoverButtonCursor { Default, Point, Grab, Eye, Speak }

@@ -1,0 +1,5 @@
+public interface ICollapsable
+{
+    void OnCollapse();
+    void OnExpand();
+}

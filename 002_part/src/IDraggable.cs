@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public interface IDraggable
+{
+    void OnStartDrag(Vector3 hitPos);
+    void OnEndDrag();
+}

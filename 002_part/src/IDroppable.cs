@@ -1,0 +1,4 @@
+public interface IDroppable
+{
+    void OnDrop();
+}

@@ -1,0 +1,5 @@
+public interface IExaminable
+{
+    void OnExamine();
+    bool IsExamined();
+}

@@ -1,0 +1,5 @@
+public interface IHighlightable
+{
+    void OnHighlight();
+    void OnUnhighlight();
+}

@@ -1,0 +1,1 @@
+public enum InterrogationMode { Inactive, Testimony, Contradiction, Accusation }

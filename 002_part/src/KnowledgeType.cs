@@ -1,0 +1,1 @@
+public enum KnowledgeType { None, Physical, Psychological, Character, Daemon }

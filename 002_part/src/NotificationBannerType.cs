@@ -1,0 +1,1 @@
+public enum NotificationBannerType { NewCaseNote, UpdatedCaseNote, NewLink, NewEvidenceBanner, NewPsychologyBanner }

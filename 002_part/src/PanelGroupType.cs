@@ -1,0 +1,1 @@
+public enum PanelGroupType { System, HUD, Editing, WorldSpace }

@@ -1,0 +1,1 @@
+public enum PanelVisibility { Hidden, Visible }

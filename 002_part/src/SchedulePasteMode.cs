@@ -1,0 +1,1 @@
+public enum SchedulePasteMode { ContentOnly, TimeOnly, SameLength, ExactTime, ExactTimeAndSnapshot }

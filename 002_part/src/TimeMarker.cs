@@ -1,0 +1,1 @@
+public enum TimeMarker { Current, Target, SpanStart, SpanEnd }

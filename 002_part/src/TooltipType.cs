@@ -1,0 +1,1 @@
+public enum TooltipType { Knowledge, ActionGroup, Generic }

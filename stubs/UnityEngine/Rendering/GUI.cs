@@ -1,0 +1,72 @@
+// Stand-in for the Unity engine's immediate-mode GUI and Gizmos (GUI, GUILayout, GUISkin, GUIStyle, GUILayoutOption, Gizmos): nothing is drawn, calls answer with the values passed in.
+namespace UnityEngine
+{
+    public sealed class Gizmos
+    {
+        public static Color color { get; set; }
+
+        public static void DrawLine(Vector3 from, Vector3 to) { }
+        public static void DrawSphere(Vector3 center, float radius) { }
+        public static void DrawWireSphere(Vector3 center, float radius) { }
+    }
+
+    public class GUIStyle
+    {
+        public string name { get; set; }
+
+        public static implicit operator GUIStyle(string str)
+        {
+            return new GUIStyle { name = str };
+        }
+    }
+
+    public sealed class GUISkin : ScriptableObject
+    {
+        public GUIStyle GetStyle(string styleName)
+        {
+            return new GUIStyle { name = styleName };
+        }
+    }
+
+    public sealed class GUILayoutOption
+    {
+    }
+
+    public class GUI
+    {
+        private static GUISkin s_Skin;
+
+        public static Color color { get; set; }
+
+        // Setting null restores the built-in skin, as in the engine.
+        public static GUISkin skin
+        {
+            get
+            {
+                if (s_Skin == null)
+                    s_Skin = ScriptableObject.CreateInstance<GUISkin>();
+                return s_Skin;
+            }
+            set { s_Skin = value; }
+        }
+    }
+
+    public class GUILayout
+    {
+        public static void BeginArea(Rect screenRect, string text, GUIStyle style) { }
+        public static void EndArea() { }
+        public static void BeginHorizontal(params GUILayoutOption[] options) { }
+        public static void EndHorizontal() { }
+        public static void BeginVertical(params GUILayoutOption[] options) { }
+        public static void EndVertical() { }
+        public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) { return scrollPosition; }
+        public static void EndScrollView() { }
+        public static void Label(string text, params GUILayoutOption[] options) { }
+        public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { }
+        public static bool Button(string text, params GUILayoutOption[] options) { return false; }
+        public static string TextField(string text, params GUILayoutOption[] options) { return text; }
+        public static string TextArea(string text, params GUILayoutOption[] options) { return text; }
+        public static float HorizontalSlider(float value, float leftValue, float rightValue, params GUILayoutOption[] options) { return value; }
+        public static int SelectionGrid(int selected, string[] texts, int xCount, GUIStyle style, params GUILayoutOption[] options) { return selected; }
+    }
+}
