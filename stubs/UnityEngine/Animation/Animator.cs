@@ -324,6 +324,19 @@ namespace UnityEngine
             return true;
         }
 
+        // An Any State transition re-enters its own target only on a trigger.
+        private bool HasTrigger(RuntimeAnimatorController.Transition t)
+        {
+            if (t.conditions != null)
+                foreach (var c in t.conditions)
+                {
+                    var p = Find(StringToHash(c.parameter), 0, false);
+                    if (p != null && p.type == AnimatorControllerParameterType.Trigger)
+                        return true;
+                }
+            return false;
+        }
+
         private int NextState(Runtime r)
         {
             var current = m_Controller.states[r.state];
@@ -336,9 +349,9 @@ namespace UnityEngine
                     if (pass == 0 ? !any : any || t.from != current.name)
                         continue;
                     int target = m_Controller.StateIndex(StringToHash(t.to));
-                    if (target < 0 || (any && target == r.state))
-                        continue;
                     bool hasConditions = t.conditions != null && t.conditions.Length > 0;
+                    if (target < 0 || (any && target == r.state && !HasTrigger(t)))
+                        continue;
                     if (hasConditions ? !ConditionsMet(t) : !finished)
                         continue;
                     if (hasConditions)

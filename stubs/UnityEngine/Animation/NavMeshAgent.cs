@@ -8,10 +8,10 @@ namespace UnityEngine.AI
         [SerializeField] private bool m_UpdatePosition = true;
         [SerializeField] private bool m_UpdateRotation = true;
 
-        private Vector3 m_Destination;
-        private bool m_HasPath;
-        private bool m_IsStopped;
-        private Vector3 m_Velocity;
+        [System.NonSerialized] private Vector3 m_Destination;
+        [System.NonSerialized] private bool m_HasPath;
+        [System.NonSerialized] private bool m_IsStopped;
+        [System.NonSerialized] private Vector3 m_Velocity;
 
         public float speed { get { return m_Speed; } set { m_Speed = value; } }
         public float stoppingDistance { get { return m_StoppingDistance; } set { m_StoppingDistance = value; } }

@@ -42,10 +42,10 @@ namespace UnityEngine
         [SerializeField] private float m_SpatialBlend;
         [SerializeField] private AudioMixerGroup m_Output;
 
-        private bool m_Playing;
-        private bool m_Paused;
-        private float m_StartClock;
-        private float m_StartPosition;
+        [System.NonSerialized] private bool m_Playing;
+        [System.NonSerialized] private bool m_Paused;
+        [System.NonSerialized] private float m_StartClock;
+        [System.NonSerialized] private float m_StartPosition;
 
         public AudioClip clip { get { return m_Clip; } set { m_Clip = value; } }
         public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp01(value); } }

@@ -12,9 +12,9 @@ namespace UnityEngine
 
         private enum State { Stopped, Playing, Paused }
 
-        private State m_State = State.Stopped;
-        private float m_Time;
-        private Particle[] m_Particles = new Particle[0];
+        [System.NonSerialized] private State m_State = State.Stopped;
+        [System.NonSerialized] private float m_Time;
+        [System.NonSerialized] private Particle[] m_Particles = new Particle[0];
 
         public struct MainModule
         {
