@@ -38,8 +38,14 @@ namespace UnityEngine
 
         public static void Reset()
         {
-            foreach (Object o in Registry.all.Snapshot()) o.m_Destroyed = true;
-            Registry.all.Clear();
+            // Scene objects go; assets (materials, sprites, ScriptableObjects...) that statics may hold stay alive.
+            foreach (Object o in Registry.all.Snapshot())
+            {
+                if (!(o is GameObject) && !(o is Component)) continue;
+                o.m_Destroyed = true;
+                Registry.all.MarkDead();
+            }
+            Registry.all.Compact();
             Lifecycle.Clear();
             Coroutines.Clear();
             Coroutines.s_InFrame = false;

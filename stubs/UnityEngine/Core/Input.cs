@@ -17,7 +17,6 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get; internal set; }
         public static Vector2 mouseScrollDelta { get; private set; }
-        public static bool mousePresent { get { return true; } }
 
         public static bool GetKey(KeyCode key) { return s_Held.Contains(key) || s_Down.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return s_Down.Contains(key); }
@@ -30,22 +29,16 @@ namespace UnityEngine
         public static bool anyKey { get { return s_Held.Count > 0 || s_Down.Count > 0; } }
         public static bool anyKeyDown { get { return s_Down.Count > 0; } }
 
-        public static float GetAxis(string axisName) { return GetAxisRaw(axisName); }
-
-        public static float GetAxisRaw(string axisName)
+        public static float GetAxis(string axisName)
         {
             switch (axisName)
             {
                 case "Mouse X": return s_MouseDelta.x;
                 case "Mouse Y": return s_MouseDelta.y;
                 case "Mouse ScrollWheel": return mouseScrollDelta.y;
-                case "Horizontal": return Axis(KeyCode.RightArrow, KeyCode.D) - Axis(KeyCode.LeftArrow, KeyCode.A);
-                case "Vertical": return Axis(KeyCode.UpArrow, KeyCode.W) - Axis(KeyCode.DownArrow, KeyCode.S);
             }
             return 0f;
         }
-
-        static float Axis(KeyCode a, KeyCode b) { return GetKey(a) || GetKey(b) ? 1f : 0f; }
 
         internal static void Press(KeyCode key)
         {

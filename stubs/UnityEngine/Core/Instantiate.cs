@@ -14,7 +14,7 @@ namespace UnityEngine
         static readonly object Keep = new object();
         const int MaxDepth = 10;
 
-        internal static Object Clone(Object original, Transform parent, bool worldPositionStays, Vector3? position, Quaternion? rotation)
+        internal static Object Clone(Object original, Transform parent)
         {
             if (ReferenceEquals(original, null) || original.m_Destroyed)
                 throw new ArgumentException("The Object you want to instantiate is null.");
@@ -40,17 +40,10 @@ namespace UnityEngine
 
                 Transform src = srcGo.m_Transform;
                 Transform t = root.m_Transform;
-                if (position.HasValue)
-                {
-                    if (parent != null) t.SetParent(parent, false);
-                    t.position = position.Value;
-                    t.rotation = rotation.Value;
-                }
-                else if (parent == null || worldPositionStays)
+                if (parent == null)
                 {
                     t.position = src.position;
                     t.rotation = src.rotation;
-                    if (parent != null) t.SetParent(parent, true);
                 }
                 else
                 {

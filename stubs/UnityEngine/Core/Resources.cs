@@ -33,8 +33,6 @@ namespace UnityEngine
             Lifecycle.Call(this, Lifecycle.Message.Awake);
             Lifecycle.Call(this, Lifecycle.Message.OnEnable);
         }
-
-        public void SetDirty() { }
     }
 
     public sealed class Resources
@@ -50,8 +48,6 @@ namespace UnityEngine
             return (T)Load(path, typeof(T));
         }
 
-        public static Object Load(string path) { return Load(path, typeof(Object)); }
-
         public static Object Load(string path, Type systemTypeInstance)
         {
             string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".json");
@@ -63,8 +59,6 @@ namespace UnityEngine
             if (isAsset) ((ScriptableObject)obj).Wake();
             return obj;
         }
-
-        public static void UnloadAsset(Object assetToUnload) { }
 
         class SerializeFieldResolver : DefaultContractResolver
         {

@@ -48,22 +48,14 @@ namespace UnityEngine.SceneManagement
 
         public int handle { get { return m_Data != null ? m_Data.handle : 0; } }
         public string name { get { return m_Data != null ? m_Data.name : null; } }
-        public string path { get { return m_Data != null ? "Assets/Scenes/" + m_Data.name + ".unity" : null; } }
         public int buildIndex { get { return m_Data != null ? m_Data.buildIndex : -1; } }
         public bool isLoaded { get { return m_Data != null && m_Data.isLoaded; } }
-        public int rootCount { get { return m_Data != null ? m_Data.Roots().Count : 0; } }
 
         public bool IsValid() { return m_Data != null && !m_Data.removed; }
 
         public GameObject[] GetRootGameObjects()
         {
             return m_Data != null ? m_Data.Roots().ToArray() : new GameObject[0];
-        }
-
-        public void GetRootGameObjects(List<GameObject> rootGameObjects)
-        {
-            rootGameObjects.Clear();
-            if (m_Data != null) rootGameObjects.AddRange(m_Data.Roots());
         }
 
         public static bool operator ==(Scene lhs, Scene rhs) { return lhs.handle == rhs.handle; }
@@ -120,7 +112,6 @@ namespace UnityEngine.SceneManagement
         }
 
         public static int sceneCount { get { return s_Scenes.Count; } }
-        public static int sceneCountInBuildSettings { get { return s_BuildList.Count; } }
 
         public static Scene GetSceneAt(int index)
         {
@@ -144,13 +135,6 @@ namespace UnityEngine.SceneManagement
             return default(Scene);
         }
 
-        public static Scene GetSceneByBuildIndex(int buildIndex)
-        {
-            foreach (SceneData d in s_Scenes)
-                if (d.buildIndex == buildIndex) return new Scene(d);
-            return default(Scene);
-        }
-
         static string NameOf(int buildIndex)
         {
             if (buildIndex < 0 || buildIndex >= s_BuildList.Count)
@@ -160,16 +144,11 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
         public static void LoadScene(int sceneBuildIndex) { LoadScene(NameOf(sceneBuildIndex), LoadSceneMode.Single); }
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) { LoadScene(NameOf(sceneBuildIndex), mode); }
 
         public static void LoadScene(string sceneName, LoadSceneMode mode)
         {
             s_Ops.Add(new Op { op = new AsyncOperation(), name = sceneName, mode = mode, sync = true });
         }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return LoadSceneAsync(NameOf(sceneBuildIndex), LoadSceneMode.Single); }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) { return LoadSceneAsync(NameOf(sceneBuildIndex), mode); }
 
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
@@ -179,7 +158,6 @@ namespace UnityEngine.SceneManagement
         }
 
         public static AsyncOperation UnloadSceneAsync(string sceneName) { return UnloadSceneAsync(GetSceneByName(sceneName)); }
-        public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) { return UnloadSceneAsync(GetSceneByBuildIndex(sceneBuildIndex)); }
 
         public static AsyncOperation UnloadSceneAsync(Scene scene)
         {
@@ -233,7 +211,6 @@ namespace UnityEngine.SceneManagement
             if (mode == LoadSceneMode.Single)
             {
                 foreach (SceneData s in s_Scenes.ToArray()) Unload(s);
-                Time.LevelLoaded();
             }
             int index = s_BuildList.IndexOf(name);
             SceneData d = new SceneData(name, index) { isLoaded = true };

@@ -74,7 +74,6 @@ namespace UnityEngine
 
         public static string[] names { get { return new[] { "Low", "Medium", "High" }; } }
         public static int vSyncCount { get; set; } = 1;
-        public static int antiAliasing { get; set; }
 
         public static int GetQualityLevel() { return s_Level; }
         public static void SetQualityLevel(int index) { SetQualityLevel(index, true); }

@@ -10,14 +10,7 @@ namespace UnityEngine
         public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static float timeSinceLevelLoad { get { return time - s_LevelLoadTime; } }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedTime { get { return time; } }
-        public static float smoothDeltaTime { get { return deltaTime; } }
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
         public static int frameCount { get; private set; }
-
-        static float s_LevelLoadTime;
 
         public static float timeScale
         {
@@ -34,15 +27,11 @@ namespace UnityEngine
             time += deltaTime;
         }
 
-        internal static void LevelLoaded() { s_LevelLoadTime = time; }
-
         internal static void Reset()
         {
             s_TimeScale = 1f;
             time = deltaTime = unscaledTime = unscaledDeltaTime = 0f;
             frameCount = 0;
-            s_LevelLoadTime = 0f;
-            fixedDeltaTime = 0.02f;
         }
     }
 }
