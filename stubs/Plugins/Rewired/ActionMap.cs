@@ -14,15 +14,13 @@ namespace Rewired
 
     internal static class ActionMap
     {
-        public const string MouseWheel = "Mouse ScrollWheel";
-
         public static readonly Dictionary<string, ActionBinding> actions = new Dictionary<string, ActionBinding>
         {
             { "MouseLeftClick",   new ActionBinding { positive = new[] { KeyCode.Mouse0 } } },
             { "MouseRightClick",  new ActionBinding { positive = new[] { KeyCode.Mouse1 } } },
             { "MouseX",           new ActionBinding { mouseAxis = "Mouse X" } },
             { "MouseY",           new ActionBinding { mouseAxis = "Mouse Y" } },
-            { "CameraZoom",       new ActionBinding { mouseAxis = MouseWheel } },
+            { "CameraZoom",       new ActionBinding { mouseAxis = "Mouse ScrollWheel" } },
             { "Rotate",           new ActionBinding { positive = new[] { KeyCode.Mouse1 } } },
             { "Pan",              new ActionBinding { positive = new[] { KeyCode.Mouse2 } } },
             { "PauseMenu",        new ActionBinding { positive = new[] { KeyCode.Escape } } },

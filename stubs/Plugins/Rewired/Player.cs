@@ -60,11 +60,7 @@ namespace Rewired
             {
                 value -= 1f;
             }
-            if (binding.mouseAxis == ActionMap.MouseWheel)
-            {
-                value += Input.mouseScrollDelta.y;
-            }
-            else if (binding.mouseAxis != null)
+            if (binding.mouseAxis != null)
             {
                 value += Input.GetAxis(binding.mouseAxis);
             }
@@ -106,49 +102,19 @@ namespace Rewired
             return history;
         }
 
-        private static bool IsMouse(KeyCode key, out int button)
-        {
-            button = key - KeyCode.Mouse0;
-            return key >= KeyCode.Mouse0 && key <= KeyCode.Mouse6;
-        }
-
         private static bool AnyHeld(KeyCode[] keys)
         {
-            foreach (KeyCode key in keys)
-            {
-                int button;
-                if (IsMouse(key, out button) ? Input.GetMouseButton(button) : Input.GetKey(key))
-                {
-                    return true;
-                }
-            }
-            return false;
+            return System.Array.Exists(keys, Input.GetKey);
         }
 
         private static bool AnyDown(KeyCode[] keys)
         {
-            foreach (KeyCode key in keys)
-            {
-                int button;
-                if (IsMouse(key, out button) ? Input.GetMouseButtonDown(button) : Input.GetKeyDown(key))
-                {
-                    return true;
-                }
-            }
-            return false;
+            return System.Array.Exists(keys, Input.GetKeyDown);
         }
 
         private static bool AnyUp(KeyCode[] keys)
         {
-            foreach (KeyCode key in keys)
-            {
-                int button;
-                if (IsMouse(key, out button) ? Input.GetMouseButtonUp(button) : Input.GetKeyUp(key))
-                {
-                    return true;
-                }
-            }
-            return false;
+            return System.Array.Exists(keys, Input.GetKeyUp);
         }
     }
 }
