@@ -43,7 +43,7 @@ namespace UnityEngine
         }
 
         [SerializeField] internal Parameter[] parameters = new Parameter[0];
-        [SerializeField] internal string defaultState;
+        [SerializeField] internal string defaultState = null;
         [SerializeField] internal State[] states = new State[0];
         [SerializeField] internal Transition[] transitions = new Transition[0];
 

@@ -107,6 +107,7 @@ namespace UnityEngine
                 return ReplaceTransform(componentType);
             }
             Component c = (Component)Activator.CreateInstance(componentType, true);
+            Cloner.FillSerialized(c);
             AttachComponent(c);
             Lifecycle.Register(c);
             Lifecycle.RequestActivate(c);

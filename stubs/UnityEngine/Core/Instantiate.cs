@@ -97,6 +97,31 @@ namespace UnityEngine
             }
         }
 
+        // As Unity's serializer does for a new component or asset: null serialized strings, lists, arrays and
+        // [Serializable] class fields (UnityEvents among them) are given empty values.
+        internal static void FillSerialized(object obj, int depth = 0)
+        {
+            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+            for (Type t = obj.GetType(); t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(flags))
+                {
+                    if (f.IsInitOnly || f.GetValue(obj) != null || f.IsDefined(typeof(NonSerializedAttribute), false)
+                        || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))) continue;
+                    Type ft = f.FieldType, element = ElementType(ft);
+                    if (ft == typeof(string)) f.SetValue(obj, "");
+                    else if (element != null && Copyable(element))
+                        f.SetValue(obj, ft.IsArray ? Array.CreateInstance(element, 0) : Activator.CreateInstance(ft));
+                    else if (IsSerializableClass(ft) && depth < MaxDepth && ft.GetConstructor(Type.EmptyTypes) != null)
+                    {
+                        object v = Activator.CreateInstance(ft);
+                        FillSerialized(v, depth + 1);
+                        f.SetValue(obj, v);
+                    }
+                }
+            }
+        }
+
         static bool IsPlain(Type t)
         {
             return t.IsPrimitive || t.IsEnum || t == typeof(string) || t == typeof(decimal) || t.IsValueType;

@@ -25,7 +25,9 @@ namespace UnityEngine
 
         internal static ScriptableObject Create(Type type)
         {
-            return (ScriptableObject)Activator.CreateInstance(type, true);
+            ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
+            Cloner.FillSerialized(so);
+            return so;
         }
 
         internal void Wake()
