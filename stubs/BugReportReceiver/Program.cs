@@ -102,7 +102,7 @@ public static class Program
                 {
                     saved = name + "_" + saved;
                 }
-                File.WriteAllBytes(Path.Combine(reportFolder, saved), SubArray(body, dataStart, dataLength));
+                File.WriteAllBytes(Path.Combine(reportFolder, saved), body.AsSpan(dataStart, dataLength).ToArray());
                 files[name] = saved;
             }
             pos = next;
@@ -131,25 +131,7 @@ public static class Program
 
     private static int IndexOf(byte[] data, byte[] pattern, int from)
     {
-        for (int i = from; i <= data.Length - pattern.Length; i++)
-        {
-            int j = 0;
-            while (j < pattern.Length && data[i + j] == pattern[j])
-            {
-                j++;
-            }
-            if (j == pattern.Length)
-            {
-                return i;
-            }
-        }
-        return -1;
-    }
-
-    private static byte[] SubArray(byte[] data, int start, int length)
-    {
-        byte[] result = new byte[length];
-        Array.Copy(data, start, result, 0, length);
-        return result;
+        int i = data.AsSpan(from).IndexOf(pattern);
+        return i < 0 ? -1 : from + i;
     }
 }

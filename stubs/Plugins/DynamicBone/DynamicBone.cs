@@ -14,11 +14,10 @@ public class DynamicBone : MonoBehaviour
         public Quaternion m_InitLocalRotation;
     }
 
+    const float Damping = 0.1f;
+    const float Elasticity = 0.1f;
+
     public Transform m_Root = null;
-    public float m_Damping = 0.1f;
-    public float m_Elasticity = 0.1f;
-    public float m_Radius = 0f;
-    public Vector3 m_Gravity = Vector3.zero;
     public List<DynamicBoneColliderBase> m_Colliders = new List<DynamicBoneColliderBase>();
 
     // Game addition: set by DynamicBoneRecorderTimeline.
@@ -55,11 +54,11 @@ public class DynamicBone : MonoBehaviour
             m_Particles[i].m_Transform.localRotation = m_Particles[i].m_InitLocalRotation;
         }
         if (isRecording)
-            Simulate(Time.deltaTime);
+            Simulate();
         ApplyParticlesToTransforms();
     }
 
-    void Simulate(float dt)
+    void Simulate()
     {
         for (int i = 0; i < m_Particles.Count; i++)
         {
@@ -72,10 +71,10 @@ public class DynamicBone : MonoBehaviour
             Particle parent = m_Particles[p.m_ParentIndex];
             Vector3 velocity = p.m_Position - p.m_PrevPosition;
             p.m_PrevPosition = p.m_Position;
-            p.m_Position += velocity * (1f - m_Damping) + m_Gravity * dt * dt;
+            p.m_Position += velocity * (1f - Damping);
 
             Vector3 restOffset = p.m_Transform.position - parent.m_Transform.position;
-            p.m_Position += (parent.m_Position + restOffset - p.m_Position) * m_Elasticity;
+            p.m_Position += (parent.m_Position + restOffset - p.m_Position) * Elasticity;
 
             Vector3 offset = p.m_Position - parent.m_Position;
             if (offset.magnitude > 0f)
@@ -84,7 +83,7 @@ public class DynamicBone : MonoBehaviour
             for (int c = 0; c < m_Colliders.Count; c++)
             {
                 if (m_Colliders[c] != null && m_Colliders[c].enabled)
-                    m_Colliders[c].Collide(ref p.m_Position, m_Radius);
+                    m_Colliders[c].Collide(ref p.m_Position, 0f);
             }
         }
     }

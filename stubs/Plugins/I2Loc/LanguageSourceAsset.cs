@@ -10,7 +10,6 @@ namespace I2.Loc
         public LanguageSourceData SourceData
         {
             get { return mSource; }
-            set { mSource = value; }
         }
     }
 }

@@ -38,7 +38,6 @@ namespace I2.Loc
     public class LanguageData
     {
         public string Name;
-        public string Code;
     }
 
     [System.Serializable]

@@ -77,7 +77,7 @@ namespace I2.Loc
             {
                 return "";
             }
-            string language = overrideLanguage ?? CurrentLanguage;
+            string language = CurrentLanguage;
             foreach (LanguageSourceData source in Sources)
             {
                 TermData data = source.GetTermData(Term);
@@ -93,7 +93,7 @@ namespace I2.Loc
         public static string GetTermTranslation(string Term, bool FixForRTL = true, int maxLineLengthForRTL = 0, bool ignoreRTLnumbers = true,
             bool applyParameters = false, GameObject localParametersRoot = null, string overrideLanguage = null)
         {
-            return GetTranslation(Term, FixForRTL, maxLineLengthForRTL, ignoreRTLnumbers, applyParameters, localParametersRoot, overrideLanguage);
+            return GetTranslation(Term);
         }
     }
 }

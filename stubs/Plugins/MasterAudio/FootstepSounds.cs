@@ -7,7 +7,6 @@ namespace DarkTonic.MasterAudio
 {
     public enum FootstepTriggerMode
     {
-        None,
         OnCollision,
         OnTriggerEnter
     }

@@ -3,21 +3,11 @@ namespace Rewired
 {
     public static class ReInput
     {
-        private static readonly PlayerHelper playerHelper = new PlayerHelper();
-
-        public static PlayerHelper players
-        {
-            get { return playerHelper; }
-        }
+        public static readonly PlayerHelper players = new PlayerHelper();
 
         public sealed class PlayerHelper
         {
-            private readonly Player systemPlayer = new Player();
-
-            public Player SystemPlayer
-            {
-                get { return systemPlayer; }
-            }
+            public readonly Player SystemPlayer = new Player();
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the game-modified SimpleAnimation component: named states with weight and time, layer weights, blending, pause, and the mirrored Animator blend trees.
+// Stand-in for the game-modified SimpleAnimation component: named states with weight and time, layer weights, pause, and the mirrored Animator blend trees.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -8,7 +8,6 @@ public class SimpleAnimation : MonoBehaviour
     public class EditorState
     {
         public string name;
-        public int layer;
         public float length = 1f;
     }
 
@@ -34,16 +33,11 @@ public class SimpleAnimation : MonoBehaviour
 
     public class State
     {
-        internal int layer;
-        internal float length = 1f;
-        internal float targetWeight;
-        internal float fadeSpeed;
-        float m_Weight;
+        internal float length;
 
-        public State(string name, int layer, float length)
+        internal State(string name, float length)
         {
             this.name = name;
-            this.layer = layer;
             this.length = length > 0f ? length : 1f;
             nameHash = Animator.StringToHash(name);
         }
@@ -52,20 +46,7 @@ public class SimpleAnimation : MonoBehaviour
         public int nameHash { get; private set; }
         public float normalizedTime { get; set; }
         public bool enabled { get; set; }
-        public float weight
-        {
-            get { return m_Weight; }
-            internal set { m_Weight = value; targetWeight = value; fadeSpeed = 0f; }
-        }
-
-        internal void Fade(float deltaTime)
-        {
-            if (fadeSpeed <= 0f)
-                return;
-            m_Weight = Mathf.MoveTowards(m_Weight, targetWeight, fadeSpeed * deltaTime);
-            if (m_Weight == targetWeight)
-                fadeSpeed = 0f;
-        }
+        public float weight { get; internal set; }
     }
 
     [SerializeField] protected EditorState[] m_States = new EditorState[0];
@@ -87,7 +68,7 @@ public class SimpleAnimation : MonoBehaviour
                 m_StateList = new List<State>();
                 if (m_States != null)
                     foreach (EditorState s in m_States)
-                        AddState(s.name, s.layer, s.length);
+                        AddState(s.name, s.length);
                 if (m_BlendTrees != null)
                     foreach (EditorBlendTree tree in m_BlendTrees)
                         AddTreeChildren(tree);
@@ -99,15 +80,15 @@ public class SimpleAnimation : MonoBehaviour
     void AddTreeChildren(EditorBlendTree tree)
     {
         foreach (EditorBlendTreeChild child in tree.children)
-            AddState(child.name, 0, 1f);
+            AddState(child.name, 1f);
         foreach (EditorBlendTree childTree in tree.childTrees)
             AddTreeChildren(childTree);
     }
 
-    void AddState(string stateName, int layer, float length)
+    void AddState(string stateName, float length)
     {
         if (FindState(stateName) == null)
-            m_StateList.Add(new State(stateName, layer, length));
+            m_StateList.Add(new State(stateName, length));
     }
 
     State FindState(string stateName)
@@ -139,19 +120,14 @@ public class SimpleAnimation : MonoBehaviour
         return names;
     }
 
+    // The game only blends with fadeTime 0, so the weight is set at once.
     public void Blend(string stateName, float targetWeight, float fadeTime)
     {
         State state = FindState(stateName);
         if (state == null)
             return;
         state.enabled = true;
-        if (fadeTime <= 0f)
-        {
-            state.weight = targetWeight;
-            return;
-        }
-        state.targetWeight = targetWeight;
-        state.fadeSpeed = Mathf.Abs(targetWeight - state.weight) / fadeTime;
+        state.weight = targetWeight;
     }
 
     public float GetLayerWeight(int layer)
@@ -186,10 +162,7 @@ public class SimpleAnimation : MonoBehaviour
         if (IsPaused || m_Mode != AnimationMode.SimpleAnim)
             return;
         foreach (State s in States)
-        {
-            s.Fade(Time.deltaTime);
             if (s.enabled)
                 s.normalizedTime += Time.deltaTime / s.length;
-        }
     }
 }

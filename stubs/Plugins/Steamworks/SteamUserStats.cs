@@ -5,33 +5,22 @@ namespace Steamworks
 {
     public static class SteamUserStats
     {
-        // The achievements registered for the app (as on the partner site): id -> display name.
-        private static readonly Dictionary<string, string> registered = new Dictionary<string, string>
+        // The achievements registered for the app (as on the partner site); each display name is its id with spaces.
+        private static readonly HashSet<string> registered = new HashSet<string>
         {
-            { "Two_Brothers_Investigator", "Two Brothers Investigator" },
-            { "Two_Brothers_Interrogator", "Two Brothers Interrogator" },
-            { "Two_Brothers_Interviewer", "Two Brothers Interviewer" },
-            { "Graveyard_Investigator", "Graveyard Investigator" },
-            { "Graveyard_Interrogator", "Graveyard Interrogator" },
-            { "Graveyard_Interviewer", "Graveyard Interviewer" },
-            { "Chapel_Investigator", "Chapel Investigator" },
-            { "Chapel_Interrogator", "Chapel Interrogator" },
-            { "Chapel_Interviewer", "Chapel Interviewer" },
-            { "Age_of_Truth", "Age of Truth" },
-            { "Eye_of_Ain_Soph", "Eye of Ain Soph" },
-            { "Devil_Herb", "Devil Herb" }
+            "Two_Brothers_Investigator", "Two_Brothers_Interrogator", "Two_Brothers_Interviewer",
+            "Graveyard_Investigator", "Graveyard_Interrogator", "Graveyard_Interviewer",
+            "Chapel_Investigator", "Chapel_Interrogator", "Chapel_Interviewer",
+            "Age_of_Truth", "Eye_of_Ain_Soph", "Devil_Herb"
         };
 
         private static readonly HashSet<string> stored = new HashSet<string>();
         private static readonly HashSet<string> achieved = new HashSet<string>();
 
-        // The game id the client reports in its callbacks (no app id is known to the stand-in).
-        private const ulong GameID = 0;
-
+        // The callbacks' m_nGameID stays 0: no app id is known to the stand-in, and the game's unset CGameID is 0 too.
         public static bool RequestCurrentStats()
         {
             UserStatsReceived_t received = new UserStatsReceived_t();
-            received.m_nGameID = GameID;
             received.m_eResult = EResult.k_EResultOK;
             Callback<UserStatsReceived_t>.Raise(received);
             return true;
@@ -40,12 +29,12 @@ namespace Steamworks
         public static bool GetAchievement(string name, out bool pbAchieved)
         {
             pbAchieved = achieved.Contains(name);
-            return registered.ContainsKey(name);
+            return registered.Contains(name);
         }
 
         public static bool SetAchievement(string name)
         {
-            if (!registered.ContainsKey(name))
+            if (!registered.Contains(name))
             {
                 return false;
             }
@@ -60,13 +49,11 @@ namespace Steamworks
                 if (stored.Add(name))
                 {
                     UserAchievementStored_t unlocked = new UserAchievementStored_t();
-                    unlocked.m_nGameID = GameID;
-                    unlocked.m_rgchAchievementName = name;
+                            unlocked.m_rgchAchievementName = name;
                     Callback<UserAchievementStored_t>.Raise(unlocked);
                 }
             }
             UserStatsStored_t result = new UserStatsStored_t();
-            result.m_nGameID = GameID;
             result.m_eResult = EResult.k_EResultOK;
             Callback<UserStatsStored_t>.Raise(result);
             return true;
@@ -84,16 +71,7 @@ namespace Steamworks
 
         public static string GetAchievementDisplayAttribute(string pchName, string pchKey)
         {
-            string displayName;
-            if (!registered.TryGetValue(pchName, out displayName))
-            {
-                return "";
-            }
-            if (pchKey == "name")
-            {
-                return displayName;
-            }
-            return "";
+            return registered.Contains(pchName) && pchKey == "name" ? pchName.Replace('_', ' ') : "";
         }
     }
 }

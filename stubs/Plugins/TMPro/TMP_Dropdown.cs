@@ -10,35 +10,17 @@ namespace TMPro
     public class TMP_Dropdown : Selectable
     {
         [System.Serializable]
-        public class OptionData
-        {
-            public string text;
-
-            public OptionData(string text)
-            {
-                this.text = text;
-            }
-        }
-
-        [System.Serializable]
         public class DropdownEvent : UnityEvent<int>
         {
         }
 
-        [SerializeField] private List<OptionData> m_Options = new List<OptionData>();
+        [SerializeField] private List<string> m_Options = new List<string>();
         [SerializeField] private int m_Value;
         [SerializeField] private DropdownEvent m_OnValueChanged = new DropdownEvent();
-
-        public List<OptionData> options
-        {
-            get { return m_Options; }
-            set { m_Options = value; }
-        }
 
         public DropdownEvent onValueChanged
         {
             get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
         }
 
         public int value
@@ -57,10 +39,7 @@ namespace TMPro
 
         public void AddOptions(List<string> options)
         {
-            for (int i = 0; i < options.Count; i++)
-            {
-                m_Options.Add(new OptionData(options[i]));
-            }
+            m_Options.AddRange(options);
         }
 
         public void ClearOptions()

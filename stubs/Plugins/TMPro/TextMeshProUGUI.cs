@@ -97,23 +97,14 @@ namespace TMPro
                     links.Add(new TMP_LinkInfo(id, chars.Length));
                     openLink = links.Count - 1;
                 }
-                else if (tag == "/link" && openLink >= 0)
+                else if (tag == "/link")
                 {
-                    TMP_LinkInfo link = links[openLink];
-                    link.linkTextLength = chars.Length - link.linkTextfirstCharacterIndex;
-                    link.SetText(chars.ToString(link.linkTextfirstCharacterIndex, link.linkTextLength));
-                    links[openLink] = link;
+                    CloseLink(links, openLink, chars);
                     openLink = -1;
                 }
                 i = close + 1;
             }
-            if (openLink >= 0)
-            {
-                TMP_LinkInfo link = links[openLink];
-                link.linkTextLength = chars.Length - link.linkTextfirstCharacterIndex;
-                link.SetText(chars.ToString(link.linkTextfirstCharacterIndex, link.linkTextLength));
-                links[openLink] = link;
-            }
+            CloseLink(links, openLink, chars);
 
             var info = new TMP_TextInfo();
             info.characterInfo = new TMP_CharacterInfo[chars.Length];
@@ -140,6 +131,18 @@ namespace TMPro
             m_textInfo = info;
             m_textInfoSource = m_text;
             UpdateLayout();
+        }
+
+        private static void CloseLink(List<TMP_LinkInfo> links, int index, StringBuilder chars)
+        {
+            if (index < 0)
+            {
+                return;
+            }
+            TMP_LinkInfo link = links[index];
+            link.linkTextLength = chars.Length - link.linkTextfirstCharacterIndex;
+            link.SetText(chars.ToString(link.linkTextfirstCharacterIndex, link.linkTextLength));
+            links[index] = link;
         }
 
         // A tag is "<" + letter, "/" or "#" ... ">" with no "<" inside; returns the index of ">" or -1.

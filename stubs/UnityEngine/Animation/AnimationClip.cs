@@ -1,12 +1,10 @@
-// Stand-in for the Unity engine's AnimationClip, AnimationEvent and AnimatorClipInfo: clip length and the events an Animator fires.
+// Stand-in for the Unity engine's AnimationClip, AnimationEvent and AnimatorClipInfo: the clip an Animator reports and the events it fires.
 using System;
 
 namespace UnityEngine
 {
     public class AnimationClip : Object
     {
-        public float length { get; set; }
-        public AnimationEvent[] events { get; set; } = new AnimationEvent[0];
     }
 
     [Serializable]
@@ -19,7 +17,6 @@ namespace UnityEngine
         public int intParameter { get; set; }
         public Object objectReferenceParameter { get; set; }
         public AnimatorClipInfo animatorClipInfo { get; internal set; }
-        public AnimatorStateInfo animatorStateInfo { get; internal set; }
     }
 
     public struct AnimatorClipInfo

@@ -15,17 +15,7 @@ namespace UnityEngine
 
     public enum AvatarIKGoal
     {
-        LeftFoot,
-        RightFoot,
-        LeftHand,
-        RightHand
-    }
-
-    public enum AnimatorUpdateMode
-    {
-        Normal,
-        AnimatePhysics,
-        UnscaledTime
+        RightHand = 3
     }
 
     public class AnimatorControllerParameter
@@ -40,12 +30,8 @@ namespace UnityEngine
         internal int m_FullPath;
         internal int m_Name;
         internal float m_NormalizedTime;
-        internal float m_Length;
 
-        public int fullPathHash { get { return m_FullPath; } }
-        public int shortNameHash { get { return m_Name; } }
         public float normalizedTime { get { return m_NormalizedTime; } }
-        public float length { get { return m_Length; } }
 
         public bool IsName(string name)
         {
@@ -58,8 +44,6 @@ namespace UnityEngine
     {
         [SerializeField] private RuntimeAnimatorController m_Controller;
         [SerializeField] private float m_Speed = 1f;
-        [SerializeField] private AnimatorUpdateMode m_UpdateMode;
-        [SerializeField] private bool m_KeepStateOnDisable;
 
         // Runtime state; rebuilt when it belongs to another Animator (a clone made by Instantiate starts fresh).
         [NonSerialized] private Runtime rt;
@@ -101,8 +85,6 @@ namespace UnityEngine
         }
 
         public float speed { get { return m_Speed; } set { m_Speed = value; } }
-        public AnimatorUpdateMode updateMode { get { return m_UpdateMode; } set { m_UpdateMode = value; } }
-        public bool keepAnimatorControllerStateOnDisable { get { return m_KeepStateOnDisable; } set { m_KeepStateOnDisable = value; } }
 
         private Runtime R
         {
@@ -162,17 +144,12 @@ namespace UnityEngine
 
         public void SetFloat(string name, float value) { SetFloat(StringToHash(name), value); }
         public void SetFloat(int id, float value) { var p = Writable(id, AnimatorControllerParameterType.Float); if (p != null) p.f = value; }
-        public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
-        public float GetFloat(int id) { var p = Find(id, 0, false); return p != null ? p.f : 0f; }
 
         public void SetInteger(string name, int value) { SetInteger(StringToHash(name), value); }
         public void SetInteger(int id, int value) { var p = Writable(id, AnimatorControllerParameterType.Int); if (p != null) p.i = value; }
-        public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
-        public int GetInteger(int id) { var p = Find(id, 0, false); return p != null ? p.i : 0; }
 
         public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
         public void SetTrigger(int id) { var p = Writable(id, AnimatorControllerParameterType.Trigger); if (p != null) p.b = true; }
-        public void ResetTrigger(string name) { ResetTrigger(StringToHash(name)); }
         public void ResetTrigger(int id) { var p = Find(id, 0, false); if (p != null && gameObject.activeInHierarchy) p.b = false; }
 
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
@@ -195,21 +172,6 @@ namespace UnityEngine
             R.pendingTime = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime;
         }
 
-        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = float.NegativeInfinity)
-        {
-            Play(stateName, layer, normalizedTimeOffset);
-        }
-
-        public void CrossFade(int stateHashName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = float.NegativeInfinity)
-        {
-            Play(stateHashName, layer, normalizedTimeOffset);
-        }
-
-        public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration, int layer = -1, float fixedTimeOffset = 0f)
-        {
-            CrossFadeInFixedTime(StringToHash(stateName), fixedTransitionDuration, layer, fixedTimeOffset);
-        }
-
         public void CrossFadeInFixedTime(int stateHashName, float fixedTransitionDuration, int layer = -1, float fixedTimeOffset = 0f)
         {
             Play(stateHashName, layer, 0f);
@@ -226,13 +188,6 @@ namespace UnityEngine
                 return default(AnimatorStateInfo);
             int index = R.state >= 0 ? R.state : DefaultState();
             return index < 0 ? default(AnimatorStateInfo) : Info(index, R.state >= 0 ? R.time : 0f);
-        }
-
-        public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
-        {
-            if (m_Controller == null || R.state < 0)
-                return new AnimatorClipInfo[0];
-            return new[] { new AnimatorClipInfo { m_Clip = m_Controller.animationClips[R.state], m_Weight = 1f } };
         }
 
         public void SetIKPosition(AvatarIKGoal goal, Vector3 goalPosition) { }
@@ -255,7 +210,6 @@ namespace UnityEngine
             {
                 m_Name = StringToHash(s.name),
                 m_FullPath = StringToHash("Base Layer." + s.name),
-                m_Length = s.length,
                 m_NormalizedTime = s.length > 0f ? time / s.length : 1f
             };
         }
@@ -367,7 +321,7 @@ namespace UnityEngine
             return -1;
         }
 
-        // One Animator update: pending Play, time, events, at most one transition, OnStateUpdate.
+        // One Animator update: pending Play, time, events, at most one transition.
         internal void Advance(float deltaTime)
         {
             if (m_Controller == null || m_Controller.states.Length == 0 || !isActiveAndEnabled)
@@ -398,15 +352,7 @@ namespace UnityEngine
             {
                 float length = m_Controller.states[r.state].length;
                 float carry = length > 0f && r.time > length && !m_Controller.states[r.state].loop ? r.time - length : 0f;
-                if (!Switch(r, next, carry))
-                    return;
-            }
-
-            var info = Info(r.state, r.time);
-            foreach (var b in Behaviours(r.state))
-            {
-                b.OnStateUpdate(this, info, 0);
-                if (rt != r) return;
+                Switch(r, next, carry);
             }
         }
 
@@ -421,7 +367,6 @@ namespace UnityEngine
                 if (e.time < from || e.time >= to)
                     continue;
                 e.animatorClipInfo = clipInfo;
-                e.animatorStateInfo = Info(r.state, e.time);
                 foreach (var c in GetComponents<MonoBehaviour>())
                 {
                     MethodInfo m = c.GetType().GetMethod(e.functionName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
@@ -437,14 +382,13 @@ namespace UnityEngine
 
         private void Update()
         {
-            Advance((m_UpdateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime) * m_Speed);
+            Advance(Time.deltaTime * m_Speed);
         }
 
         // Leaving the active state returns the Animator to its default state and parameter values when it comes back.
         private void OnDisable()
         {
-            if (!m_KeepStateOnDisable)
-                rt = null;
+            rt = null;
         }
     }
 
@@ -452,7 +396,7 @@ namespace UnityEngine
     {
         private static uint[] table;
 
-        public static uint Compute(byte[] data, int offset = 0, int count = -1, uint crc = 0)
+        public static uint Compute(byte[] data, int offset = 0, int count = -1)
         {
             if (table == null)
             {
@@ -468,7 +412,7 @@ namespace UnityEngine
             }
             if (count < 0)
                 count = data.Length - offset;
-            crc = ~crc;
+            uint crc = ~0u;
             for (int i = offset; i < offset + count; i++)
                 crc = table[(crc ^ data[i]) & 0xFF] ^ (crc >> 8);
             return ~crc;

@@ -4,7 +4,6 @@ namespace UnityEngine.AI
     public class NavMeshAgent : Behaviour
     {
         [SerializeField] private float m_Speed = 3.5f;
-        [SerializeField] private float m_StoppingDistance;
         [SerializeField] private bool m_UpdatePosition = true;
         [SerializeField] private bool m_UpdateRotation = true;
 
@@ -14,12 +13,9 @@ namespace UnityEngine.AI
         [System.NonSerialized] private Vector3 m_Velocity;
 
         public float speed { get { return m_Speed; } set { m_Speed = value; } }
-        public float stoppingDistance { get { return m_StoppingDistance; } set { m_StoppingDistance = value; } }
         public bool updatePosition { get { return m_UpdatePosition; } set { m_UpdatePosition = value; } }
         public bool updateRotation { get { return m_UpdateRotation; } set { m_UpdateRotation = value; } }
         public bool isStopped { get { return m_IsStopped; } set { m_IsStopped = value; } }
-        public bool hasPath { get { return m_HasPath; } }
-        public bool pathPending { get { return false; } }
         public bool isOnNavMesh { get { return isActiveAndEnabled; } }
         public Vector3 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
 
@@ -29,11 +25,6 @@ namespace UnityEngine.AI
             set { SetDestination(value); }
         }
 
-        public float remainingDistance
-        {
-            get { return m_HasPath ? Vector3.Distance(transform.position, m_Destination) : 0f; }
-        }
-
         public Vector3 desiredVelocity
         {
             get
@@ -41,7 +32,7 @@ namespace UnityEngine.AI
                 if (!m_HasPath || m_IsStopped || !isActiveAndEnabled)
                     return Vector3.zero;
                 Vector3 toTarget = m_Destination - transform.position;
-                if (toTarget.magnitude <= Mathf.Max(m_StoppingDistance, 0.0001f))
+                if (toTarget.magnitude <= 0.0001f)
                     return Vector3.zero;
                 return toTarget.normalized * m_Speed;
             }
@@ -77,8 +68,7 @@ namespace UnityEngine.AI
                 return;
             Vector3 toTarget = m_Destination - transform.position;
             float step = m_Speed * Time.deltaTime;
-            float travel = toTarget.magnitude - m_StoppingDistance;
-            transform.position += toTarget.normalized * Mathf.Min(step, travel);
+            transform.position += toTarget.normalized * Mathf.Min(step, toTarget.magnitude);
             Vector3 flat = new Vector3(desired.x, 0f, desired.z);
             if (m_UpdateRotation && flat != Vector3.zero)
                 transform.rotation = Quaternion.LookRotation(flat);

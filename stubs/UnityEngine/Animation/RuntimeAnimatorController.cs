@@ -57,7 +57,7 @@ namespace UnityEngine
                 {
                     clips = new AnimationClip[states.Length];
                     for (int i = 0; i < states.Length; i++)
-                        clips[i] = new AnimationClip { name = states[i].name, length = states[i].length, events = states[i].events ?? new AnimationEvent[0] };
+                        clips[i] = new AnimationClip { name = states[i].name };
                 }
                 return clips;
             }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's UnityEngine.Audio mixer assets (AudioMixer exposed parameters, groups, snapshots): values are kept, nothing is mixed.
+// Stand-in for the Unity engine's UnityEngine.Audio mixer assets (AudioMixer exposed parameters, snapshots): values are kept, nothing is mixed.
 using System.Collections.Generic;
 
 namespace UnityEngine.Audio
@@ -18,22 +18,10 @@ namespace UnityEngine.Audio
         {
             return values.TryGetValue(name, out value);
         }
-
-        public bool ClearFloat(string name)
-        {
-            return values.Remove(name);
-        }
-    }
-
-    public class AudioMixerGroup : Object
-    {
-        public AudioMixer audioMixer { get; set; }
     }
 
     public class AudioMixerSnapshot : Object
     {
-        public AudioMixer audioMixer { get; set; }
-
         public void TransitionTo(float timeToReach)
         {
         }

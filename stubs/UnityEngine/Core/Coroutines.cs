@@ -12,8 +12,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour m_Owner;
-        internal IEnumerator m_Routine;
-        internal string m_MethodName;
         internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         internal object m_Wait;
         internal int m_YieldFrame;
@@ -72,27 +70,15 @@ namespace UnityEngine
     {
         internal bool m_IsDone;
         internal float m_Progress;
-        Action<AsyncOperation> m_Completed;
 
         public bool isDone { get { return m_IsDone; } }
         public float progress { get { return m_Progress; } }
         public bool allowSceneActivation { get; set; } = true;
 
-        public event Action<AsyncOperation> completed
-        {
-            add
-            {
-                if (m_IsDone) value(this);
-                else m_Completed += value;
-            }
-            remove { m_Completed -= value; }
-        }
-
         internal void Complete()
         {
             m_IsDone = true;
             m_Progress = 1f;
-            if (m_Completed != null) m_Completed(this);
         }
     }
 
@@ -104,9 +90,9 @@ namespace UnityEngine
 
         internal static void Clear() { s_Running.Clear(); }
 
-        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string name)
+        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
-            Coroutine c = new Coroutine { m_Owner = owner, m_Routine = routine, m_MethodName = name };
+            Coroutine c = new Coroutine { m_Owner = owner };
             c.m_Stack.Push(routine);
             s_Running.Add(c);
             Advance(c);
@@ -114,18 +100,6 @@ namespace UnityEngine
         }
 
         internal static void Stop(Coroutine c) { c.m_Done = true; }
-
-        internal static void StopEnumerator(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (Coroutine c in s_Running)
-                if (c.m_Owner == (object)owner && c.m_Routine == routine) c.m_Done = true;
-        }
-
-        internal static void StopNamed(MonoBehaviour owner, string name)
-        {
-            foreach (Coroutine c in s_Running)
-                if (c.m_Owner == (object)owner && c.m_MethodName == name) c.m_Done = true;
-        }
 
         internal static void StopAll(MonoBehaviour owner)
         {

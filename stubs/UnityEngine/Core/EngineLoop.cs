@@ -83,47 +83,44 @@ namespace UnityEngine
             MethodInfo[] m;
             if (s_Cache.TryGetValue(type, out m)) return m;
             m = new MethodInfo[(int)Message.Count];
-            for (int i = 0; i < m.Length; i++) m[i] = FindMethod(type, ((Message)i).ToString(), 0);
+            for (int i = 0; i < m.Length; i++) m[i] = FindMethod(type, ((Message)i).ToString());
             s_Cache[type] = m;
             return m;
         }
 
-        static MethodInfo FindMethod(Type type, string name, int maxParams)
+        static MethodInfo FindMethod(Type type, string name)
         {
             const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
             for (Type t = type; t != null && t != typeof(Behaviour) && t != typeof(ScriptableObject); t = t.BaseType)
             {
                 foreach (MethodInfo mi in t.GetMethods(flags))
-                    if (mi.Name == name && mi.GetParameters().Length <= maxParams && !mi.IsGenericMethodDefinition) return mi;
+                    if (mi.Name == name && mi.GetParameters().Length == 0 && !mi.IsGenericMethodDefinition) return mi;
             }
             return null;
         }
 
         internal static object Call(Object target, Message msg)
         {
-            MethodInfo m = Messages(target.GetType())[(int)msg];
-            return m == null ? null : Invoke(target, m, null);
+            return Invoke(target, Messages(target.GetType())[(int)msg]);
         }
 
-        static object Invoke(Object target, MethodInfo m, object[] args)
+        internal static object CallByName(Object target, string methodName)
         {
+            return Invoke(target, FindMethod(target.GetType(), methodName));
+        }
+
+        static object Invoke(Object target, MethodInfo m)
+        {
+            if (m == null) return null;
             try
             {
-                return m.Invoke(target, args);
+                return m.Invoke(target, null);
             }
             catch (TargetInvocationException e)
             {
                 Debug.LogException(e.InnerException ?? e);
                 return null;
             }
-        }
-
-        internal static object CallByName(Object target, string methodName, object value)
-        {
-            MethodInfo m = FindMethod(target.GetType(), methodName, 1);
-            if (m == null) return null;
-            object[] args = m.GetParameters().Length == 1 ? new[] { value } : null;
-            return Invoke(target, m, args);
         }
 
         internal static void Register(Component c)
@@ -309,11 +306,7 @@ namespace UnityEngine
                 if (b.m_Awoken) Call(b, Message.OnDestroy);
             }
             MonoBehaviour mb = c as MonoBehaviour;
-            if (mb != null)
-            {
-                Coroutines.StopAll(mb);
-                Invoker.Cancel(mb, null);
-            }
+            if (mb != null) Coroutines.StopAll(mb);
             c.m_Destroyed = true;
             Registry.all.MarkDead();
         }
@@ -326,7 +319,6 @@ namespace UnityEngine
             public MonoBehaviour target;
             public string method;
             public float time;
-            public float repeat;
             public int frame;
         }
 
@@ -334,31 +326,19 @@ namespace UnityEngine
 
         internal static void Clear() { s_Entries.Clear(); }
 
-        internal static void Add(MonoBehaviour mb, string method, float delay, float repeat)
+        internal static void Add(MonoBehaviour mb, string method, float delay)
         {
-            s_Entries.Add(new Entry { target = mb, method = method, time = Time.time + delay, repeat = repeat, frame = Time.frameCount });
-        }
-
-        internal static void Cancel(MonoBehaviour mb, string method)
-        {
-            s_Entries.RemoveAll(e => e.target == (object)mb && (method == null || e.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour mb, string method)
-        {
-            return s_Entries.Exists(e => e.target == (object)mb && (method == null || e.method == method));
+            s_Entries.Add(new Entry { target = mb, method = method, time = Time.time + delay, frame = Time.frameCount });
         }
 
         internal static void RunDue()
         {
             foreach (Entry e in s_Entries.ToArray())
             {
-                if (!s_Entries.Contains(e)) continue;
                 if (e.target.m_Destroyed) { s_Entries.Remove(e); continue; }
                 if (Time.time < e.time || e.frame >= Time.frameCount) continue;
-                if (e.repeat > 0f) e.time += e.repeat;
-                else s_Entries.Remove(e);
-                Lifecycle.CallByName(e.target, e.method, null);
+                s_Entries.Remove(e);
+                Lifecycle.CallByName(e.target, e.method);
             }
         }
     }

@@ -21,11 +21,6 @@ namespace UnityEngine
             AttachComponent(m_Transform);
         }
 
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (Type t in components) AddComponent(t);
-        }
-
         // Used by Instantiate: no default Transform.
         internal GameObject(string name, bool bare)
         {
@@ -82,11 +77,6 @@ namespace UnityEngine
             if (was == now) return;
             if (now) Lifecycle.ActivateTree(this);
             else Lifecycle.DeactivateTree(this);
-        }
-
-        public Scene scene
-        {
-            get { return new Scene(m_Transform.root.m_GameObject.m_Scene); }
         }
 
         public T AddComponent<T>() where T : Component

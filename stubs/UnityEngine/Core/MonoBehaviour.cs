@@ -14,18 +14,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
                 return null;
             }
-            return Coroutines.Start(this, routine, null);
-        }
-
-        public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            IEnumerator routine = Lifecycle.CallByName(this, methodName, value) as IEnumerator;
-            if (routine == null) return null;
-            Coroutine c = StartCoroutine(routine);
-            if (c != null) c.m_MethodName = methodName;
-            return c;
+            return Coroutines.Start(this, routine);
         }
 
         public void StopCoroutine(Coroutine routine)
@@ -33,26 +22,7 @@ namespace UnityEngine
             if (routine != null) Coroutines.Stop(routine);
         }
 
-        public void StopCoroutine(IEnumerator routine)
-        {
-            if (routine != null) Coroutines.StopEnumerator(this, routine);
-        }
-
-        public void StopCoroutine(string methodName) { Coroutines.StopNamed(this, methodName); }
-
-        public void StopAllCoroutines() { Coroutines.StopAll(this); }
-
-        public void Invoke(string methodName, float time) { Invoker.Add(this, methodName, time, -1f); }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { Invoker.Add(this, methodName, time, repeatRate); }
-
-        public void CancelInvoke() { Invoker.Cancel(this, null); }
-
-        public void CancelInvoke(string methodName) { Invoker.Cancel(this, methodName); }
-
-        public bool IsInvoking() { return Invoker.IsInvoking(this, null); }
-
-        public bool IsInvoking(string methodName) { return Invoker.IsInvoking(this, methodName); }
+        public void Invoke(string methodName, float time) { Invoker.Add(this, methodName, time); }
 
         public static void print(object message) { Debug.Log(message); }
     }

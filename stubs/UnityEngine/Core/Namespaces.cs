@@ -1,10 +1,8 @@
 // Stand-in for the Unity engine's UnityEngine.SocialPlatforms namespace: CentralTimeline.cs only imports it, so one
-// small type keeps that using compiling (UnityEngine.Animations is declared in Animation/Animations.cs).
+// empty type keeps that using compiling (UnityEngine.Animations is declared in Animation/Animations.cs).
 namespace UnityEngine.SocialPlatforms
 {
     public enum UserScope
     {
-        Global = 0,
-        FriendsOnly = 1
     }
 }

@@ -26,8 +26,6 @@ namespace UnityEngine
         internal virtual string GetName() { return m_Name; }
         internal virtual void SetName(string value) { m_Name = value ?? ""; }
 
-        public int GetInstanceID() { return m_InstanceID; }
-
         public override bool Equals(object other)
         {
             Object o = other as Object;
@@ -58,8 +56,6 @@ namespace UnityEngine
             if (ReferenceEquals(obj, null) || obj.m_Destroyed) return;
             Lifecycle.QueueDestroy(obj, t);
         }
-
-        public static void DestroyImmediate(Object obj) { Lifecycle.DestroyNow(obj); }
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -137,8 +133,6 @@ namespace UnityEngine
             list.RemoveAll(o => o.m_Destroyed);
             dead = 0;
         }
-
-        public void Clear() { list.Clear(); dead = 0; }
 
         public IEnumerator<Object> GetEnumerator()
         {

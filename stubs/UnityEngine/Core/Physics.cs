@@ -4,19 +4,13 @@ namespace UnityEngine
     public class Physics
     {
         public static bool autoSyncTransforms { get; set; }
-
-        public static void SyncTransforms() { }
     }
 
+    // Nothing casts rays here, so a hit has no collider and no transform.
     public struct RaycastHit
     {
-#pragma warning disable 0649
-        Collider m_Collider;
-#pragma warning restore 0649
-
         public Vector3 point { get; set; }
-        public Collider collider { get { return m_Collider; } }
-        public Transform transform { get { return m_Collider != null ? m_Collider.transform : null; } }
+        public Transform transform { get { return null; } }
     }
 
     public class Collider : Component
@@ -43,8 +37,6 @@ namespace UnityEngine
     {
         public bool isKinematic { get; set; }
         public bool useGravity { get; set; } = true;
-        public Vector3 velocity { get; set; }
-        public Vector3 angularVelocity { get; set; }
 
         public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius) { }
     }

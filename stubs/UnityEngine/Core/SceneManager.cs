@@ -10,16 +10,13 @@ namespace UnityEngine.SceneManagement
         static int s_NextHandle;
 
         internal readonly string name;
-        internal readonly int buildIndex;
         internal readonly int handle = ++s_NextHandle;
         internal bool isLoaded;
         internal bool unloading;
-        internal bool removed;
 
-        internal SceneData(string name, int buildIndex)
+        internal SceneData(string name)
         {
             this.name = name;
-            this.buildIndex = buildIndex;
         }
 
         internal List<GameObject> Roots()
@@ -48,15 +45,7 @@ namespace UnityEngine.SceneManagement
 
         public int handle { get { return m_Data != null ? m_Data.handle : 0; } }
         public string name { get { return m_Data != null ? m_Data.name : null; } }
-        public int buildIndex { get { return m_Data != null ? m_Data.buildIndex : -1; } }
         public bool isLoaded { get { return m_Data != null && m_Data.isLoaded; } }
-
-        public bool IsValid() { return m_Data != null && !m_Data.removed; }
-
-        public GameObject[] GetRootGameObjects()
-        {
-            return m_Data != null ? m_Data.Roots().ToArray() : new GameObject[0];
-        }
 
         public static bool operator ==(Scene lhs, Scene rhs) { return lhs.handle == rhs.handle; }
         public static bool operator !=(Scene lhs, Scene rhs) { return lhs.handle != rhs.handle; }
@@ -106,9 +95,9 @@ namespace UnityEngine.SceneManagement
             s_BuildList.Add(InitialSceneName);
             s_Ops.Clear();
             s_Building = null;
-            s_Active = new SceneData(InitialSceneName, 0) { isLoaded = true };
+            s_Active = new SceneData(InitialSceneName) { isLoaded = true };
             s_Scenes.Add(s_Active);
-            s_DontDestroy = new SceneData("DontDestroyOnLoad", -1) { isLoaded = true };
+            s_DontDestroy = new SceneData("DontDestroyOnLoad") { isLoaded = true };
         }
 
         public static int sceneCount { get { return s_Scenes.Count; } }
@@ -156,8 +145,6 @@ namespace UnityEngine.SceneManagement
             s_Ops.Add(op);
             return op.op;
         }
-
-        public static AsyncOperation UnloadSceneAsync(string sceneName) { return UnloadSceneAsync(GetSceneByName(sceneName)); }
 
         public static AsyncOperation UnloadSceneAsync(Scene scene)
         {
@@ -212,8 +199,7 @@ namespace UnityEngine.SceneManagement
             {
                 foreach (SceneData s in s_Scenes.ToArray()) Unload(s);
             }
-            int index = s_BuildList.IndexOf(name);
-            SceneData d = new SceneData(name, index) { isLoaded = true };
+            SceneData d = new SceneData(name) { isLoaded = true };
             s_Scenes.Add(d);
             if (mode == LoadSceneMode.Single || s_Active == null) s_Active = d;
             Action build;
@@ -237,7 +223,6 @@ namespace UnityEngine.SceneManagement
             foreach (GameObject go in d.Roots()) Lifecycle.DestroyNow(go);
             d.isLoaded = false;
             d.unloading = false;
-            d.removed = true;
             s_Scenes.Remove(d);
             if (s_Active == d) s_Active = s_Scenes.Count > 0 ? s_Scenes[0] : null;
         }

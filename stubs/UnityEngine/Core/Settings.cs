@@ -26,15 +26,8 @@ namespace UnityEngine
 
         public static int width { get { return s_Current.width; } }
         public static int height { get { return s_Current.height; } }
-        public static float dpi { get { return 96f; } }
         public static Resolution currentResolution { get { return s_Current; } }
         public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.FullScreenWindow;
-
-        public static bool fullScreen
-        {
-            get { return fullScreenMode != FullScreenMode.Windowed; }
-            set { fullScreenMode = value ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed; }
-        }
 
         public static Resolution[] resolutions
         {
@@ -56,16 +49,6 @@ namespace UnityEngine
             s_Current = new Resolution { width = width, height = height, refreshRate = preferredRefreshRate > 0 ? preferredRefreshRate : 60 };
             fullScreenMode = fullscreenMode;
         }
-
-        public static void SetResolution(int width, int height, FullScreenMode fullscreenMode)
-        {
-            SetResolution(width, height, fullscreenMode, 0);
-        }
-
-        public static void SetResolution(int width, int height, bool fullscreen)
-        {
-            SetResolution(width, height, fullscreen ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed, 0);
-        }
     }
 
     public class QualitySettings
@@ -76,7 +59,6 @@ namespace UnityEngine
         public static int vSyncCount { get; set; } = 1;
 
         public static int GetQualityLevel() { return s_Level; }
-        public static void SetQualityLevel(int index) { SetQualityLevel(index, true); }
 
         public static void SetQualityLevel(int index, bool applyExpensiveChanges)
         {
@@ -86,9 +68,6 @@ namespace UnityEngine
 
     public enum DeviceType
     {
-        Unknown = 0,
-        Handheld = 1,
-        Console = 2,
         Desktop = 3
     }
 
@@ -113,21 +92,11 @@ namespace UnityEngine
 
     public enum CursorMode
     {
-        Auto = 0,
-        ForceSoftware = 1
-    }
-
-    public enum CursorLockMode
-    {
-        None = 0,
-        Locked = 1,
-        Confined = 2
     }
 
     public class Cursor
     {
         public static bool visible { get; set; } = true;
-        public static CursorLockMode lockState { get; set; }
 
         public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode) { }
     }

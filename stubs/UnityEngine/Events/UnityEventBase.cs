@@ -25,11 +25,6 @@ namespace UnityEngine.Events
                 Listeners.Add(call);
         }
 
-        internal void RemoveCall(Delegate call)
-        {
-            Listeners.RemoveAll(d => d.Equals(call));
-        }
-
         // Listeners added or removed while invoking take effect from the next Invoke, as in Unity.
         internal Delegate[] Snapshot()
         {
@@ -39,11 +34,6 @@ namespace UnityEngine.Events
         public void RemoveAllListeners()
         {
             Listeners.Clear();
-        }
-
-        public int GetPersistentEventCount()
-        {
-            return 0;
         }
     }
 }

@@ -16,25 +16,9 @@ namespace UnityEngine
             distance = -Vector3.Dot(n, inPoint);
         }
 
-        public Plane(Vector3 inNormal, float d)
-        {
-            normal = inNormal.normalized;
-            distance = d;
-        }
-
         public float GetDistanceToPoint(Vector3 point)
         {
             return Vector3.Dot(normal, point) + distance;
-        }
-
-        public bool GetSide(Vector3 point)
-        {
-            return GetDistanceToPoint(point) > 0f;
-        }
-
-        public Vector3 ClosestPointOnPlane(Vector3 point)
-        {
-            return point - normal * GetDistanceToPoint(point);
         }
     }
 }

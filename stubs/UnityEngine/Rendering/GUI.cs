@@ -12,11 +12,9 @@ namespace UnityEngine
 
     public class GUIStyle
     {
-        public string name { get; set; }
-
         public static implicit operator GUIStyle(string str)
         {
-            return new GUIStyle { name = str };
+            return new GUIStyle();
         }
     }
 
@@ -24,7 +22,7 @@ namespace UnityEngine
     {
         public GUIStyle GetStyle(string styleName)
         {
-            return new GUIStyle { name = styleName };
+            return new GUIStyle();
         }
     }
 

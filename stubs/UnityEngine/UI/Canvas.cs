@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's Canvas, CanvasGroup (alpha kept within 0..1, interactable, blocksRaycasts) and
-// CanvasRenderer (alpha): state only, nothing is drawn.
+// CanvasRenderer: state only, nothing is drawn.
 namespace UnityEngine
 {
     [RequireComponent(typeof(RectTransform))]
@@ -40,18 +40,11 @@ namespace UnityEngine
         }
     }
 
+    // Alpha is accepted and dropped: nothing reads it back.
     public sealed class CanvasRenderer : Component
     {
-        private float m_Alpha = 1f;
-
         public void SetAlpha(float alpha)
         {
-            m_Alpha = alpha;
-        }
-
-        public float GetAlpha()
-        {
-            return m_Alpha;
         }
     }
 }

@@ -5,12 +5,6 @@ namespace UnityEngine.UI
 {
     public class CanvasScaler : UIBehaviour
     {
-        [SerializeField] protected float m_MatchWidthOrHeight;
-
-        public float matchWidthOrHeight
-        {
-            get { return m_MatchWidthOrHeight; }
-            set { m_MatchWidthOrHeight = value; }
-        }
+        public float matchWidthOrHeight { get; set; }
     }
 }

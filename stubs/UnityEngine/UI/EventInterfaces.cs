@@ -1,4 +1,4 @@
-// Stand-in for Unity UI's event handler interfaces (pointer, drag, scroll, select, submit).
+// Stand-in for Unity UI's event handler interfaces (pointer, drag, scroll, select).
 namespace UnityEngine.EventSystems
 {
     public interface IEventSystemHandler { }
@@ -24,6 +24,4 @@ namespace UnityEngine.EventSystems
     public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
 
     public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
-
-    public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
 }

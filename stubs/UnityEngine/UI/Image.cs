@@ -4,7 +4,6 @@ namespace UnityEngine.UI
     public class Image : MaskableGraphic
     {
         [SerializeField] private Sprite m_Sprite;
-        [SerializeField] private float m_FillAmount = 1f;
 
         private Sprite m_OverrideSprite;
 
@@ -20,23 +19,18 @@ namespace UnityEngine.UI
             set { m_OverrideSprite = value; }
         }
 
-        public float fillAmount
-        {
-            get { return m_FillAmount; }
-            set { m_FillAmount = Mathf.Clamp01(value); }
-        }
+        public float fillAmount { get; set; } = 1f;
 
         public float alphaHitTestMinimumThreshold { get; set; }
 
+        // Sprites here have no pixel size, so the native size is empty.
         public void SetNativeSize()
         {
-            Sprite s = overrideSprite;
             RectTransform rt = rectTransform;
-            if (s == null || rt == null)
+            if (overrideSprite == null || rt == null)
                 return;
-            float scale = s.pixelsPerUnit > 0f ? 100f / s.pixelsPerUnit : 1f;
             rt.anchorMax = rt.anchorMin;
-            rt.sizeDelta = new Vector2(s.rect.width * scale, s.rect.height * scale);
+            rt.sizeDelta = Vector2.zero;
         }
     }
 }

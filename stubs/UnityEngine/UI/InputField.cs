@@ -1,4 +1,4 @@
-// Stand-in for Unity UI's InputField: text (a change raises onValueChanged), focus while selected, onEndEdit on leaving.
+// Stand-in for Unity UI's InputField: text (a change raises onValueChanged) and focus while selected.
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -7,14 +7,10 @@ namespace UnityEngine.UI
     public class InputField : Selectable
     {
         [System.Serializable]
-        public class SubmitEvent : UnityEvent<string> { }
-
-        [System.Serializable]
         public class OnChangeEvent : UnityEvent<string> { }
 
         [SerializeField] protected Text m_TextComponent;
         [SerializeField] protected string m_Text = string.Empty;
-        [SerializeField] private SubmitEvent m_OnEndEdit = new SubmitEvent();
         [SerializeField] private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
 
         private bool m_Focused;
@@ -22,37 +18,23 @@ namespace UnityEngine.UI
         public string text
         {
             get { return m_Text; }
-            set { SetText(value, true); }
-        }
-
-        public void SetTextWithoutNotify(string input)
-        {
-            SetText(input, false);
-        }
-
-        private void SetText(string value, bool sendCallback)
-        {
-            if (value == null)
-                value = "";
-            if (m_Text == value)
-                return;
-            m_Text = value;
-            if (m_TextComponent != null)
-                m_TextComponent.text = value;
-            if (sendCallback)
+            set
+            {
+                if (value == null)
+                    value = "";
+                if (m_Text == value)
+                    return;
+                m_Text = value;
+                if (m_TextComponent != null)
+                    m_TextComponent.text = value;
                 m_OnValueChanged.Invoke(value);
+            }
         }
 
         public OnChangeEvent onValueChanged
         {
             get { return m_OnValueChanged; }
             set { m_OnValueChanged = value; }
-        }
-
-        public SubmitEvent onEndEdit
-        {
-            get { return m_OnEndEdit; }
-            set { m_OnEndEdit = value; }
         }
 
         public bool isFocused
@@ -68,10 +50,7 @@ namespace UnityEngine.UI
 
         public void DeactivateInputField()
         {
-            if (!m_Focused)
-                return;
             m_Focused = false;
-            m_OnEndEdit.Invoke(m_Text);
         }
 
         public override void OnSelect(BaseEventData eventData)

@@ -64,10 +64,7 @@ namespace UnityEngine.EventSystems
             if (data.pointerPress != null)
                 Execute<IPointerUpHandler>(data.pointerPress, h => h.OnPointerUp(data));
             if (data.pointerPress != null && data.pointerPress == GetEventHandler<IPointerClickHandler>(target))
-            {
-                data.clickCount = 1;
                 Execute<IPointerClickHandler>(data.pointerPress, h => h.OnPointerClick(data));
-            }
             return true;
         }
 
@@ -86,14 +83,12 @@ namespace UnityEngine.EventSystems
             data.pointerDrag = GetEventHandler<IDragHandler>(target);
             if (data.pointerDrag == null)
                 return false;
-            data.dragging = true;
             Execute<IBeginDragHandler>(data.pointerDrag, h => h.OnBeginDrag(data));
             data.button = button;
             data.delta = delta;
             data.position += delta;
             Execute<IDragHandler>(data.pointerDrag, h => h.OnDrag(data));
             data.button = button;
-            data.dragging = false;
             Execute<IEndDragHandler>(data.pointerDrag, h => h.OnEndDrag(data));
             return true;
         }
@@ -173,12 +168,10 @@ namespace UnityEngine.EventSystems
         {
             PointerEventData data = new PointerEventData(EventSystem.current);
             data.button = button;
-            data.pointerEnter = target;
             if (target != null)
             {
                 Vector3 p = target.transform.position;
                 data.position = new Vector2(p.x, p.y);
-                data.pointerCurrentRaycast = new RaycastResult { gameObject = target };
             }
             return data;
         }

@@ -9,7 +9,6 @@ namespace UnityEngine.UI
         [SerializeField] private RectTransform m_Content;
         [SerializeField] private bool m_Horizontal = true;
         [SerializeField] private bool m_Vertical = true;
-        [SerializeField] private float m_ScrollSensitivity = 1f;
 
         private bool m_Dragging;
 
@@ -71,7 +70,7 @@ namespace UnityEngine.UI
                     delta.x = delta.y;
                 delta.y = 0;
             }
-            Move(delta * m_ScrollSensitivity);
+            Move(delta);
         }
 
         private void Move(Vector2 delta)
