@@ -28,13 +28,19 @@ public class DynamicBonePlaneColliderTests
 		Vector3 pointOnPlane = new Vector3(1f, 2f, 3f) + rotation * new Vector3(0.5f, -0.2f, 1f);
 		Vector3 along = Vector3.Cross(keepSide, new Vector3(0.3f, 0.4f, 0.5f)).normalized * 0.7f;
 
+		// A particle of radius 0.1 behind the plane, or nearer to it than its radius, ends with its
+		// whole sphere on the side; one farther away stays where it is.
 		Vector3 wrongSide = pointOnPlane + along - keepSide * 0.4f;
-		collider.Collide(ref wrongSide, 0f);
-		AssertNear(pointOnPlane + along, wrongSide);
+		collider.Collide(ref wrongSide, 0.1f);
+		AssertNear(pointOnPlane + along + keepSide * 0.1f, wrongSide);
+
+		Vector3 tooNear = pointOnPlane + along + keepSide * 0.05f;
+		collider.Collide(ref tooNear, 0.1f);
+		AssertNear(pointOnPlane + along + keepSide * 0.1f, tooNear);
 
 		Vector3 rightSide = pointOnPlane + along + keepSide * 0.3f;
 		Vector3 before = rightSide;
-		collider.Collide(ref rightSide, 0f);
+		collider.Collide(ref rightSide, 0.1f);
 		AssertNear(before, rightSide);
 	}
 

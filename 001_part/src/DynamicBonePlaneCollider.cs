@@ -26,15 +26,15 @@ public class DynamicBonePlaneCollider : DynamicBoneColliderBase
 
         if (m_Bound == Bound.Outside)
         {
-            // Subtracting dir*d moves the particle exactly onto the plane; particleRadius is not
-            // used, so the point, not its sphere, is kept on the side.
-            if (d < 0.0f)
-                particlePosition -= dir * d;
+            // A particle nearer than its radius (or behind) is moved to particleRadius in front of
+            // the plane, so its whole sphere is kept on the side.
+            if (d < particleRadius)
+                particlePosition -= dir * (d - particleRadius);
         }
         else
         {
-            if (d > 0.0f)
-                particlePosition -= dir * d;
+            if (d > -particleRadius)
+                particlePosition -= dir * (d + particleRadius);
         }
     }
 
