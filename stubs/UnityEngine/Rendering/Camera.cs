@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's Camera (settings, Camera.main, screen/viewport/world conversion through a plain projection) and Light (settings only).
+// Stand-in for the Unity engine's Camera (settings, Camera.main, screen/viewport/world conversion and screen rays through a plain projection) and Light (settings only).
 namespace UnityEngine
 {
     public enum CameraClearFlags
@@ -75,6 +75,13 @@ namespace UnityEngine
         public Vector3 ScreenToViewportPoint(Vector3 position)
         {
             return new Vector3(pixelWidth > 0 ? position.x / pixelWidth : 0f, pixelHeight > 0 ? position.y / pixelHeight : 0f, position.z);
+        }
+
+        // From the camera's position through the screen point (its z is ignored).
+        public Ray ScreenPointToRay(Vector3 position)
+        {
+            Vector3 through = ScreenToWorldPoint(new Vector3(position.x, position.y, 1f));
+            return new Ray(transform.position, through - transform.position);
         }
     }
 

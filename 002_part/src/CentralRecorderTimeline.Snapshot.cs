@@ -1,0 +1,4 @@
+public partial class CentralRecorderTimeline
+{
+    public struct Snapshot { }
+}

@@ -1,0 +1,54 @@
+// Stand-in for the Chronos plug-in's TransformTimeline, with the game's own additions: records and replays a transform's world position and rotation.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Chronos
+{
+    public class TransformTimeline : RecorderTimeline<Transform, TransformTimeline.Snapshot>
+    {
+        [Serializable]
+        public struct Snapshot
+        {
+            public Vector3 position;
+            public Quaternion rotation;
+        }
+
+        public TransformTimeline(Timeline timeline, Transform component) : base(timeline, component) { }
+
+        protected override Snapshot CopySnapshot()
+        {
+            return new Snapshot { position = component.position, rotation = component.rotation };
+        }
+
+        protected override void ApplySnapshot(Snapshot snapshot)
+        {
+            component.position = snapshot.position;
+            component.rotation = snapshot.rotation;
+        }
+
+        protected override Snapshot LerpSnapshots(Snapshot from, Snapshot to, float t)
+        {
+            return new Snapshot
+            {
+                position = Vector3.Lerp(from.position, to.position, t),
+                rotation = Quaternion.Lerp(from.rotation, to.rotation, t)
+            };
+        }
+
+        /// <summary>
+        /// Replaces all recorded data; a null list leaves that side empty.
+        /// </summary>
+        public void ImportSnapshots(List<float> times, List<Snapshot> snapshots, bool setSnapshotToEnd = true)
+        {
+            this.times.Clear();
+            this.snapshots.Clear();
+            if (times != null)
+                this.times.AddRange(times);
+            if (snapshots != null)
+                this.snapshots.AddRange(snapshots);
+            if (setSnapshotToEnd)
+                SetSnapshotIndexToEnd();
+        }
+    }
+}
