@@ -66,15 +66,6 @@ public class ConsoleController : MonoBehaviour
         }
 
         Debug.Log("Console: " + string.Join(" ", words));
-        // A bad argument, or a command run with no level loaded, is logged here instead of
-        // stopping InputController's update loop, which calls this.
-        try
-        {
-            command(words.Length > 1 ? words[1] : string.Empty);
-        }
-        catch (Exception e)
-        {
-            Debug.LogException(e);
-        }
+        command(words.Length > 1 ? words[1] : string.Empty);
     }
 }

@@ -100,8 +100,8 @@ public class KnowledgeController : MonoBehaviour
 
     public void OnLanguageChange()
     {
-        knowledgePanel.OnLanguageChange();
-        bannerPanel.OnLanguageChange();
+        if (knowledgePanel) knowledgePanel.OnLanguageChange();
+        if (bannerPanel) bannerPanel.OnLanguageChange();
     }
 
     public void OnLoadData(SavedGameData.Level level)

@@ -13,6 +13,13 @@ namespace UnityEngine
         Trigger = 9
     }
 
+    public enum AnimatorUpdateMode
+    {
+        Normal = 0,
+        AnimatePhysics = 1,
+        UnscaledTime = 2
+    }
+
     public enum AvatarIKGoal
     {
         RightHand = 3
@@ -44,6 +51,7 @@ namespace UnityEngine
     {
         [SerializeField] private RuntimeAnimatorController m_Controller;
         [SerializeField] private float m_Speed = 1f;
+        [SerializeField] private AnimatorUpdateMode m_UpdateMode = AnimatorUpdateMode.Normal;
 
         // Runtime state; rebuilt when it belongs to another Animator (a clone made by Instantiate starts fresh).
         [NonSerialized] private Runtime rt;
@@ -85,6 +93,7 @@ namespace UnityEngine
         }
 
         public float speed { get { return m_Speed; } set { m_Speed = value; } }
+        public AnimatorUpdateMode updateMode { get { return m_UpdateMode; } set { m_UpdateMode = value; } }
 
         private Runtime R
         {
@@ -382,7 +391,7 @@ namespace UnityEngine
 
         private void Update()
         {
-            Advance(Time.deltaTime * m_Speed);
+            Advance((m_UpdateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime) * m_Speed);
         }
 
         // Leaving the active state returns the Animator to its default state and parameter values when it comes back.
