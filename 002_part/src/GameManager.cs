@@ -280,6 +280,10 @@ public class GameManager : MonoBehaviour
         if (Mode == GameMode.Editing) this.recordingController.Initialize(uiManager, this.levelController, this.timelineController);
         else this.timelineController.OnTimelineStateChanged(TimelineState.Inactive, 0, 0);
 
+        // Debug controller
+        debugController.Initialize(this, uiManager, cameraController);
+        ReInitializeComponents();
+
         // Level start logic - Called after all initialization is done
         if (!string.IsNullOrEmpty(this.levelController.ld.startDescription))
         {
@@ -289,10 +293,6 @@ public class GameManager : MonoBehaviour
                 messagePanel.ShowPanel(this.levelController.ld.startTitle, this.levelController.ld.startDescription, Tuple<string, UnityAction>.Create("Confirm", null));
             }
         }
-
-        // Debug controller
-        debugController.Initialize(this, uiManager, cameraController);
-        ReInitializeComponents();
 
         if (Mode == GameMode.Gameplay)
         {

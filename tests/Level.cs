@@ -1,0 +1,45 @@
+using System.Collections.Generic;
+using Chronos;
+using UnityEngine;
+using UnityEngine.AI;
+
+/// <summary>
+/// The objects every level scene holds, as a scene would: the tagged level, time-line and audio controllers, the
+/// level's camera and the player. Tests add the actors and objects their job needs.
+/// </summary>
+static class Level
+{
+	public static LevelController Build(float duration = 60f)
+	{
+		GameObject level = new GameObject("Level");
+		level.tag = "LevelController";
+		GameObject cameraObject = new GameObject("Camera");
+		Camera camera = cameraObject.AddComponent<Camera>();
+		cameraObject.AddComponent<cakeslice.OutlineEffect>();
+		cameraObject.AddComponent<CameraMovementController>();
+		LevelController lc = level.AddComponent<LevelController>();
+		lc.ld = new LevelData { startTitle = "", startDescription = "", centralTimelineData = new CentralTimelineData { times = new List<float>() } };
+		Scenes.Set(lc, "levelCamera", camera);
+		lc.startTime = new Vector2Int { x = 6 };
+		lc.endTime = new Vector2Int { x = 18 };
+
+		GameObject timeline = new GameObject("Timeline");
+		timeline.tag = "TimelineController";
+		CentralTimeline central = timeline.AddComponent<CentralTimeline>();
+		central.mode = TimelineMode.Global;
+		central.globalClockKey = "Characters";
+		central.timelineMaxDuration = duration;
+		timeline.AddComponent<TimelineController>().centralTimeline = central;
+
+		GameObject audio = new GameObject("Audio");
+		audio.tag = "AudioController";
+		AudioController ac = audio.AddComponent<AudioController>();
+		ac.timeBasedComponents = new TimeBasedAudio[0];
+
+		GameObject player = new GameObject("Player");
+		player.tag = "Player";
+		player.AddComponent<NavMeshAgent>();
+		Scenes.Blank(player.AddComponent<PlayerActor>());
+		return lc;
+	}
+}
