@@ -59,7 +59,9 @@ public class UIManager : MonoBehaviour
 	[SerializeField]
 	private UI_TutorialDialogueSlot tutorialDialogueSlot;
 
+	[SerializeField]
 	private BasePanelGroup editingGroup;
+	[SerializeField]
 	private BasePanelGroup worldSpaceGroup;
 	private MapLabelPanel mapLabelPanel;
 	private Camera worldSpaceUICamera;
@@ -105,6 +107,8 @@ public class UIManager : MonoBehaviour
 
 		systemGroup.Initialize();
 		hudGroup.Initialize();
+		editingGroup.Initialize();
+		worldSpaceGroup.Initialize();
 
 		systemGroup.AssignReferences(gm, this);
 
@@ -373,6 +377,8 @@ public class UIManager : MonoBehaviour
 	public void AssignLevelDependentReferences()
 	{
 		hudGroup.AssignReferences(gm, this);
+		editingGroup.AssignReferences(gm, this);
+		worldSpaceGroup.AssignReferences(gm, this);
 		playerActionPanel.SetCamera(gm.levelController.GetCamera());
 	}
 
