@@ -226,8 +226,8 @@ public class GameManager : MonoBehaviour
 
         hudGroup = uiManager.GetPanelGroup(PanelGroupType.HUD);
         titlePanel = uiManager.GetPanel(PanelGroupType.System, "title") as TitlePanel;
-        // Demo builds use the "levelLoading" panel; every other build mode uses "demoLoading".
-        loadingPanel = BuildMode == BuildMode.DEMO ? uiManager.GetPanel(PanelGroupType.System, "levelLoading") as LoadingPanel : uiManager.GetPanel(PanelGroupType.System, "demoLoading") as LoadingPanel;
+        // Demo builds use the "demoLevelLoading" panel; every other build mode uses "levelLoading".
+        loadingPanel = BuildMode == BuildMode.DEMO ? uiManager.GetPanel(PanelGroupType.System, "demoLevelLoading") as LoadingPanel : uiManager.GetPanel(PanelGroupType.System, "levelLoading") as LoadingPanel;
         settingsPanel = uiManager.GetPanel(PanelGroupType.System, "settings") as SettingsPanel;
         creditsPanel = uiManager.GetPanel(PanelGroupType.System, "credits") as CreditsPanel;
         dialoguePanel = uiManager.GetPanel(PanelGroupType.HUD, "dialogue") as UI_DialoguePanel;

@@ -24,6 +24,12 @@ namespace UnityEngine
     {
         static Resolution s_Current = new Resolution { width = 1920, height = 1080, refreshRate = 60 };
 
+        // A new start of the engine finds the desktop's mode again.
+        static Screen()
+        {
+            EngineLoop.resetting += () => SetResolution(1920, 1080, FullScreenMode.FullScreenWindow, 60);
+        }
+
         public static int width { get { return s_Current.width; } }
         public static int height { get { return s_Current.height; } }
         public static Resolution currentResolution { get { return s_Current; } }
@@ -55,7 +61,13 @@ namespace UnityEngine
     {
         static int s_Level = 2;
 
-        public static string[] names { get { return new[] { "Low", "Medium", "High" }; } }
+        static QualitySettings()
+        {
+            EngineLoop.resetting += () => { s_Level = 2; vSyncCount = 1; };
+        }
+
+        // The project's quality levels: the game indexes them by its Quality values.
+        public static string[] names { get { return new[] { "Potato", "Low", "Medium", "High", "Ultra" }; } }
         public static int vSyncCount { get; set; } = 1;
 
         public static int GetQualityLevel() { return s_Level; }

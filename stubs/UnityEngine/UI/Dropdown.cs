@@ -1,5 +1,6 @@
-// Stand-in for Unity UI's Dropdown: options and the chosen index (clamped).
+// Stand-in for Unity UI's Dropdown: options and the chosen index (clamped); a change raises onValueChanged.
 using System.Collections.Generic;
+using UnityEngine.Events;
 
 namespace UnityEngine.UI
 {
@@ -22,8 +23,18 @@ namespace UnityEngine.UI
             }
         }
 
+        [System.Serializable]
+        public class DropdownEvent : UnityEvent<int> { }
+
         [SerializeField] private List<OptionData> m_Options = new List<OptionData>();
         [SerializeField] private int m_Value;
+        [SerializeField] private DropdownEvent m_OnValueChanged = new DropdownEvent();
+
+        public DropdownEvent onValueChanged
+        {
+            get { return m_OnValueChanged; }
+            set { m_OnValueChanged = value; }
+        }
 
         public List<OptionData> options
         {
@@ -36,8 +47,10 @@ namespace UnityEngine.UI
             get { return m_Value; }
             set
             {
-                if (value != m_Value && m_Options.Count > 0)
-                    m_Value = Mathf.Clamp(value, 0, m_Options.Count - 1);
+                if (value == m_Value || m_Options.Count == 0)
+                    return;
+                m_Value = Mathf.Clamp(value, 0, m_Options.Count - 1);
+                m_OnValueChanged.Invoke(m_Value);
             }
         }
 
