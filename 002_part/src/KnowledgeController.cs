@@ -104,11 +104,20 @@ public class KnowledgeController : MonoBehaviour
         if (bannerPanel) bannerPanel.OnLanguageChange();
     }
 
+    /// <summary>
+    /// Known elements and links are kept among the discovered ids, under the element's description
+    /// key (knowledge id, "_", element id) and the link id.
+    /// </summary>
     public void OnLoadData(SavedGameData.Level level)
     {
         for (int i = 0; i < knowledgeList.Count; i++)
         {
             KnowledgeData kd = knowledgeList[i];
+
+            for (int j = 0; j < kd.elements.Count; j++)
+                kd.elements[j].isKnown |= level.GetVal(kd.id + "_" + kd.elements[j].id, level.knowledgeDiscovered);
+            for (int j = 0; j < kd.links.Count; j++)
+                kd.links[j].known |= level.GetVal(kd.links[j].linkID, level.knowledgeDiscovered);
 
             if (level.GetVal(kd.id, level.knowledgeDiscovered) && discovered.Add(kd.id))
             {
@@ -123,17 +132,24 @@ public class KnowledgeController : MonoBehaviour
 
     public SavedGameData.Level OnSaveData(SavedGameData.Level level)
     {
-        level.knowledgeDiscovered = new SavedGameData.Level.BData[knowledgeList.Count];
+        List<SavedGameData.Level.BData> known = new List<SavedGameData.Level.BData>();
         level.knowledgeIsNew = new SavedGameData.Level.BData[knowledgeList.Count];
 
         for (int i = 0; i < knowledgeList.Count; i++)
         {
-            level.knowledgeDiscovered[i].id = knowledgeList[i].id;
-            level.knowledgeDiscovered[i].val = discovered.Contains(knowledgeList[i].id);
-            level.knowledgeIsNew[i].id = knowledgeList[i].id;
-            level.knowledgeIsNew[i].val = knowledgeList[i].isNew;
+            KnowledgeData kd = knowledgeList[i];
+
+            known.Add(new SavedGameData.Level.BData { id = kd.id, val = discovered.Contains(kd.id) });
+            for (int j = 0; j < kd.elements.Count; j++)
+                known.Add(new SavedGameData.Level.BData { id = kd.id + "_" + kd.elements[j].id, val = kd.elements[j].isKnown });
+            for (int j = 0; j < kd.links.Count; j++)
+                known.Add(new SavedGameData.Level.BData { id = kd.links[j].linkID, val = kd.links[j].known });
+
+            level.knowledgeIsNew[i].id = kd.id;
+            level.knowledgeIsNew[i].val = kd.isNew;
         }
 
+        level.knowledgeDiscovered = known.ToArray();
         level.evidenceUISeen = knowledgePanel.OnSaveData();
 
         return level;

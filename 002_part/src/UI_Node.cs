@@ -66,7 +66,7 @@ public class UI_Node : MonoBehaviour, IUpdateable, IPointerClickHandler
     public bool IsUpdated {
         get
         {
-            return false;
+            return isUpdated;
         }
         // Setting always refreshes the label and badge, even when the value does not change.
         set
