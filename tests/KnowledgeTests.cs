@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Threading;
 using TMPro;
 using UnityEngine;
-using UnityEngine.UI;
+using UnityEngine.EventSystems;
 using Xunit;
 
 public class KnowledgeTests
@@ -22,7 +22,7 @@ public class KnowledgeTests
 	/// A level with a knife, the victim (the knife's link leads to it), a rope and a daemon, and a witness whose
 	/// intro gives the knife, the victim, the link and the daemon.
 	/// </summary>
-	static void Build()
+	static void Build(string daemon)
 	{
 		LevelController lc = Level.Build();
 		Scenes.Set(lc, "knowledgeDataContainers", new List<KnowledgeDataContainer>
@@ -30,12 +30,12 @@ public class KnowledgeTests
 			Knowledge("Knife", KnowledgeType.Physical, new KnowledgeLink { linkID = "KnifeVictim", linkTargetID = "Victim", linkPropertyID = "Weapon", linkDisplayName = "Weapon" }),
 			Knowledge("Victim", KnowledgeType.Character),
 			Knowledge("Rope", KnowledgeType.Psychological),
-			Knowledge("Glutton", KnowledgeType.Daemon)
+			Knowledge(daemon, KnowledgeType.Daemon)
 		});
 
 		DialogueNode intro = new DialogueNode("Witness_Intro");
 		intro.lines.Add(new DialogueLine("I saw it.") { transitionType = EventTransitionType.Immediate });
-		foreach (string id in new[] { "Knife", "Victim", "Glutton" })
+		foreach (string id in new[] { "Knife", "Victim", daemon })
 			intro.knowledgeDataToAdd.Add(new KnowledgePair { knowledgeID = id });
 		intro.knowledgeLinkIDsToAdd.Add("KnifeVictim");
 		StaticDialogueNode node = ScriptableObject.CreateInstance<StaticDialogueNode>();
@@ -48,54 +48,67 @@ public class KnowledgeTests
 		Scenes.Blank(witness);
 	}
 
-	/// <summary>The game started and the level played, its link property known as the first scene would hold it.</summary>
-	static GameManager Play(bool newGame = true)
+	/// <summary>
+	/// The game started (its link property known, as the first scene would hold it), the level played and the witness
+	/// heard.
+	/// </summary>
+	static GameManager Play(bool newGame = true, string level = Case, string daemon = "Glutton")
 	{
 		GameManager gm = Game.Start(reset: newGame);
 		Scenes.Set(gm.knowledgeController, "knowledgeProperties", new List<KnowledgePropertyData> { new KnowledgePropertyData { id = "Weapon" } });
-		Game.Play(Case, Build, newGame: newGame);
+		Game.Play(level, () => Build(daemon), newGame: newGame);
 		return gm;
 	}
 
+	static void Ask(GameManager gm)
+	{
+		gm.dialogueController.StartDialogue("Witness");
+		Game.Run(1f);
+	}
+
+	static T HUD<T>(string id) where T : BasePanel { return Game.Panel<T>(PanelGroupType.HUD, id); }
+
 	static UI_KnowledgeNode Node(string id)
 	{
-		return new List<UI_KnowledgeNode>(Game.Panel<UI_KnowledgePanel>(PanelGroupType.HUD, "knowledge").GetComponentsInChildren<UI_KnowledgeNode>(true))
-			.Find(n => n.name == id);
+		return new List<UI_KnowledgeNode>(HUD<UI_KnowledgePanel>("knowledge").GetComponentsInChildren<UI_KnowledgeNode>(true)).Find(n => n.name == id);
 	}
 
-	static string Text(Component c)
+	static string Text(Component c, string child = null)
 	{
-		return c.GetComponentInChildren<TextMeshProUGUI>(true).text;
+		foreach (TextMeshProUGUI text in c.GetComponentsInChildren<TextMeshProUGUI>(true))
+			if (child == null || text.name == child) return text.text;
+		return null;
 	}
 
-	static List<string> Banners()
+	static List<UI_NotificationBanner> Banners()
 	{
-		return new List<UI_NotificationBanner>(Game.Panel<UI_NotificationBannerPanel>(PanelGroupType.HUD, "notificationBanner")
-			.GetComponentsInChildren<UI_NotificationBanner>()).ConvertAll(b => Text(b));
+		return new List<UI_NotificationBanner>(HUD<UI_NotificationBannerPanel>("notificationBanner")
+			.GetComponentsInChildren<UI_NotificationBanner>(true)).FindAll(b => !string.IsNullOrEmpty(b.id));
 	}
+
+	static bool Badge(UI_Tab tab) { return tab.transform.Find("notificationBadge").gameObject.activeSelf; }
 
 	[Fact]
 	public void KnowledgeFromADialogueNodeIsAddedOnceShownAnnouncedAndSavedWithTheLevel()
 	{
 		GameManager gm = Play();
-		gm.dialogueController.StartDialogue("Witness");
-		Game.Run(1f);
+		Ask(gm);
 
 		UI_KnowledgeNode knife = Node("Knife");
 		Assert.True(knife.IsUpdated);
 		Assert.False(knife.HiddenBadge());
 		Assert.Same(Node("Victim"), knife.GetAllLinks()[0].pointB);
 		Assert.Null(Node("Glutton"));
-		Assert.Equal(new[] { "<color=#FFFFFF>Knife name</color>", "<color=#FFFFFF>Victim name</color>", "<color=#FFFFFF>Glutton name</color>" }, Banners());
+		Assert.Equal(new[] { "<color=#FFFFFF>Knife</color>", "<color=#FFFFFF>Victim</color>", "<color=#FFFFFF>Glutton name</color>" },
+			Banners().ConvertAll(b => Text(b)));
 		Assert.True(gm.knowledgeController.IsKnowledgeDiscovered("Glutton"));
 
 		// Asked again: nothing is added or announced
-		gm.dialogueController.StartDialogue("Witness");
-		Game.Run(1f);
+		Ask(gm);
 		Assert.Equal(3, Banners().Count);
-		Assert.Single(Game.Panel<UI_KnowledgePanel>(PanelGroupType.HUD, "knowledge").GetComponentsInChildren<UI_KnowledgeNode>(true), n => n.name == "Knife");
+		Assert.Single(HUD<UI_KnowledgePanel>("knowledge").GetComponentsInChildren<UI_KnowledgeNode>(true), n => n.name == "Knife");
 
-		// The dialogue's end saved the level; the game restarted continues it
+		// The dialogue's end saved the level; the game restarted continues it, and asking again still adds nothing
 		EngineLoop.Reset();
 		gm = Play(newGame: false);
 		knife = Node("Knife");
@@ -103,8 +116,117 @@ public class KnowledgeTests
 		Assert.Same(Node("Victim"), knife.GetAllLinks()[0].pointB);
 		Assert.False(gm.knowledgeController.IsKnowledgeDiscovered("Rope"));
 		Assert.True(gm.knowledgeController.IsKnowledgeDiscovered("Glutton"));
-		gm.dialogueController.StartDialogue("Witness");
-		Game.Run(1f);
+		Ask(gm);
 		Assert.Empty(Banners());
+	}
+
+	[Fact]
+	public void TheNotebookShowsTheChosenTabTheSelectedNodesDescriptionAndTheDaemonsFound()
+	{
+		GameManager gm = Play();
+		Ask(gm);
+		UI_InvestigationPanel investigation = HUD<UI_InvestigationPanel>("investigation");
+		UI_KnowledgePanel knowledge = HUD<UI_KnowledgePanel>("knowledge");
+		investigation.Show();
+		Game.Run(0.5f);
+		Assert.True(Badge(knowledge.GetTabObject(KnowledgeType.Physical)));
+
+		PointerDevice.Click(GameObject.Find("PhysicalTab"));
+		Assert.Equal("Physical", investigation.ActiveTab);
+		Assert.Equal(KnowledgeType.Physical, knowledge.GetActiveTab());
+
+		PointerDevice.Click(Node("Knife").gameObject);
+		Game.Run(0.5f);
+		UI_KnowledgeDescriptionPanel description = HUD<UI_KnowledgeDescriptionPanel>("knowledgeDescription");
+		Assert.True(description.IsVisible());
+		Assert.Equal("KITCHEN KNIFE", Text(description, "nameText"));
+		Assert.Equal("Found by the witness.", Text(description, "descText"));
+		// No testimony: nothing to ask or present
+		Assert.False(description.transform.Find("askButton").gameObject.activeSelf);
+		Assert.False(description.transform.Find("presentButton").gameObject.activeSelf);
+		// Seen: its badge and its tab's go
+		Assert.True(Node("Knife").HiddenBadge());
+		Assert.False(Badge(knowledge.GetTabObject(KnowledgeType.Physical)));
+		Assert.True(Badge(knowledge.GetTabObject(KnowledgeType.Character)));
+
+		UI_DaemonologiePanel daemonologie = HUD<UI_DaemonologiePanel>("daemonologie");
+		PointerDevice.Click(GameObject.Find("DaemonologieTab"));
+		Game.Run(0.5f);
+		Assert.True(daemonologie.IsVisible());
+		Assert.Equal("The Glutton", Text(daemonologie, "dName"));
+		Assert.Equal("Glutton description", Text(daemonologie, "dInfo"));
+	}
+
+	[Fact]
+	public void TestimonyEvidenceIsAnnouncedByNameAndItsBannerOpensIt()
+	{
+		GameManager gm = Play();
+		// As a testimony's statement gives it
+		gm.knowledgeController.AddKnowledgeList(new List<string> { "Rope" }, null, false, true);
+		UI_NotificationBanner banner = Banners()[0];
+		Assert.Equal(NotificationBannerType.NewPsychologyBanner, banner.type);
+		Assert.Equal("<color=#FFFFFF>Rope name</color>", Text(banner));
+
+		banner.Select(true);
+		Game.Run(0.5f);
+		Assert.False(banner.NotificationActive);
+		Assert.True(HUD<UI_KnowledgeDescriptionPanel>("knowledgeDescription").IsVisible());
+		Assert.Equal("ROPE LONG NAME", Text(HUD<UI_KnowledgeDescriptionPanel>("knowledgeDescription"), "nameText"));
+		Assert.True(Node("Rope").HiddenBadge());
+	}
+
+	[Fact]
+	public void TheNotebookFollowsTheNewLanguage()
+	{
+		GameManager gm = Play();
+		Ask(gm);
+		HUD<UI_InvestigationPanel>("investigation").SetPhysicalSubTabActive();
+		PointerDevice.Click(Node("Knife").gameObject);
+		HUD<UI_DaemonologiePanel>("daemonologie").Show();
+		Game.Run(0.5f);
+
+		gm.settingsController.OnValueChanged(SettingType.Language, "Français");
+		try
+		{
+			Assert.Equal("Couteau", Text(Node("Knife")));
+			Assert.Equal("<color=#FFFFFF>Victime</color>", Text(Banners()[1]));
+			UI_KnowledgeDescriptionPanel description = HUD<UI_KnowledgeDescriptionPanel>("knowledgeDescription");
+			Assert.Equal("COUTEAU DE CUISINE", Text(description, "nameText"));
+			Assert.Equal("Trouvé par le témoin.", Text(description, "descText"));
+			Assert.Equal("Le Glouton", Text(HUD<UI_DaemonologiePanel>("daemonologie"), "dName"));
+		}
+		finally
+		{
+			gm.settingsController.OnValueChanged(SettingType.Language, "English");
+		}
+	}
+
+	[Fact]
+	public void TheDaemonologyListsOnlyTheDaemonsOfTheLevelPlayed()
+	{
+		GameManager gm = Play();
+		Ask(gm);
+		// The next case chosen; Game.Play waits for its level controller
+		gm.levelController = null;
+		Game.Play("Cathedral Case", () => Build("Pride"));
+		Ask(gm);
+		UI_DaemonologiePanel daemonologie = HUD<UI_DaemonologiePanel>("daemonologie");
+		daemonologie.Show();
+		Assert.Equal("Pride long name", Text(daemonologie, "dName"));
+		daemonologie.MoveRight();
+		Assert.Equal("Pride long name", Text(daemonologie, "dName"));
+	}
+
+	[Fact]
+	public void LinkPathfindingStopsAfterItsTries()
+	{
+		// Nodes lie 70 apart and the path steps 53 at a time, so it never lands on the end
+		UI_KnowledgePanel grid = new GameObject("Grid").AddComponent<UI_KnowledgePanel>();
+		UI_KnowledgeLineRenderer line = new GameObject("Link").AddComponent<UI_KnowledgeLineRenderer>();
+		line.Initialize(grid, grid);
+		Thread path = new Thread(() => line.Pathfind(new Vector2(53, -53), new Vector2(123, -53))) { IsBackground = true };
+		path.Start();
+		Assert.True(path.Join(5000), "the path-finding never ends");
+		Assert.Equal(new Vector2(123, -53), line.keyPoints[line.keyPoints.Count - 1]);
 	}
 }

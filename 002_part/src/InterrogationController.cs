@@ -349,7 +349,8 @@ public class InterrogationController : MonoBehaviour
 
     #region Presenting
     /// <summary>
-    /// Shows the chosen knowledge in the investigation panel; Present then presents it.
+    /// Shows the chosen knowledge in the investigation panel, its node selected and seen (no longer
+    /// new or updated, its banner gone); Present then presents it.
     /// </summary>
     public void OnKnowledgeSelected(string id)
     {
@@ -357,6 +358,8 @@ public class InterrogationController : MonoBehaviour
         KnowledgeData kd = kc.GetKnowledge(id);
         if (kd != null)
         {
+            kd.isNew = kd.isUpdated = false;
+            ip.NavigateToData(id);
             ip.OnKnowledgeSelected(kd);
         }
     }

@@ -73,6 +73,13 @@ public class UI_DaemonologiePanel : BasePanel
         chooseDaemonButton.gameObject.SetActive(false);
     }
 
+    public override void Reinitilize()
+    {
+        base.Reinitilize();
+        daemons.Clear();
+        currentIndex = 0;
+    }
+
     /// <summary>
     /// Assumes currentIndex is inside daemons; with an empty list this throws.
     /// </summary>

@@ -196,6 +196,7 @@ public class UI_KnowledgeDescriptionPanel : BasePanel
         string newLongName = LocalizationManager.GetTranslation(GameManager.CurrentLevelName + "/KNOWLEDGE_NAME_LONG_" + kd.id);
 
         nameText.text = (string.IsNullOrEmpty(newLongName) ? unLocalizedName : newLongName).ToUpper();
+        UpdateUIForKnowledge();
 
         for (int i = 0; i < entryList.Count; i++)
         {

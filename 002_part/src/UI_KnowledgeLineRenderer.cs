@@ -142,9 +142,8 @@ public class UI_KnowledgeLineRenderer : UI_LineRenderer
             {
                 AddPoint(curPos);
             }
+            detourTriesCount++;
         }
-        // This counter is incremented outside the loop, so it never stops the loop.
-        detourTriesCount++;
 
         if (exitCondition)
         {

@@ -93,6 +93,8 @@ public class UI_NotificationBanner : MonoBehaviour
         switch (type)
         {
             case NotificationBannerType.NewCaseNote:
+            case NotificationBannerType.NewEvidenceBanner:
+            case NotificationBannerType.NewPsychologyBanner:
                 template = NEW_CASE_NOTE_TEMPLATE;
                 break;
             case NotificationBannerType.UpdatedCaseNote:
@@ -142,6 +144,8 @@ public class UI_NotificationBanner : MonoBehaviour
         switch (type)
         {
             case NotificationBannerType.NewCaseNote:
+            case NotificationBannerType.NewEvidenceBanner:
+            case NotificationBannerType.NewPsychologyBanner:
                 template = NEW_CASE_NOTE_TEMPLATE;
                 break;
             case NotificationBannerType.UpdatedCaseNote:
