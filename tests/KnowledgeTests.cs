@@ -19,15 +19,18 @@ public class KnowledgeTests
 	}
 
 	/// <summary>
-	/// A level with a knife, the victim (the knife's link leads to it), a rope and a daemon, and a witness whose
-	/// intro gives the knife, the victim, the link and the daemon.
+	/// A level with a knife (also known to the police), the victim (the knife's link leads to it), a rope and a daemon,
+	/// and a witness whose intro gives the knife, the victim, the link and the daemon.
 	/// </summary>
 	static void Build(string daemon)
 	{
 		LevelController lc = Level.Build();
+		KnowledgeDataContainer knife = Knowledge("Knife", KnowledgeType.Physical,
+			new KnowledgeLink { linkID = "KnifeVictim", linkTargetID = "Victim", linkPropertyID = "Weapon", linkDisplayName = "Weapon" });
+		knife.data.elements.Add(new KnowledgeElement { id = "Police", description = "Seized by the police." });
 		Scenes.Set(lc, "knowledgeDataContainers", new List<KnowledgeDataContainer>
 		{
-			Knowledge("Knife", KnowledgeType.Physical, new KnowledgeLink { linkID = "KnifeVictim", linkTargetID = "Victim", linkPropertyID = "Weapon", linkDisplayName = "Weapon" }),
+			knife,
 			Knowledge("Victim", KnowledgeType.Character),
 			Knowledge("Rope", KnowledgeType.Psychological),
 			Knowledge(daemon, KnowledgeType.Daemon)
@@ -49,14 +52,14 @@ public class KnowledgeTests
 	}
 
 	/// <summary>
-	/// The game started (its link property known, as the first scene would hold it), the level played and the witness
-	/// heard.
+	/// The game started (its link property known, as the first scene would hold it) and the level played, new or
+	/// continued.
 	/// </summary>
-	static GameManager Play(bool newGame = true, string level = Case, string daemon = "Glutton")
+	static GameManager Play(bool newGame = true)
 	{
 		GameManager gm = Game.Start(reset: newGame);
 		Scenes.Set(gm.knowledgeController, "knowledgeProperties", new List<KnowledgePropertyData> { new KnowledgePropertyData { id = "Weapon" } });
-		Game.Play(level, () => Build(daemon), newGame: newGame);
+		Game.Play(Case, () => Build("Glutton"), newGame: newGame);
 		return gm;
 	}
 
@@ -118,6 +121,18 @@ public class KnowledgeTests
 		Assert.True(gm.knowledgeController.IsKnowledgeDiscovered("Glutton"));
 		Ask(gm);
 		Assert.Empty(Banners());
+	}
+
+	[Fact]
+	public void ANewElementOfKnownKnowledgeIsAnnouncedOnceAsAnUpdate()
+	{
+		GameManager gm = Play();
+		Ask(gm);
+		// As a dialogue link gives it
+		gm.knowledgeController.AddKnowledgeElement("Knife", "Police");
+		gm.knowledgeController.AddKnowledgeElement("Knife", "Police");
+		Assert.Equal(4, Banners().Count);
+		Assert.Equal("Case Note Updated: <color=#FFFFFF>Knife</color>", Text(Banners()[3]));
 	}
 
 	[Fact]
