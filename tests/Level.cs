@@ -40,6 +40,8 @@ static class Level
 		player.tag = "Player";
 		player.AddComponent<NavMeshAgent>();
 		Scenes.Blank(player.AddComponent<PlayerActor>());
+		// Only the witnesses follow waypoints; the player walks where it is sent.
+		player.GetComponent<PlayerActor>().waypointController = null;
 		return lc;
 	}
 }
