@@ -87,7 +87,7 @@ public class TimeBasedAudio : TimeBasedComponent
             }
             else
             {
-                return GetRelativeFloatValue(mod.outVal, mod.inVal, endHour, endHour + mod.activationTimeSpan / timeConversion, curTime);
+                return GetRelativeFloatValue(mod.inVal, mod.outVal, endHour, endHour + mod.activationTimeSpan / timeConversion, curTime);
             }
         }
         else

@@ -43,11 +43,11 @@ public class TimeBasedEnabler : TimeBasedComponent
         {
             for (int i = 0; i < components.Length; i++)
             {
-                // Only the direct base type is checked, so a component is handled only when its
-                // own class derives straight from Animator, Collider, MonoBehaviour or Renderer;
-                // anything else is left alone.
+                // Only the direct base type is checked, so a component is handled only when it is
+                // an Animator or its own class derives straight from Collider, MonoBehaviour or
+                // Renderer; anything else is left alone.
                 var type = components[i].GetType().BaseType;
-                if (type == typeof(Animator))
+                if (components[i] is Animator)
                 {
                     var animator = components[i] as Animator;
                     if (animator.enabled)

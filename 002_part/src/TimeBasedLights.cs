@@ -61,10 +61,10 @@ public class TimeBasedLights : TimeBasedComponent
             }
             else
             {
-                // After end, the interpolation runs from full at endHour toward zero one span
-                // later.
-                ProcessLights(true, endHour, endHour + lightsActivationTimeSpan / 60f, curTime);
-                ProcessEmissions(true, endHour, endHour + lightsActivationTimeSpan / 60f, curTime);
+                // After end, the time is mirrored around endHour, so brightness falls from full at
+                // endHour to zero one span later.
+                ProcessLights(true, endHour - lightsActivationTimeSpan / 60f, endHour, 2 * endHour - curTime);
+                ProcessEmissions(true, endHour - lightsActivationTimeSpan / 60f, endHour, 2 * endHour - curTime);
             }
         }
         else
