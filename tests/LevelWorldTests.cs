@@ -85,6 +85,27 @@ public class LevelWorldTests
 	}
 
 	[Fact]
+	public void AWallBetweenTheCameraAndThePlayerStaysHiddenWhileItIsInTheWay()
+	{
+		Game.Start();
+		LevelController lc = Game.Play("Gluttony Case", () =>
+		{
+			Level.Build();
+			WallSegmentController wall = Add<BoxCollider>("Wall").gameObject.AddComponent<WallSegmentController>();
+			wall.transform.localScale = new Vector3(0.2f, 0.2f, 0.2f);
+			Scenes.Set(wall, "walls", new List<HideableObject> { Add<MeshRenderer>("Bricks", wall).gameObject.AddComponent<HideableObject>() });
+		});
+		Game.Run(3f);
+		Transform wall = GameObject.Find("Wall").transform;
+		wall.position = (lc.GetCamera().transform.position + lc.GetPlayer().transform.position + Vector3.up) / 2;
+		Game.Run(0.5f);
+		Assert.Equal(0f, GameObject.Find("Bricks").GetComponent<MeshRenderer>().material.color.a);
+		wall.position += 5 * Vector3.right;
+		Game.Run(0.5f);
+		Assert.Equal(1f, GameObject.Find("Bricks").GetComponent<MeshRenderer>().material.color.a);
+	}
+
+	[Fact]
 	public void TriggersStartTheirEventAndMarkersAndDoorsAnswerTheActorEntering()
 	{
 		GameManager gm = Game.Start();
@@ -218,5 +239,78 @@ public class LevelWorldTests
 		Assert.False(GameObject.Find("Merchant").GetComponent<Animator>().enabled);
 		SetHour(9f);
 		Assert.True(GameObject.Find("Merchant").GetComponent<Animator>().enabled);
+	}
+
+	/// <summary>
+	/// A sanctum room opened by Gideon's candle: its locked entrance door, when it opens, extends the room's bridge (the
+	/// scene wires the door's open event to it) and plays the door's scripted steps.
+	/// </summary>
+	static LevelController SanctumLevel(bool candleUnlocked)
+	{
+		GameManager gm = Game.Start();
+		if (candleUnlocked) gm.data.levels[1].evidenceUnlocked = new[] { new SavedGameData.Level.BData { id = "Candle", val = true } };
+		return Game.Play("Gluttony Case", () =>
+		{
+			LevelController level = Level.Build();
+			RecordableActor gideon = Add<RecordableActor>("Gideon");
+			Scenes.Set(gideon, "testimonyData", new TestimonyData());
+			gideon.sanctumEvidence = new[] { Add<EvidenceController>("Candle") };
+			gideon.sanctumEvidence[0].sanctumRoomID = "Nave";
+			level.sanctum = Add<SanctumLevelController>("Sanctum");
+			RoomController nave = Add<RoomController>("Nave", level.sanctum);
+			Scenes.Set(level.sanctum, "rooms", new List<RoomController> { nave });
+			Scenes.Set(nave, "entranceUnlockID", "Nave");
+			Scenes.Set(nave, "inputBlocker", new GameObject("Blocker"));
+			Door door = Add<Door>("Gate", nave);
+			Scenes.Set(door, "locked", true);
+			door.gameObject.AddComponent<Animator>();
+			door.gameObject.AddComponent<NavMeshObstacle>();
+			door.open = new UnityEvent();
+			Add<BoxCollider>("GateTrigger", door).gameObject.AddComponent<DoorTrigger>();
+			Scenes.Set(nave, "entranceDoor", door);
+			door.bsa = Add<BridgeScriptedAnimation>("Steps", door);
+			door.bsa.offset = new Vector3(0f, -1f, 0f);
+			door.bsa.interval = 0.1f;
+			door.bsa.speedCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
+			Add<Transform>("Step1", door.bsa).localPosition = Vector3.forward;
+			Add<Transform>("Step2", door.bsa).localPosition = 2 * Vector3.forward;
+			BridgeController bridge = Add<Animator>("Bridge", nave).gameObject.AddComponent<BridgeController>();
+			Add<BoxCollider>("Path", bridge).gameObject.AddComponent<MeshRenderer>();
+			bridge.extended = true;
+			door.open.AddListener(bridge.UpdateExtensionState);
+		}, newGame: false);
+	}
+
+	[Fact]
+	public void AnUnlockedSanctumRoomOpensItsDoorAndExtendsItsBridge()
+	{
+		SanctumLevel(true);
+		Door door = Object.FindObjectOfType<Door>();
+		BridgeController bridge = Object.FindObjectOfType<BridgeController>();
+		Assert.True(Object.FindObjectOfType<RoomController>().RoomUnlocked);
+		Assert.False(door.Locked);
+		Assert.True(door.GetComponent<Animator>().GetBool("Open"));
+		Assert.False(door.GetComponent<NavMeshObstacle>().enabled);
+		Assert.Null(GameObject.Find("Blocker"));
+		Assert.True(bridge.GetComponent<Animator>().GetBool("Extend"));
+		Game.Run(1.5f);
+		Assert.True(Vector3.Distance(2 * Vector3.forward, GameObject.Find("Step2").transform.localPosition) < 0.01f);
+
+		Assert.Null(GameObject.Find("Path"));
+		bridge.OnAnimationFinished();
+		Assert.True(GameObject.Find("Path").activeSelf);
+	}
+
+	[Fact]
+	public void ALockedSanctumRoomKeepsItsDoorShut()
+	{
+		LevelController lc = SanctumLevel(false);
+		Door door = Object.FindObjectOfType<Door>();
+		Assert.False(Object.FindObjectOfType<RoomController>().RoomUnlocked);
+		Assert.True(door.GetComponent<NavMeshObstacle>().carving);
+		Touch(lc.GetPlayer(), "GateTrigger");
+		Assert.False(door.GetComponent<Animator>().GetBool("Open"));
+		Assert.NotNull(GameObject.Find("Blocker"));
+		Assert.Null(GameObject.Find("Step1"));
 	}
 }
