@@ -10,13 +10,25 @@ public class InterrogationTests
 	// the reply to the bloody knife, which contradicts her sleep.
 	static ScheduleData Alibi()
 	{
-		return Schedule("Alibi", Group("Start", 0, 0, "I was at home.", ""), Group("Pray", 1, 20, "I prayed.", "VO_Pray"),
+		return Schedule("Miriam", "Alibi", Group("Start", 0, 0, "I was at home.", ""), Group("Pray", 1, 20, "I prayed.", "VO_Pray"),
 			Group("Sleep", 21, 60, "I slept.", "VO_Sleep"));
 	}
 
-	static ScheduleData Schedule(string id, params ScheduleActionGroupData[] groups)
+	static ScheduleData Schedule(string actor, string id, params ScheduleActionGroupData[] groups)
 	{
-		return new ScheduleData { scheduleID = id, actorID = "Miriam", items = new List<ScheduleActionGroupData>(groups) };
+		return new ScheduleData { scheduleID = id, actorID = actor, items = new List<ScheduleActionGroupData>(groups) };
+	}
+
+	// Where the actor stands at each time of a recorded schedule.
+	static SnapshotData Snapshots(Vector3 position, params float[] times)
+	{
+		SnapshotData data = new SnapshotData();
+		foreach (float t in times)
+		{
+			data.times.Add(t);
+			data.transformSnapshots.Add(new TransformTimeline.Snapshot { position = position, rotation = Quaternion.identity });
+		}
+		return data;
 	}
 
 	static ScheduleActionGroupData Group(string id, float start, float end, string text, string vo)
@@ -123,5 +135,57 @@ public class InterrogationTests
 		Assert.Equal(tc.GetTotalTime(), tc.GetCurTime(), 1);
 		Assert.True(gm.interrogationController.TestimonyActive);
 		Assert.True(Object.FindObjectOfType<RecordableActor>().scheduleController.AllAlibiSeen());
+	}
+
+	[Fact]
+	public void RevealedSchedulesMergeIntoTheAlibiAndOtherWitnessesCorroborateIt()
+	{
+		RecordableActor miriam = null;
+		DialogueNode night = Node("Miriam_Night", "Fine, I went out.");
+		night.targetActionGroupID = "Sleep";
+		night.testimonyToActivate.Add(new TestimonyDataElement { actorID = "Miriam", scheduleIndex = 1 });
+		ScheduleData seen = Schedule("Miriam", "SeenByGideon", Group("Pray", 1, 20, "", ""));
+		seen.witnessID = "Gideon";
+		Play(() =>
+		{
+			miriam = Witness("Miriam", new List<ScheduleData> { Alibi(), Schedule("Miriam", "Night", Group("Sneak", 21, 40, "I sneaked out.", ""),
+				Group("Return", 41, 60, "I came back.", "")), seen }, Node("Miriam_Intro", "Hello."), night);
+			miriam.GetComponent<LocalTimeline>().snapshotDataList[0] = Snapshots(Vector3.zero, 0, 60);
+			miriam.GetComponent<LocalTimeline>().snapshotDataList[1] = Snapshots(new Vector3(5, 0, 0), 21, 60);
+			Witness("Gideon", new List<ScheduleData> { Schedule("Gideon", "Alibi", Group("Start", 0, 0, "I kept watch.", ""),
+				Group("Watch", 1, 60, "I watched the house.", "")) }, Node("Gideon_Intro", "Yes?"));
+		});
+		GameManager gm = Game.gm;
+		InterrogationController ic = gm.interrogationController;
+		ActorScheduleController schedule = miriam.scheduleController;
+
+		gm.dialogueController.StartDialogue("Miriam");
+		Game.Run(0.5f);
+		Assert.False(schedule.activeTimelineData.items.Find(g => g.id == "Pray").corroborated);
+
+		// A reply that reveals her night replaces her sleep, in the statements and the recording, and ends the testimony.
+		gm.dialogueController.OnDialogueLinkSelected("Miriam_Night", "the night");
+		Game.Run(0.5f);
+		Assert.False(ic.TestimonyActive);
+		Assert.Equal(new[] { "Start", "Pray", "Sneak", "Return" }, schedule.activeTimelineData.items.ConvertAll(g => g.id));
+		Assert.True(schedule.TestimonyUpdated);
+		gm.dialogueController.StartDialogue("Miriam");
+		Game.Run(0.5f);
+		gm.timelineController.SetTime(30f);
+		Assert.Equal(new Vector3(5, 0, 0), miriam.transform.position);
+
+		// Gideon's testimony, once seen, corroborates what he saw of her.
+		gm.dialogueController.StartDialogue("Gideon");
+		Game.Run(0.5f);
+		Assert.Equal("Gideon", ic.dialogueActor.name);
+		Assert.True(schedule.activeTimelineData.items.Find(g => g.id == "Pray").IsVerified);
+		Assert.False(schedule.activeTimelineData.items.Find(g => g.id == "Sneak").corroborated);
+
+		// Her label in the schedule switches back to her testimony.
+		System.Array.Find(Object.FindObjectsOfType<UI_ScheduleActorLabel>(), l => l.ID == "Miriam").SwitchTestimony();
+		Game.Run(0.5f);
+		Assert.Equal(miriam, ic.dialogueActor);
+		Assert.True(ic.TestimonyActive);
+		Assert.True(schedule.isPrimarySchedule);
 	}
 }
