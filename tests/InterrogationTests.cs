@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Chronos;
+using UnityEngine.EventSystems;
 using DarkTonic.MasterAudio;
 using UnityEngine;
 using Xunit;
@@ -67,12 +68,23 @@ public class InterrogationTests
 		return actor;
 	}
 
+	// The level's evidence: the bloody knife, the rosary and the bread.
+	static KnowledgeDataContainer Knowledge(string id, KnowledgeType type)
+	{
+		KnowledgeDataContainer container = ScriptableObject.CreateInstance<KnowledgeDataContainer>();
+		container.data = new KnowledgeData { id = id, name = id, longName = "", type = type };
+		container.data.elements.Add(new KnowledgeElement { id = "0", description = id, isKnown = true });
+		return container;
+	}
+
 	static LevelController Play(System.Action build)
 	{
 		Game.Start();
 		return Game.Play("Gluttony Case", () =>
 		{
-			Level.Build();
+			LevelController lc = Level.Build();
+			Scenes.Set(lc, "knowledgeDataContainers", new List<KnowledgeDataContainer> { Knowledge("Knife", KnowledgeType.Physical),
+				Knowledge("Rosary", KnowledgeType.Physical), Knowledge("Bread", KnowledgeType.Physical) });
 			GameObject audio = new GameObject("MasterAudio");
 			audio.AddComponent<MasterAudio>();
 			new GameObject("VoiceOver").AddComponent<AudioSource>().transform.SetParent(audio.transform);
@@ -187,5 +199,82 @@ public class InterrogationTests
 		Assert.Equal(miriam, ic.dialogueActor);
 		Assert.True(ic.TestimonyActive);
 		Assert.True(schedule.isPrimarySchedule);
+	}
+
+	static void Present(string knowledgeID)
+	{
+		Game.Panel<UI_KnowledgePanel>(PanelGroupType.HUD, "knowledge").OnKnowledgeSelected(knowledgeID);
+		Game.Run(0.5f);
+		PointerDevice.Click(GameObject.Find("Present"));
+	}
+
+	[Fact]
+	public void EvidenceAgainstAStatementContradictsItAndWrongEvidenceFails()
+	{
+		RecordableActor miriam = null;
+		DialogueNode knife = Node("Miriam_Knife", "Alright, I went out.");
+		knife.testimonyToActivate.Add(new TestimonyDataElement { actorID = "Miriam", scheduleIndex = 1 });
+		Play(() =>
+		{
+			ScheduleData alibi = Alibi();
+			alibi.items[2].contradictingKnowledgeIDs.Add("Knife");
+			alibi.items[2].contradictingDialogueIDs.Add("Miriam_Knife");
+			miriam = Witness("Miriam", new List<ScheduleData> { alibi, Schedule("Miriam", "Night", Group("Sneak", 21, 60, "I sneaked out.", "")) },
+				Node("Miriam_Intro", "Hello."), knife, Node("Miriam_Contradict_Fail", "That proves nothing."));
+		});
+		GameManager gm = Game.gm;
+		InterrogationController ic = gm.interrogationController;
+		gm.dialogueController.StartDialogue("Miriam");
+		Game.Run(0.5f);
+
+		Present("Knife");
+		Game.Run(0.5f);
+		Assert.True(Game.Panel<ContradictionPanel>(PanelGroupType.HUD, "contradiction").IsVisible());
+		Assert.Contains("Miriam_Knife", ic.ContradictionsTriggered);
+		Game.Run(4f);
+		Assert.Contains("Alright, I went out.", Lines());
+		Assert.Equal(new[] { "Start", "Pray", "Sneak" }, miriam.scheduleController.activeTimelineData.items.ConvertAll(g => g.id));
+		Assert.Equal(InterrogationMode.Testimony, ic.Mode);
+		Assert.False(ic.IsAsking);
+
+		Present("Bread");
+		Game.Run(0.5f);
+		Assert.Contains("That proves nothing.", Lines());
+		Assert.Single(ic.ContradictionsTriggered);
+	}
+
+	[Fact]
+	public void AWitnessWhoInsistsKeepsTheStatementInConflictAndTheSameEvidenceThenFails()
+	{
+		RecordableActor miriam = null;
+		Play(() =>
+		{
+			ScheduleData alibi = Alibi();
+			alibi.items[1].contradictingKnowledgeIDs.Add(" Rosary ");
+			alibi.items[1].contradictingDialogueIDs.Add("Miriam_Rosary");
+			alibi.items[1].truthOfSpecificity = true;
+			alibi.items[1].truthOfPhysicialityEvidenceID = "Rosary";
+			miriam = Witness("Miriam", new List<ScheduleData> { alibi }, Node("Miriam_Intro", "Hello."), Node("Miriam_Rosary", "I did pray!"),
+				Node("Miriam_Contradict_Fail", "That proves nothing."));
+		});
+		GameManager gm = Game.gm;
+		ContradictionPanel panel = Game.Panel<ContradictionPanel>(PanelGroupType.HUD, "contradiction");
+		gm.dialogueController.StartDialogue("Miriam");
+		Game.Run(0.5f);
+
+		Present("Rosary");
+		Game.Run(0.5f);
+		Assert.True(panel.transform.Find("conflictText").gameObject.activeSelf);
+		Assert.False(panel.transform.Find("contradictionText").gameObject.activeSelf);
+		Game.Run(4f);
+		Assert.Contains("I did pray!", Lines());
+		ScheduleActionGroupData pray = miriam.scheduleController.activeTimelineData.items[1];
+		Assert.True(pray.conflicting);
+		// The rosary is also the physical truth of her specific prayer: the statement is verified.
+		Assert.True(pray.IsVerified);
+
+		Present("Rosary");
+		Game.Run(0.5f);
+		Assert.Contains("That proves nothing.", Lines());
 	}
 }
