@@ -84,7 +84,7 @@ public class InterrogationTests
 		{
 			LevelController lc = Level.Build();
 			Scenes.Set(lc, "knowledgeDataContainers", new List<KnowledgeDataContainer> { Knowledge("Knife", KnowledgeType.Physical),
-				Knowledge("Rosary", KnowledgeType.Physical), Knowledge("Bread", KnowledgeType.Physical) });
+				Knowledge("Rosary", KnowledgeType.Physical), Knowledge("Bread", KnowledgeType.Physical), Knowledge("Envy", KnowledgeType.Psychological) });
 			GameObject audio = new GameObject("MasterAudio");
 			audio.AddComponent<MasterAudio>();
 			new GameObject("VoiceOver").AddComponent<AudioSource>().transform.SetParent(audio.transform);
@@ -276,5 +276,88 @@ public class InterrogationTests
 		Present("Rosary");
 		Game.Run(0.5f);
 		Assert.Contains("That proves nothing.", Lines());
+	}
+
+	// Miriam the suspect: the knife contradicts her sleep and reveals her night, when she sneaked out (specific, the
+	// knife its physical truth, envy its motive). Her true timeline is the one she confesses.
+	static RecordableActor Suspect()
+	{
+		ScheduleData alibi = Alibi();
+		alibi.items[2].contradictingKnowledgeIDs.Add("Knife");
+		alibi.items[2].contradictingDialogueIDs.Add("Miriam_Knife");
+		ScheduleActionGroupData sneak = Group("Sneak", 21, 40, "I sneaked out.", "");
+		sneak.truthOfSpecificity = true;
+		sneak.truthOfPhysicialityEvidenceID = "Knife";
+		sneak.truthOfMotiviationEvidenceID = "Envy";
+		ScheduleData truth = Schedule("Miriam", "Truth", Group("Start", 0, 0, "I was at home.", ""), Group("Kill", 1, 60, "I killed him.", ""));
+		truth.isFinalTimeline = true;
+		DialogueNode knife = Node("Miriam_Knife", "Alright, I went out.");
+		knife.testimonyToActivate.Add(new TestimonyDataElement { actorID = "Miriam", scheduleIndex = 1 });
+		RecordableActor miriam = Witness("Miriam", new List<ScheduleData> { alibi, Schedule("Miriam", "Night", sneak, Group("Return", 41, 60, "I came back.", "")), truth },
+			Node("Miriam_Intro", "Hello."), knife, Node("Miriam_Contradict_Fail", "That proves nothing."),
+			Node("Miriam_Opportunity", "I was out."), Node("Miriam_Means", "The knife is mine."), Node("Miriam_Motive", "I envied him."),
+			Node("Miriam_Accuse_Opportunity_Fail", "I prayed, I said."), Node("Miriam_Accuse_Opportunity_Success", "So I had the chance."),
+			Node("Miriam_Accuse_Means_Success", "So I had the means."), Node("Miriam_Accuse_Motive_Success", "So I had a reason."),
+			Node("Miriam_Confession", "I did it."));
+		ActorScheduleController schedule = miriam.GetComponent<ActorScheduleController>();
+		schedule.finalTestimonyData = new TestimonyData();
+		schedule.finalTestimonyData.elements.Add(new TestimonyDataElement { actorID = "Miriam", scheduleIndex = 2 });
+		Scenes.Set(miriam, "accusationOpportunityDialogueIDs", new List<string> { "Miriam_Opportunity" });
+		Scenes.Set(miriam, "accusationMeansDialogueIDs", new List<string> { "Miriam_Means" });
+		Scenes.Set(miriam, "accusationMotiveDialogueIDs", new List<string> { "Miriam_Motive" });
+		Scenes.Set(miriam, "accusationSuspectDialogueIDs", new List<string> { "Miriam_Confession" });
+		return miriam;
+	}
+
+	static void PresentStatement(string id)
+	{
+		PointerDevice.Click(System.Array.Find(Object.FindObjectsOfType<UI_ScheduleActionGroup>(), g => g.data != null && g.data.id == id).gameObject);
+		Game.Run(0.5f);
+	}
+
+	[Fact]
+	public void TheAccusationByOpportunityMeansAndMotiveLeadsToTheConfession()
+	{
+		RecordableActor miriam = null;
+		Play(() => miriam = Suspect());
+		GameManager gm = Game.gm;
+		InterrogationController ic = gm.interrogationController;
+		UI_AccusationPanel accusation = Game.Panel<UI_AccusationPanel>(PanelGroupType.HUD, "accusation");
+		gm.dialogueController.StartDialogue("Miriam");
+		Game.Run(0.5f);
+		Assert.False(accusation.IsVisible());
+
+		// Once nothing is left to contradict, the accusation opens.
+		Present("Knife");
+		Game.Run(4.5f);
+		Assert.True(accusation.IsVisible());
+		Assert.False(GameObject.Find("Accuse").GetComponent<UnityEngine.UI.Button>().interactable);
+
+		// A vague statement is no opportunity: she refuses it.
+		PointerDevice.Click(GameObject.Find("opportunity_0"));
+		Assert.Equal(InterrogationMode.Accusation, ic.Mode);
+		PresentStatement("Pray");
+		Assert.Contains("I prayed, I said.", Lines());
+		Assert.Equal("", ic.PlayerSolution.opportunity.ids[0]);
+
+		PointerDevice.Click(GameObject.Find("opportunity_0"));
+		PresentStatement("Sneak");
+		Assert.Contains("I was out.", Lines());
+		Assert.Contains("So I had the chance.", Lines());
+		PointerDevice.Click(GameObject.Find("means_0"));
+		Present("Knife");
+		Game.Run(0.5f);
+		Assert.Contains("So I had the means.", Lines());
+		PointerDevice.Click(GameObject.Find("motive_0"));
+		Present("Envy");
+		Game.Run(0.5f);
+		Assert.Contains("So I had a reason.", Lines());
+
+		PointerDevice.Click(GameObject.Find("Accuse"));
+		Game.Run(0.5f);
+		Assert.Contains("I did it.", Lines());
+		Assert.Equal(AccusationMode.Finished, ic.AccusationMode);
+		Assert.True(ic.TestimonyActive);
+		Assert.Equal(new[] { "Start", "Kill" }, miriam.scheduleController.activeTimelineData.items.ConvertAll(g => g.id));
 	}
 }

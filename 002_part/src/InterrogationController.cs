@@ -212,6 +212,7 @@ public class InterrogationController : MonoBehaviour
         wasPaused = tc.IsPaused;
         ac.SetTimelineIsPaused(wasPaused);
         dialogueActor.scheduleController.UpdateDialogue(true);
+        OfferAccusation();
         dp.UpdateUIState();
     }
 
@@ -303,7 +304,7 @@ public class InterrogationController : MonoBehaviour
     /// <summary>
     /// Merges the given schedules into their actors' alibis at the target statement and the
     /// additional ones. Without a target they are merged at the statement playing, or replace the
-    /// alibi when none is.
+    /// alibi when none is. The actors' rows of the schedule panel show the new statements.
     /// </summary>
     public void UpdateTestimonyDataAtActionGroup(string targetActionGroupID, List<string> additionalIDs, List<TestimonyDataElement> data)
     {
@@ -314,14 +315,16 @@ public class InterrogationController : MonoBehaviour
             {
                 if (schedule.GetCurActionGroup() != null) schedule.MergeScheduleAtCurrentAction(data[i].scheduleIndex);
                 else schedule.ReplaceAlibiTimeline(data[i].scheduleIndex);
-                continue;
             }
-
-            schedule.MergeScheduleAtSpecificAction(data[i].scheduleIndex, targetActionGroupID);
-            for (int j = 0; j < additionalIDs.Count; j++)
+            else
             {
-                schedule.MergeScheduleAtSpecificAction(data[i].scheduleIndex, additionalIDs[j]);
+                schedule.MergeScheduleAtSpecificAction(data[i].scheduleIndex, targetActionGroupID);
+                for (int j = 0; j < additionalIDs.Count; j++)
+                {
+                    schedule.MergeScheduleAtSpecificAction(data[i].scheduleIndex, additionalIDs[j]);
+                }
             }
+            sp.OnRefreshSchedule(schedule.name);
         }
     }
 
@@ -461,11 +464,31 @@ public class InterrogationController : MonoBehaviour
         {
             EnterSanctum(false);
         }
+        else
+        {
+            OfferAccusation();
+        }
         dp.UpdateUIState();
     }
     #endregion
 
     #region Accusation
+    /// <summary>
+    /// A suspect (one with a final timeline) left with nothing to contradict is accused: the
+    /// testimony stops and the accusation panel opens.
+    /// </summary>
+    private void OfferAccusation()
+    {
+        ActorScheduleController schedule = dialogueActor.scheduleController;
+        if (AccusationMode != AccusationMode.Suspect || Mode != InterrogationMode.Testimony || IsAsking ||
+            !schedule.ContradictionsExhausted || !schedule.AccusationAvailable) return;
+
+        tc.IsPaused = true;
+        ttc.Activate(TutorialModule.Accusation_Interrupt);
+        UpdateAccusationPanel();
+        ap.Show();
+    }
+
     /// <summary>
     /// The accusation panel chose a category and its part: the witness's statements, or evidence,
     /// are presented for it next.
