@@ -84,7 +84,8 @@ public class InterrogationTests
 		{
 			LevelController lc = Level.Build();
 			Scenes.Set(lc, "knowledgeDataContainers", new List<KnowledgeDataContainer> { Knowledge("Knife", KnowledgeType.Physical),
-				Knowledge("Rosary", KnowledgeType.Physical), Knowledge("Bread", KnowledgeType.Physical), Knowledge("Envy", KnowledgeType.Psychological) });
+				Knowledge("Rosary", KnowledgeType.Physical), Knowledge("Bread", KnowledgeType.Physical), Knowledge("Envy", KnowledgeType.Psychological),
+				Knowledge("Leviathan", KnowledgeType.Daemon), Knowledge("Mammon", KnowledgeType.Daemon) });
 			GameObject audio = new GameObject("MasterAudio");
 			audio.AddComponent<MasterAudio>();
 			new GameObject("VoiceOver").AddComponent<AudioSource>().transform.SetParent(audio.transform);
@@ -359,5 +360,50 @@ public class InterrogationTests
 		Assert.Equal(AccusationMode.Finished, ic.AccusationMode);
 		Assert.True(ic.TestimonyActive);
 		Assert.Equal(new[] { "Start", "Kill" }, miriam.scheduleController.activeTimelineData.items.ConvertAll(g => g.id));
+	}
+
+	// Her sanctum holds the letter, behind the study's room and one ring.
+	static EvidenceController SanctumEvidence(RecordableActor actor)
+	{
+		GameObject go = new GameObject("Letter");
+		go.SetActive(false);
+		EvidenceController letter = go.AddComponent<EvidenceController>();
+		letter.knowledgeDataContainers.Add(Knowledge("Letter", KnowledgeType.Physical));
+		letter.sanctumRoomID = "Study";
+		letter.sanctumRings = 1;
+		go.SetActive(true);
+		actor.sanctumEvidence = new[] { letter };
+		return letter;
+	}
+
+	[Fact]
+	public void UnlockedEvidenceShattersItsRingInTheSanctumAndGrantsItsKnowledge()
+	{
+		EvidenceController letter = null;
+		DialogueNode rosary = Node("Rosary", "My rosary... I keep my letters with my prayers.");
+		rosary.sanctumRoomsToUnlock.Add("Study");
+		Play(() => letter = SanctumEvidence(Witness("Miriam", new List<ScheduleData> { Alibi() }, Node("Miriam_Intro", "Hello."), rosary)));
+		GameManager gm = Game.gm;
+		InterrogationController ic = gm.interrogationController;
+		UI_SanctumPanel sanctum = Game.um.sanctumPanel;
+		gm.dialogueController.StartDialogue("Miriam");
+		Game.Run(0.5f);
+
+		Present("Rosary");
+		Game.Run(0.5f);
+		Assert.Contains("My rosary", Lines());
+		Assert.True(sanctum.IsVisible());
+		Assert.False(ic.TestimonyActive);
+		Assert.True(sanctum.rings[1].scatter.gameObject.activeSelf);
+		Game.Until(() => sanctum.leaveButton.activeSelf);
+		Assert.True(letter.sanctumRingShattered);
+		Assert.False(sanctum.rings[1].image.enabled);
+		Assert.True(sanctum.rings[0].image.enabled);
+		Assert.True(gm.knowledgeController.IsKnowledgeDiscovered("Letter"));
+
+		PointerDevice.Click(sanctum.leaveButton);
+		Game.Until(() => !sanctum.IsVisible());
+		Assert.True(ic.TestimonyActive);
+		Assert.True(gm.timelineController.IsPaused);
 	}
 }

@@ -690,12 +690,14 @@ public class InterrogationController : MonoBehaviour
     {
         TestimonyActive = false;
         rc.HideReplay();
+        if (lc.sanctum) lc.sanctum.Enter(dialogueActor);
         sanctum.OnEnterSanctum(dialogueActor, kc, isExorcism);
         sanctum.Show();
     }
 
     public void OnleaveSanctum()
     {
+        if (lc.sanctum) lc.sanctum.Leave();
         sanctum.Hide();
         ShowTestimonyPaused();
     }
