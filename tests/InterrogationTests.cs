@@ -11,8 +11,8 @@ public class InterrogationTests
 	// the reply to the bloody knife, which contradicts her sleep.
 	static ScheduleData Alibi()
 	{
-		return Schedule("Miriam", "Alibi", Group("Start", 0, 0, "I was at home.", ""), Group("Pray", 1, 20, "I prayed.", "VO_Pray"),
-			Group("Sleep", 21, 60, "I slept.", "VO_Sleep"));
+		return Schedule("Miriam", "Alibi", Group("Start", 0, 0, "I was at home.", ""), Group("Pray", 1, 10, "I prayed.", "VO_Pray"),
+			Group("Sleep", 11, 30, "I slept.", "VO_Sleep"));
 	}
 
 	static ScheduleData Schedule(string actor, string id, params ScheduleActionGroupData[] groups)
@@ -55,6 +55,12 @@ public class InterrogationTests
 		time.recordingDuration = 60f;
 		schedule.scheduleDataList = schedules;
 		foreach (ScheduleData s in schedules) time.snapshotDataList.Add(new SnapshotData());
+		actor.dialogueContainer = Dialogues(nodes);
+		return actor;
+	}
+
+	static ActorDialogueContainer Dialogues(params DialogueNode[] nodes)
+	{
 		ActorDialogueContainer container = ScriptableObject.CreateInstance<ActorDialogueContainer>();
 		List<StaticDialogueNode> assets = new List<StaticDialogueNode>();
 		foreach (DialogueNode node in nodes)
@@ -64,8 +70,7 @@ public class InterrogationTests
 			assets.Add(asset);
 		}
 		Scenes.Set(container, "nodes", assets);
-		actor.dialogueContainer = container;
-		return actor;
+		return container;
 	}
 
 	// The level's evidence: the bloody knife, the rosary and the bread.
@@ -82,7 +87,7 @@ public class InterrogationTests
 		Game.Start();
 		return Game.Play("Gluttony Case", () =>
 		{
-			LevelController lc = Level.Build();
+			LevelController lc = Level.Build(30f);
 			Scenes.Set(lc, "knowledgeDataContainers", new List<KnowledgeDataContainer> { Knowledge("Knife", KnowledgeType.Physical),
 				Knowledge("Rosary", KnowledgeType.Physical), Knowledge("Bread", KnowledgeType.Physical), Knowledge("Envy", KnowledgeType.Psychological),
 				Knowledge("Leviathan", KnowledgeType.Daemon), Knowledge("Mammon", KnowledgeType.Daemon) });
@@ -102,7 +107,7 @@ public class InterrogationTests
 	static string Lines()
 	{
 		List<string> lines = new List<string>();
-		foreach (UI_DialogueSlot slot in Object.FindObjectsOfType<UI_DialogueSlot>()) lines.Add(slot.GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
+		foreach (UI_DialogueSlot slot in Game.um.GetComponentsInChildren<UI_DialogueSlot>(true)) lines.Add(slot.GetComponentInChildren<TMPro.TextMeshProUGUI>(true).text);
 		return string.Join("|", lines);
 	}
 
@@ -144,7 +149,7 @@ public class InterrogationTests
 		Assert.Equal("VO_Sleep", VoiceOver());
 
 		// At its end the testimony stands still, every statement seen.
-		Game.Until(() => tc.IsPaused, 60f);
+		Game.Until(() => tc.IsPaused, 30f);
 		Assert.Equal(tc.GetTotalTime(), tc.GetCurTime(), 1);
 		Assert.True(gm.interrogationController.TestimonyActive);
 		Assert.True(Object.FindObjectOfType<RecordableActor>().scheduleController.AllAlibiSeen());
@@ -157,16 +162,16 @@ public class InterrogationTests
 		DialogueNode night = Node("Miriam_Night", "Fine, I went out.");
 		night.targetActionGroupID = "Sleep";
 		night.testimonyToActivate.Add(new TestimonyDataElement { actorID = "Miriam", scheduleIndex = 1 });
-		ScheduleData seen = Schedule("Miriam", "SeenByGideon", Group("Pray", 1, 20, "", ""));
+		ScheduleData seen = Schedule("Miriam", "SeenByGideon", Group("Pray", 1, 10, "", ""));
 		seen.witnessID = "Gideon";
 		Play(() =>
 		{
-			miriam = Witness("Miriam", new List<ScheduleData> { Alibi(), Schedule("Miriam", "Night", Group("Sneak", 21, 40, "I sneaked out.", ""),
-				Group("Return", 41, 60, "I came back.", "")), seen }, Node("Miriam_Intro", "Hello."), night);
-			miriam.GetComponent<LocalTimeline>().snapshotDataList[0] = Snapshots(Vector3.zero, 0, 60);
-			miriam.GetComponent<LocalTimeline>().snapshotDataList[1] = Snapshots(new Vector3(5, 0, 0), 21, 60);
+			miriam = Witness("Miriam", new List<ScheduleData> { Alibi(), Schedule("Miriam", "Night", Group("Sneak", 11, 20, "I sneaked out.", ""),
+				Group("Return", 21, 30, "I came back.", "")), seen }, Node("Miriam_Intro", "Hello."), night);
+			miriam.GetComponent<LocalTimeline>().snapshotDataList[0] = Snapshots(Vector3.zero, 0, 30);
+			miriam.GetComponent<LocalTimeline>().snapshotDataList[1] = Snapshots(new Vector3(5, 0, 0), 11, 30);
 			Witness("Gideon", new List<ScheduleData> { Schedule("Gideon", "Alibi", Group("Start", 0, 0, "I kept watch.", ""),
-				Group("Watch", 1, 60, "I watched the house.", "")) }, Node("Gideon_Intro", "Yes?"));
+				Group("Watch", 1, 30, "I watched the house.", "")) }, Node("Gideon_Intro", "Yes?"));
 		});
 		GameManager gm = Game.gm;
 		InterrogationController ic = gm.interrogationController;
@@ -184,7 +189,7 @@ public class InterrogationTests
 		Assert.True(schedule.TestimonyUpdated);
 		gm.dialogueController.StartDialogue("Miriam");
 		Game.Run(0.5f);
-		gm.timelineController.SetTime(30f);
+		gm.timelineController.SetTime(15f);
 		Assert.Equal(new Vector3(5, 0, 0), miriam.transform.position);
 
 		// Gideon's testimony, once seen, corroborates what he saw of her.
@@ -220,7 +225,7 @@ public class InterrogationTests
 			ScheduleData alibi = Alibi();
 			alibi.items[2].contradictingKnowledgeIDs.Add("Knife");
 			alibi.items[2].contradictingDialogueIDs.Add("Miriam_Knife");
-			miriam = Witness("Miriam", new List<ScheduleData> { alibi, Schedule("Miriam", "Night", Group("Sneak", 21, 60, "I sneaked out.", "")) },
+			miriam = Witness("Miriam", new List<ScheduleData> { alibi, Schedule("Miriam", "Night", Group("Sneak", 11, 30, "I sneaked out.", "")) },
 				Node("Miriam_Intro", "Hello."), knife, Node("Miriam_Contradict_Fail", "That proves nothing."));
 		});
 		GameManager gm = Game.gm;
@@ -286,20 +291,20 @@ public class InterrogationTests
 		ScheduleData alibi = Alibi();
 		alibi.items[2].contradictingKnowledgeIDs.Add("Knife");
 		alibi.items[2].contradictingDialogueIDs.Add("Miriam_Knife");
-		ScheduleActionGroupData sneak = Group("Sneak", 21, 40, "I sneaked out.", "");
+		ScheduleActionGroupData sneak = Group("Sneak", 11, 20, "I sneaked out.", "");
 		sneak.truthOfSpecificity = true;
 		sneak.truthOfPhysicialityEvidenceID = "Knife";
 		sneak.truthOfMotiviationEvidenceID = "Envy";
-		ScheduleData truth = Schedule("Miriam", "Truth", Group("Start", 0, 0, "I was at home.", ""), Group("Kill", 1, 60, "I killed him.", ""));
+		ScheduleData truth = Schedule("Miriam", "Truth", Group("Start", 0, 0, "I was at home.", ""), Group("Kill", 1, 30, "I killed him.", ""));
 		truth.isFinalTimeline = true;
 		DialogueNode knife = Node("Miriam_Knife", "Alright, I went out.");
 		knife.testimonyToActivate.Add(new TestimonyDataElement { actorID = "Miriam", scheduleIndex = 1 });
-		RecordableActor miriam = Witness("Miriam", new List<ScheduleData> { alibi, Schedule("Miriam", "Night", sneak, Group("Return", 41, 60, "I came back.", "")), truth },
+		RecordableActor miriam = Witness("Miriam", new List<ScheduleData> { alibi, Schedule("Miriam", "Night", sneak, Group("Return", 21, 30, "I came back.", "")), truth },
 			Node("Miriam_Intro", "Hello."), knife, Node("Miriam_Contradict_Fail", "That proves nothing."),
 			Node("Miriam_Opportunity", "I was out."), Node("Miriam_Means", "The knife is mine."), Node("Miriam_Motive", "I envied him."),
 			Node("Miriam_Accuse_Opportunity_Fail", "I prayed, I said."), Node("Miriam_Accuse_Opportunity_Success", "So I had the chance."),
 			Node("Miriam_Accuse_Means_Success", "So I had the means."), Node("Miriam_Accuse_Motive_Success", "So I had a reason."),
-			Node("Miriam_Confession", "I did it."));
+			Confession());
 		ActorScheduleController schedule = miriam.GetComponent<ActorScheduleController>();
 		schedule.finalTestimonyData = new TestimonyData();
 		schedule.finalTestimonyData.elements.Add(new TestimonyDataElement { actorID = "Miriam", scheduleIndex = 2 });
@@ -308,6 +313,15 @@ public class InterrogationTests
 		Scenes.Set(miriam, "accusationMotiveDialogueIDs", new List<string> { "Miriam_Motive" });
 		Scenes.Set(miriam, "accusationSuspectDialogueIDs", new List<string> { "Miriam_Confession" });
 		return miriam;
+	}
+
+	// Her confession names the daemons that drove her.
+	static DialogueNode Confession()
+	{
+		DialogueNode confession = Node("Miriam_Confession", "I did it.");
+		confession.knowledgeDataToAdd.Add(new KnowledgePair { knowledgeID = "Leviathan", elementID = "0" });
+		confession.knowledgeDataToAdd.Add(new KnowledgePair { knowledgeID = "Mammon", elementID = "0" });
+		return confession;
 	}
 
 	static void PresentStatement(string id)
@@ -405,5 +419,51 @@ public class InterrogationTests
 		Game.Until(() => !sanctum.IsVisible());
 		Assert.True(ic.TestimonyActive);
 		Assert.True(gm.timelineController.IsPaused);
+	}
+
+	// The case's daemon, Leviathan, with the exorcism's lines; the case's events, with its outro.
+	static void Daemon(LevelController lc)
+	{
+		lc.daemonActor = new GameObject("Daemon").AddComponent<DaemonActor>();
+		lc.daemonActor.id = "Leviathan";
+		lc.daemonActor.dialogues = Dialogues(Node("Daemon_Exorcism_Intro", "Name the daemon."), Node("Daemon_Exorcism_Attempt", "Begone!"),
+			Node("Daemon_Exorcism_Failure", "It laughs at you."), Node("Daemon_Exorcism_WrongType", "That is no daemon."),
+			Node("Daemon_Exorcism_Success", "It is cast out."), Node("Daemon_Exorcism_Outro", "It is over."));
+		new GameObject("Event").AddComponent<NonPlayerActor>().dialogueContainer = Dialogues(Node("Event_CaseOutro", "Case closed."));
+	}
+
+	[Fact]
+	public void TheConfessionEndsInTheExorcismWhereOnlyTheRightDaemonEndsTheCase()
+	{
+		Play(() =>
+		{
+			Suspect();
+			Daemon(Object.FindObjectOfType<LevelController>());
+		});
+		GameManager gm = Game.gm;
+		gm.settingsController.SetTestimonyAutoPause(false);
+		UI_DaemonologiePanel daemons = Game.Panel<UI_DaemonologiePanel>(PanelGroupType.HUD, "daemonologie");
+		gm.dialogueController.StartDialogue("Miriam");
+		Game.Run(0.5f);
+
+		// The accusation (here the developers' key) leads to the confession, played to its end, then to the exorcism.
+		Game.Press(KeyCode.T);
+		Game.Until(() => gm.exorcismController.exorcismActive, 60f);
+		Game.Until(() => daemons.IsVisible());
+		Assert.Contains("Name the daemon.", Lines());
+
+		// Mammon is the wrong daemon: the list opens again.
+		PointerDevice.Click(GameObject.Find("DaemonTrack1"));
+		PointerDevice.Click(GameObject.Find("ChooseDaemon"));
+		Game.Run(0.5f);
+		Assert.Contains("It laughs at you.", Lines());
+		Game.Until(() => daemons.IsVisible());
+
+		PointerDevice.Click(GameObject.Find("DaemonTrack0"));
+		PointerDevice.Click(GameObject.Find("ChooseDaemon"));
+		Game.Until(() => Lines().Contains("It is cast out."));
+		Game.Until(() => Lines().Contains("Case closed."), 30f);
+		Game.Until(() => GameManager.CurrentLevelName == "Cathedral Case");
+		Assert.True(gm.data.GetLevel("Cathedral Case").unlocked);
 	}
 }
