@@ -396,7 +396,17 @@ public class InterrogationTests
 		EvidenceController letter = null;
 		DialogueNode rosary = Node("Rosary", "My rosary... I keep my letters with my prayers.");
 		rosary.sanctumRoomsToUnlock.Add("Study");
-		Play(() => letter = SanctumEvidence(Witness("Miriam", new List<ScheduleData> { Alibi() }, Node("Miriam_Intro", "Hello."), rosary)));
+		RoomController study = null;
+		Play(() =>
+		{
+			letter = SanctumEvidence(Witness("Miriam", new List<ScheduleData> { Alibi() }, Node("Miriam_Intro", "Hello."), rosary));
+			// The level's sanctum, with the study behind its locked door.
+			LevelController lc = Object.FindObjectOfType<LevelController>();
+			lc.sanctum = new GameObject("Sanctum").AddComponent<SanctumLevelController>();
+			study = new GameObject("Study").AddComponent<RoomController>();
+			Scenes.Set(study, "entranceUnlockID", "Study");
+			Scenes.Set(lc.sanctum, "rooms", new List<RoomController> { study });
+		});
 		GameManager gm = Game.gm;
 		InterrogationController ic = gm.interrogationController;
 		UI_SanctumPanel sanctum = Game.um.sanctumPanel;
@@ -409,6 +419,7 @@ public class InterrogationTests
 		Assert.True(sanctum.IsVisible());
 		Assert.False(ic.TestimonyActive);
 		Assert.True(sanctum.rings[1].scatter.gameObject.activeSelf);
+		Assert.True(study.RoomUnlocked);
 		Game.Until(() => sanctum.leaveButton.activeSelf);
 		Assert.True(letter.sanctumRingShattered);
 		Assert.False(sanctum.rings[1].image.enabled);
