@@ -82,9 +82,9 @@ public class InterrogationTests
 		return container;
 	}
 
-	static LevelController Play(System.Action build)
+	static LevelController Play(System.Action build, bool newGame = true)
 	{
-		Game.Start();
+		if (newGame) Game.Start();
 		return Game.Play("Gluttony Case", () =>
 		{
 			LevelController lc = Level.Build(30f);
@@ -95,7 +95,7 @@ public class InterrogationTests
 			audio.AddComponent<MasterAudio>();
 			new GameObject("VoiceOver").AddComponent<AudioSource>().transform.SetParent(audio.transform);
 			build();
-		});
+		}, GameMode.Gameplay, newGame);
 	}
 
 	static string VoiceOver()
@@ -476,5 +476,32 @@ public class InterrogationTests
 		Game.Until(() => Lines().Contains("Case closed."), 30f);
 		Game.Until(() => GameManager.CurrentLevelName == "Cathedral Case");
 		Assert.True(gm.data.GetLevel("Cathedral Case").unlocked);
+	}
+
+	[Fact]
+	public void TheSavedProgressAppliesTheContradictionsAgainAndKeepsTheAccusation()
+	{
+		Play(() => Suspect());
+		GameManager gm = Game.gm;
+		gm.dialogueController.StartDialogue("Miriam");
+		Game.Run(0.5f);
+		Present("Knife");
+		Game.Run(4.5f);
+		PointerDevice.Click(GameObject.Find("opportunity_0"));
+		PresentStatement("Sneak");
+
+		// The game is started again and the level continued from its autosave.
+		EngineLoop.Reset();
+		gm = Game.Start(BuildMode.DEV, false);
+		Play(() => Suspect(), false);
+		InterrogationController ic = gm.interrogationController;
+		RecordableActor miriam = gm.levelController.GetAIActor("Miriam");
+		Assert.Equal(new[] { "Miriam_Knife" }, ic.ContradictionsTriggered);
+		Assert.Equal(new[] { "Start", "Pray", "Sneak", "Return" }, miriam.scheduleController.activeTimelineData.items.ConvertAll(g => g.id));
+		Assert.True(miriam.GetTestimonyData().hasBeenSeen);
+		gm.dialogueController.StartDialogue("Miriam");
+		Game.Run(0.5f);
+		Assert.Equal("Sneak", ic.PlayerSolution.opportunity.ids[0]);
+		Assert.Equal("", ic.PlayerSolution.means.ids[0]);
 	}
 }
