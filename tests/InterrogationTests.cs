@@ -156,6 +156,26 @@ public class InterrogationTests
 	}
 
 	[Fact]
+	public void WithoutAutoPauseEachStatementIsToldAsItBeginsAndPausingTheGameStopsTheTestimony()
+	{
+		Play(() => Witness("Miriam", new List<ScheduleData> { Alibi() }, Node("Miriam_Intro", "Hello.")));
+		GameManager gm = Game.gm;
+		TimelineController tc = gm.timelineController;
+		gm.settingsController.SetTestimonyAutoPause(false);
+		gm.dialogueController.StartDialogue("Miriam");
+		Game.Until(() => Lines().Contains("I prayed."));
+		Assert.False(tc.IsPaused);
+		Assert.Equal("VO_Pray", VoiceOver());
+
+		Game.Press(KeyCode.Escape);
+		Game.Press(KeyCode.Escape);
+		Assert.False(GameManager.GamePaused);
+		float stopped = tc.GetCurTime();
+		Game.Run(1f);
+		Assert.Equal(stopped, tc.GetCurTime());
+	}
+
+	[Fact]
 	public void RevealedSchedulesMergeIntoTheAlibiAndOtherWitnessesCorroborateIt()
 	{
 		RecordableActor miriam = null;
