@@ -73,7 +73,6 @@ public class InterrogationTests
 		return container;
 	}
 
-	// The level's evidence: the bloody knife, the rosary and the bread.
 	static KnowledgeDataContainer Knowledge(string id, KnowledgeType type)
 	{
 		KnowledgeDataContainer container = ScriptableObject.CreateInstance<KnowledgeDataContainer>();
@@ -82,6 +81,8 @@ public class InterrogationTests
 		return container;
 	}
 
+	// The level holds its knowledge (the bloody knife, the rosary, the bread, envy and two daemons) and the voice-over's
+	// playlist; the test adds its actors.
 	static LevelController Play(System.Action build, bool newGame = true)
 	{
 		if (newGame) Game.Start();
