@@ -230,6 +230,8 @@ public class InterrogationTests
 
 	static void Present(string knowledgeID)
 	{
+		// The player presents what the notebook holds.
+		Game.gm.knowledgeController.AddKnowledgeList(new List<string> { knowledgeID }, null);
 		Game.Panel<UI_KnowledgePanel>(PanelGroupType.HUD, "knowledge").OnKnowledgeSelected(knowledgeID);
 		Game.Run(0.5f);
 		PointerDevice.Click(GameObject.Find("Present"));

@@ -157,8 +157,8 @@ public class KnowledgeTests
 		Assert.Equal("KITCHEN KNIFE", Text(description, "nameText"));
 		Assert.Equal("Found by the witness.", Text(description, "descText"));
 		// No testimony: nothing to ask or present
-		Assert.False(description.transform.Find("askButton").gameObject.activeSelf);
-		Assert.False(description.transform.Find("presentButton").gameObject.activeSelf);
+		Assert.False(description.transform.Find("Ask").gameObject.activeSelf);
+		Assert.False(description.transform.Find("Present").gameObject.activeSelf);
 		// Seen: its badge and its tab's go
 		Assert.True(Node("Knife").HiddenBadge());
 		Assert.False(Badge(knowledge.GetTabObject(KnowledgeType.Physical)));
