@@ -457,8 +457,7 @@ public class ScheduleActionGroupData
         else
             actions.Add(action);
 
-        // Copies the position only for index 2 or higher; index 1 keeps the default position.
-        if (index - 1 > 0)
+        if (index > 0)
             action.position = actions[index - 1].position;
 
         return action;

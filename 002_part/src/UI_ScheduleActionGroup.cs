@@ -298,11 +298,10 @@ public class UI_ScheduleActionGroup : StretchableElement, IPointerClickHandler, 
         {
             elements[i].AssignData(data.actions[i], i);
 
-            // Returning here skips positioning, destroying excess elements and Arrange for this
-            // and every later action, so a constant-size element ends the whole pass.
+            // A constant-size element keeps its place; the actions after it are still laid out.
             if (elements[i].hasConstantSize)
             {
-                return;
+                continue;
             }
 
             var rt = elements[i].GetComponent<RectTransform>();

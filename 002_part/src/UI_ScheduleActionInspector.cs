@@ -471,8 +471,7 @@ public class UI_ScheduleActionInspector : UI_Collapsable
             desiredPos = posHeuristic;
         } else
             desiredPos = actionData.turnPos;
-        // The seeded position goes only to the fields and the waypoint gizmo here;
-        // actionData.turnPos keeps its value until a field change or SetTurnPos writes it.
+        actionData.turnPos = desiredPos;
         turnPosXField.AssignValue(desiredPos.x);
         turnPosYField.AssignValue(desiredPos.y);
         turnPosZField.AssignValue(desiredPos.z);

@@ -359,9 +359,7 @@ public class UI_ScheduleActionRow : MonoBehaviour
     /// </summary>
     public void OnAddClicked()
     {
-        // The data index passed is groups.Count after the add, which is one past the new group's
-        // list index.
-        AssignNewDataToUIActionGroup(AddGroup(), groups.Count);
+        AssignNewDataToUIActionGroup(AddGroup(), groups.Count - 1);
         Arrange();
         SelectGroup(groups.Count - 1);
     }

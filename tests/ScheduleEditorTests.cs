@@ -1,0 +1,194 @@
+using System.Collections.Generic;
+using System.Linq;
+using Chronos;
+using UnityEngine;
+using UnityEngine.AI;
+using Xunit;
+
+/// <summary>
+/// The editor's schedule panel (jobs J50-J55): a level loaded for editing with one actor whose schedule the scene holds.
+/// </summary>
+public class ScheduleEditorTests
+{
+	static UI_SchedulePanel panel;
+	static RecordableActor gideon;
+
+	/// <summary>The level in editing mode; the editor's scene shows its schedule panel from the start.</summary>
+	static void Edit()
+	{
+		Game.Start();
+		panel = Game.Panel<UI_SchedulePanel>(PanelGroupType.Editing, "schedule");
+		Scenes.Set(panel, "startingVisibility", PanelVisibility.Visible);
+		panel.ForceVisibility(true);
+		Game.Play("Editor", Build, GameMode.Editing);
+	}
+
+	/// <summary>The level with one actor; the player walks no path, so it holds no waypoint controller.</summary>
+	static void Build()
+	{
+		Level.Build().timelineWidth = 4000f;
+		PlayerActor player = Object.FindObjectOfType<PlayerActor>();
+		player.waypointController.gameObject.SetActive(false);
+		player.waypointController = null;
+		gideon = Actor("Gideon", new Vector3(3, 0, 4));
+	}
+
+	/// <summary>An actor as the scene holds it: its animated model, its path, its time line with one snapshot set, and its schedule: the start, then a walk from 10 s to 20 s and a talk from 30 s to 40 s.</summary>
+	static RecordableActor Actor(string name, Vector3 position)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.position = position;
+		go.AddComponent<NavMeshAgent>();
+		GameObject model = new GameObject("Model");
+		model.transform.SetParent(go.transform, false);
+		model.AddComponent<Animator>();
+		model.AddComponent<SimpleAnimation>();
+		ActorScheduleController schedule = go.AddComponent<ActorScheduleController>();
+		ScheduleData data = new ScheduleData { scheduleID = "Alibi", actorID = name, startPos = position };
+		data.AddStartActionGroupToData();
+		data.items.Add(new ScheduleActionGroupData("Walk", 10, 20, position, 1));
+		data.items.Add(new ScheduleActionGroupData("Talk", 30, 40, position, 2));
+		schedule.scheduleDataList.Add(data);
+		WaypointData path = new WaypointData();
+		path.waypoints.Add(new Waypoint("Start", position));
+		path.waypoints.Add(new Waypoint("Door", position + new Vector3(0, 0, 4)));
+		path.waypoints.Add(new Waypoint("Table", position + new Vector3(3, 0, 4)));
+		schedule.waypointsList.Add(path);
+		RecordableActor actor = go.AddComponent<RecordableActor>();
+		Scenes.Set(actor, "testimonyData", new TestimonyData());
+		Scenes.Set(actor, "knowledgeDataContainers", new List<KnowledgeDataContainer>());
+		actor.waypointController = Path(name + " Path");
+		LocalTimeline time = go.AddComponent<LocalTimeline>();
+		time.mode = TimelineMode.Global;
+		time.globalClockKey = "Characters";
+		time.recordingDuration = 400f;
+		time.AddNewSnapshotData();
+		Scenes.Blank(actor);
+		return actor;
+	}
+
+	/// <summary>An actor's path as the scene holds it: the line, the marker and segment prefabs and the two facing targets.</summary>
+	static WaypointController Path(string name)
+	{
+		WaypointController wc = new GameObject(name).AddComponent<WaypointController>();
+		Scenes.Set(wc, "lineRenderer", wc.gameObject.AddComponent<LineRenderer>());
+		GameObject marker = new GameObject("Waypoint");
+		marker.AddComponent<MeshRenderer>();
+		marker.AddComponent<SphereCollider>();
+		marker.AddComponent<WaypointMarker>();
+		marker.SetActive(false);
+		Scenes.Set(wc, "waypointPrefab", marker);
+		GameObject segment = new GameObject("Segment");
+		segment.AddComponent<BoxCollider>();
+		segment.AddComponent<WaypointSegment>();
+		segment.SetActive(false);
+		Scenes.Set(wc, "waypointSegmentPrefab", segment);
+		Scenes.Set(wc, "lookTarget", Target("LookTarget", wc.transform));
+		Scenes.Set(wc, "turnTarget", Target("TurnTarget", wc.transform));
+		return wc;
+	}
+
+	static FacingTargetMarker Target(string name, Transform parent)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.SetParent(parent);
+		go.AddComponent<BoxCollider>();
+		FacingTargetMarker target = go.AddComponent<FacingTargetMarker>();
+		GameObject ground = new GameObject("Ground");
+		ground.transform.SetParent(go.transform);
+		ground.AddComponent<MeshRenderer>();
+		GameObject height = new GameObject("Height");
+		height.transform.SetParent(go.transform);
+		height.AddComponent<SphereCollider>();
+		height.AddComponent<MeshRenderer>();
+		Scenes.Set(target, "groundMarker", ground);
+		Scenes.Set(target, "targetMarker", height);
+		return target;
+	}
+
+	/// <summary>The editor panel's row group of an actor.</summary>
+	static UI_ScheduleActionRowGroup Rows(string actor)
+	{
+		return Object.FindObjectsOfType<UI_ScheduleActionRowGroup>().First(r => r.name == actor && r.GetComponentInParent<UI_SchedulePanel>() == panel);
+	}
+
+	static List<ScheduleActionGroupData> Items(int schedule = 0)
+	{
+		return gideon.scheduleController.scheduleDataList[schedule].items;
+	}
+
+	static UI_ScheduleActorLabel Label(string actor)
+	{
+		return Object.FindObjectsOfType<UI_ScheduleActorLabel>().First(l => l.ID == actor && l.GetComponentInParent<UI_SchedulePanel>() == panel);
+	}
+
+	static UI_ScheduleActorLabelSection[] Sections(string actor)
+	{
+		return Label(actor).GetComponentsInChildren<UI_ScheduleActorLabelSection>(true).Where(s => s.name.EndsWith("(Clone)")).ToArray();
+	}
+
+	/// <summary>A blank placeholder that the scene gives a serialized reference is named after its field.</summary>
+	static T Field<T>(Component owner, string name) where T : Component
+	{
+		return owner.transform.Find(name).GetComponent<T>();
+	}
+
+	/// <summary>Drags a handle by some seconds of the time line (10 UI units a second, at zoom 1) as the mouse does.</summary>
+	static void Drag(System.Action start, System.Action end, float seconds)
+	{
+		InputDevice.SetMousePosition(new Vector3(500, 100, 0));
+		start();
+		Game.Run(0.1f);
+		InputDevice.SetMousePosition(new Vector3(500 + seconds * 10, 100, 0));
+		Game.Run(0.1f);
+		end();
+	}
+
+	[Fact]
+	public void RowsShowEachActorsScheduleAndEditsWriteTheirTimesBack()
+	{
+		Edit();
+		UI_ScheduleActionRowGroup rows = Rows("Gideon");
+		UI_ScheduleActionGroup walk = rows.GetActionGroup(0, 1);
+		Assert.Equal("Walk", walk.name);
+		Assert.Equal(new Vector2(120 + 100, 0), walk.rectTransform.anchoredPosition);
+		Assert.Equal(100, walk.rectTransform.sizeDelta.x);
+		Assert.Equal(new[] { "Alibi" }, Sections("Gideon").Select(s => Field<TMPro.TextMeshProUGUI>(s, "nameLabel").text));
+
+		rows.FirstRow.OnAddClicked();
+		Assert.Equal(new[] { "Start", "Walk", "Talk", "New Action Group " }, Items().Select(g => g.id));
+		Assert.Equal(new[] { 40f, 50f }, new[] { Items()[3].startTime, Items()[3].endTime });
+
+		Drag(walk.OnRightDragStart, walk.OnRightDragEnd, 5);
+		Assert.Equal(new[] { 10f, 25f }, new[] { Items()[1].startTime, Items()[1].endTime });
+		UI_ScheduleActionGroup talk = rows.GetActionGroup(0, 2);
+		Drag(talk.OnTopDragStart, talk.OnTopDragEnd, -3);
+		Assert.Equal(new[] { 27f, 37f, 27f }, new[] { Items()[2].startTime, Items()[2].endTime, Items()[2].actions[0].startTime });
+
+		walk.OnInsertClicked();
+		Assert.Equal(new[] { "Start", "Walk", "New Action Group ", "Talk", "New Action Group " }, Items().Select(g => g.id));
+		Assert.Equal(new[] { 25f, 27f }, new[] { Items()[2].startTime, Items()[2].endTime });
+		rows.GetActionGroup(0, 2).OnDeleteClicked();
+		Assert.Equal(new[] { "Start", "Walk", "Talk", "New Action Group " }, Items().Select(g => g.id));
+	}
+
+	[Fact]
+	public void AnActionAddedToAGroupStartsWhereThePreviousActionIs()
+	{
+		Edit();
+		Rows("Gideon").GetActionGroup(0, 1).OnAddClicked();
+		Assert.Equal(new[] { "Start Action", "New Action" }, Items()[1].actions.Select(a => a.label));
+		Assert.Equal(new Vector3(3, 0, 4), Items()[1].actions[1].position);
+	}
+
+	[Fact]
+	public void AStartGroupLaysOutEveryActionWhenItsNeighbourIsStretched()
+	{
+		Edit();
+		Items()[0].actions.Add(new ScheduleActionData("Wait", 0, 0, 0));
+		UI_ScheduleActionRowGroup rows = Rows("Gideon");
+		UI_ScheduleActionGroup walk = rows.GetActionGroup(0, 1);
+		Drag(walk.OnLeftDragStart, walk.OnLeftDragEnd, -2);
+		Assert.Contains("Wait", rows.GetActionGroup(0, 0).GetComponentsInChildren<UI_ScheduleActionElement>().Select(e => e.name));
+	}
+}
