@@ -3,6 +3,8 @@ using System.Linq;
 using Chronos;
 using UnityEngine;
 using UnityEngine.AI;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
@@ -190,5 +192,46 @@ public class ScheduleEditorTests
 		UI_ScheduleActionGroup walk = rows.GetActionGroup(0, 1);
 		Drag(walk.OnLeftDragStart, walk.OnLeftDragEnd, -2);
 		Assert.Contains("Wait", rows.GetActionGroup(0, 0).GetComponentsInChildren<UI_ScheduleActionElement>().Select(e => e.name));
+	}
+
+	[Fact]
+	public void SelectingAGroupShowsItInTheInspectorWhoseFieldsEditIt()
+	{
+		Edit();
+		UI_ScheduleActionRowGroup rows = Rows("Gideon");
+		PointerDevice.Click(rows.GetActionGroup(0, 1).gameObject);
+		UI_ScheduleActionGroupInspector inspector = Field<UI_ScheduleActionGroupInspector>(panel, "inspector");
+		UI_StringPropertyField name = Field<UI_StringPropertyField>(inspector, "nameField");
+		Assert.Equal("Walk", Field<InputField>(name, "field").text);
+		name.OnValueSubmitted("Stroll");
+		Field<UI_FloatPropertyField>(inspector, "startTimeField").OnValueSubmitted("12");
+		Assert.Equal(new[] { 12f, 20f, 12f }, new[] { Items()[1].startTime, Items()[1].endTime, Items()[1].actions[0].startTime });
+		Assert.Equal("Stroll", rows.GetActionGroup(0, 1).name);
+		Assert.Equal(new Vector2(120 + 120, 0), rows.GetActionGroup(0, 1).rectTransform.anchoredPosition);
+
+		UI_ScheduleActionInspector action = Actions(inspector)[0];
+		action.OnLookPosToggle(true);
+		FacingTargetMarker look = Field<FacingTargetMarker>(gideon.waypointController, "LookTarget");
+		look.OnStartDrag(look.transform.position);
+		look.SetPosition(new Vector3(7, 0, 9));
+		look.OnEndDrag();
+		Assert.Equal(new Vector3(7, 2, 9), Items()[1].actions[0].lookPos);
+		Assert.Equal("7", Field<InputField>(Field<UI_FloatPropertyField>(action, "lookPosXField"), "field").text);
+	}
+
+	static UI_ScheduleActionInspector[] Actions(UI_ScheduleActionGroupInspector inspector)
+	{
+		return inspector.GetComponentsInChildren<UI_ScheduleActionInspector>().Where(a => a.name.EndsWith("(Clone)")).ToArray();
+	}
+
+	[Fact]
+	public void TurningTowardATargetStoresTheTargetItIsGiven()
+	{
+		Edit();
+		PointerDevice.Click(Rows("Gideon").GetActionGroup(0, 1).gameObject);
+		Actions(Field<UI_ScheduleActionGroupInspector>(panel, "inspector"))[0].OnTurnPosToggle(true);
+		// The target is seeded ahead of the action's waypoint, the door at (3, 0, 8), at head height.
+		Assert.Equal(new Vector3(3, 2, 9), Items()[1].actions[0].turnPos);
+		Assert.Equal(new Vector3(3, 0, 9), Field<FacingTargetMarker>(gideon.waypointController, "TurnTarget").transform.position);
 	}
 }
