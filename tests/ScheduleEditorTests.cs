@@ -35,7 +35,11 @@ public class ScheduleEditorTests
 		gideon = Actor("Gideon", new Vector3(3, 0, 4));
 	}
 
-	/// <summary>An actor as the scene holds it: its animated model, its path, its time line with one snapshot set, and its schedule: the start, then a walk from 10 s to 20 s and a talk from 30 s to 40 s.</summary>
+	/// <summary>
+	/// An actor as the scene holds it: its animated model, its path and its two schedules, each with the set of snapshots
+	/// recorded for it. Its alibi starts, walks to the door from 10 s to 20 s and talks at the table from 30 s to 40 s; its
+	/// lie walks, then waits from 25 s to 30 s. The alibi's recording is 1 m along x from the start, the lie's 1 m along z.
+	/// </summary>
 	static RecordableActor Actor(string name, Vector3 position)
 	{
 		GameObject go = new GameObject(name);
@@ -46,11 +50,15 @@ public class ScheduleEditorTests
 		model.AddComponent<Animator>();
 		model.AddComponent<SimpleAnimation>();
 		ActorScheduleController schedule = go.AddComponent<ActorScheduleController>();
-		ScheduleData data = new ScheduleData { scheduleID = "Alibi", actorID = name, startPos = position };
-		data.AddStartActionGroupToData();
-		data.items.Add(new ScheduleActionGroupData("Walk", 10, 20, position, 1));
-		data.items.Add(new ScheduleActionGroupData("Talk", 30, 40, position, 2));
-		schedule.scheduleDataList.Add(data);
+		ScheduleData alibi = new ScheduleData { scheduleID = "Alibi", actorID = name, startPos = position };
+		alibi.AddStartActionGroupToData();
+		alibi.items.Add(new ScheduleActionGroupData("Walk", 10, 20, position, 1));
+		alibi.items.Add(new ScheduleActionGroupData("Talk", 30, 40, position, 2));
+		ScheduleData lie = new ScheduleData { scheduleID = "Lie", actorID = name, startPos = position, index = 1 };
+		lie.AddStartActionGroupToData();
+		lie.items.Add(new ScheduleActionGroupData("Walk", 10, 20, position, 1));
+		lie.items.Add(new ScheduleActionGroupData("Wait", 25, 30, position, 2));
+		schedule.scheduleDataList.AddRange(new[] { alibi, lie });
 		WaypointData path = new WaypointData();
 		path.waypoints.Add(new Waypoint("Start", position));
 		path.waypoints.Add(new Waypoint("Door", position + new Vector3(0, 0, 4)));
@@ -64,9 +72,20 @@ public class ScheduleEditorTests
 		time.mode = TimelineMode.Global;
 		time.globalClockKey = "Characters";
 		time.recordingDuration = 400f;
-		time.AddNewSnapshotData();
+		time.snapshotDataList.Add(Recording(position, Vector3.right));
+		time.snapshotDataList.Add(Recording(position, Vector3.forward));
 		Scenes.Blank(actor);
 		return actor;
+	}
+
+	/// <summary>Positions recorded at 0 s and 15 s, a step apart.</summary>
+	static SnapshotData Recording(Vector3 start, Vector3 step)
+	{
+		SnapshotData data = new SnapshotData();
+		data.times.AddRange(new[] { 0f, 15f });
+		data.transformSnapshots.Add(new TransformTimeline.Snapshot { position = start + step, rotation = Quaternion.identity });
+		data.transformSnapshots.Add(new TransformTimeline.Snapshot { position = start + step * 2, rotation = Quaternion.identity });
+		return data;
 	}
 
 	/// <summary>An actor's path as the scene holds it: the line, the marker and segment prefabs and the two facing targets.</summary>
@@ -155,7 +174,7 @@ public class ScheduleEditorTests
 		Assert.Equal("Walk", walk.name);
 		Assert.Equal(new Vector2(120 + 100, 0), walk.rectTransform.anchoredPosition);
 		Assert.Equal(100, walk.rectTransform.sizeDelta.x);
-		Assert.Equal(new[] { "Alibi" }, Sections("Gideon").Select(s => Field<TMPro.TextMeshProUGUI>(s, "nameLabel").text));
+		Assert.Equal(new[] { "Alibi", "Lie" }, Sections("Gideon").Select(s => Field<TMPro.TextMeshProUGUI>(s, "nameLabel").text));
 
 		rows.FirstRow.OnAddClicked();
 		Assert.Equal(new[] { "Start", "Walk", "Talk", "New Action Group " }, Items().Select(g => g.id));
@@ -233,5 +252,51 @@ public class ScheduleEditorTests
 		// The target is seeded ahead of the action's waypoint, the door at (3, 0, 8), at head height.
 		Assert.Equal(new Vector3(3, 2, 9), Items()[1].actions[0].turnPos);
 		Assert.Equal(new Vector3(3, 0, 9), Field<FacingTargetMarker>(gideon.waypointController, "TurnTarget").transform.position);
+	}
+
+	/// <summary>A schedule's groups and their times, as "id start-end".</summary>
+	static string Times(int schedule)
+	{
+		return string.Join(", ", Items(schedule).Skip(1).Select(g => g.id + " " + g.startTime + "-" + g.endTime));
+	}
+
+	/// <summary>Right-clicks a group for the context menu, and picks one of its items.</summary>
+	static void Menu(UI_ScheduleActionGroup group, System.Action<UI_ScheduleContextMenuPanel> item)
+	{
+		Assert.True(PointerDevice.Click(group.gameObject, PointerEventData.InputButton.Right));
+		item(Field<UI_ScheduleContextMenuPanel>(panel, "contextMenu"));
+	}
+
+	[Fact]
+	public void AGroupCopiedFromTheContextMenuIsPastedInEachMode()
+	{
+		Edit();
+		Label("Gideon").OnExpand();
+		UI_ScheduleActionRowGroup rows = Rows("Gideon");
+		Menu(rows.GetActionGroup(0, 2), m => m.OnCopy());
+		Menu(rows.GetActionGroup(1, 1), m => m.OnPasteTimeOnly());
+		Assert.Equal("Walk 30-40, Wait 40-45", Times(1));
+		Menu(rows.GetActionGroup(1, 2), m => m.OnPaste());
+		Assert.Equal("Walk 30-40, Talk 40-45", Times(1));
+		Menu(rows.GetActionGroup(1, 2), m => m.OnPasteSameLength());
+		Assert.Equal("Walk 30-40, Talk 40-50", Times(1));
+		Menu(rows.GetActionGroup(1, 1), m => m.OnPasteExactTime());
+		Assert.Equal("Talk 30-40, Talk 40-50", Times(1));
+		Assert.Equal("Walk 10-20, Talk 30-40", Times(0));
+	}
+
+	[Fact]
+	public void PastingWithSnapshotsReplaysThePastedSetOfTheSchedule()
+	{
+		Edit();
+		Label("Gideon").OnExpand();
+		Sections("Gideon")[1].OnToggle(true);
+		Assert.Equal(new Vector3(3, 0, 5), gideon.transform.position);
+		UI_ScheduleActionRowGroup rows = Rows("Gideon");
+		Menu(rows.GetActionGroup(0, 1), m => m.OnCopy());
+		Menu(rows.GetActionGroup(1, 1), m => m.OnPasteExactTimeAndSnapshot());
+		// The lie keeps its own recording before the walk and takes the alibi's within it.
+		Assert.Equal(new[] { new Vector3(3, 0, 5), new Vector3(5, 0, 4) }, gideon.time.snapshotDataList[1].transformSnapshots.Select(t => t.position));
+		Assert.Equal(new Vector3(3, 0, 5), gideon.transform.position);
 	}
 }

@@ -1299,7 +1299,7 @@ public class UI_SchedulePanel : BasePanel, IGridHandler {
 				                                        newGD.startTime, newGD.endTime);
 
 				newTimeline.snapshotDataList[data.SnapshotIndex] = newData;
-				newTimeline.SetSnapshotDataActive(data.snapshotIndex);
+				newTimeline.SetSnapshotDataActive(data.SnapshotIndex);
 
 				Debug.Log("Pasted updated snapshots!");
 			}
