@@ -299,4 +299,54 @@ public class ScheduleEditorTests
 		Assert.Equal(new[] { new Vector3(3, 0, 5), new Vector3(5, 0, 4) }, gideon.time.snapshotDataList[1].transformSnapshots.Select(t => t.position));
 		Assert.Equal(new Vector3(3, 0, 5), gideon.transform.position);
 	}
+
+	static string Names()
+	{
+		return string.Join(", ", Sections("Gideon").Select(x => Field<TMPro.TextMeshProUGUI>(x, "nameLabel").text));
+	}
+
+	static Vector3 Recorded(int set)
+	{
+		List<TransformTimeline.Snapshot> snapshots = gideon.time.snapshotDataList[set].transformSnapshots;
+		return snapshots.Count > 0 ? snapshots[0].position : Vector3.zero;
+	}
+
+	[Fact]
+	public void AnActorsLabelAddsNamesDuplicatesShiftsAndDeletesItsSchedules()
+	{
+		Edit();
+		UI_ScheduleActorLabel label = Label("Gideon");
+		label.OnAddScheduleData();
+		Sections("Gideon")[2].OnNameChanged("Truth");
+		Sections("Gideon")[2].OnNameChanged("Alibi");
+		Assert.Equal(new[] { "Alibi", "Lie", "Truth" }, gideon.scheduleController.scheduleDataList.Select(d => d.scheduleID));
+		Assert.Equal(3, gideon.time.snapshotDataList.Count);
+		Assert.Equal(2, gideon.scheduleController.waypointsList.Count);
+		Assert.NotNull(Rows("Gideon").GetActionGroup(2, 0));
+
+		Sections("Gideon")[1].OnDuplicate();
+		Sections("Gideon")[3].OnScheduleShiftUp();
+		Game.Run(0.1f);
+		Assert.Equal("Alibi, Lie, Lie (Copy), Truth", Names());
+		Assert.Equal(new Vector3(3, 0, 5), Recorded(2));
+		Sections("Gideon")[2].OnDeleteSnapshot();
+		Assert.Equal(new[] { new Vector3(3, 0, 5), Vector3.zero }, new[] { Recorded(1), Recorded(2) });
+		Sections("Gideon")[3].OnDelete();
+		Game.Run(0.1f);
+		Assert.Equal("Alibi, Lie, Lie (Copy)", Names());
+
+		label.SetRecordingActive(false);
+		label.SetWaypointVisible(false);
+		Assert.False(gideon.time.allowRecording);
+		Assert.Empty(gideon.waypointController.GetComponentsInChildren<WaypointMarker>());
+	}
+
+	[Fact]
+	public void ADuplicatedSchedulesSnapshotsAreClearedApartFromTheOriginals()
+	{
+		Edit();
+		Sections("Gideon")[1].OnDuplicate();
+		Sections("Gideon")[2].OnDeleteSnapshot();
+		Assert.Equal(new[] { new Vector3(3, 0, 5), Vector3.zero }, new[] { Recorded(1), Recorded(2) });
+	}
 }

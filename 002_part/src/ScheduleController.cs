@@ -395,6 +395,7 @@ public class ScheduleController : MonoBehaviour {
 			while(ScheduleWithIdExists(item.scheduleID)){
 				item.scheduleID = item.scheduleID + " (Copy)";
 			}
+			item.index = scheduleDataList.Count;
 			scheduleDataList.Add (item);
 
 			//Duplicate snapshot data
