@@ -349,4 +349,44 @@ public class ScheduleEditorTests
 		Sections("Gideon")[2].OnDeleteSnapshot();
 		Assert.Equal(new[] { new Vector3(3, 0, 5), Vector3.zero }, new[] { Recorded(1), Recorded(2) });
 	}
+
+	static string Waypoints()
+	{
+		return string.Join(", ", gideon.waypointController.waypointData.waypoints.Select(w => w.label + " " + w.point.x + "," + w.point.z));
+	}
+
+	/// <summary>Each action's waypoint, in both schedules.</summary>
+	static IEnumerable<int> WaypointIndices()
+	{
+		return gideon.scheduleController.scheduleDataList.SelectMany(d => d.items).Select(g => g.actions[0].waypointIndex);
+	}
+
+	/// <summary>The map's label of each waypoint, named after the path and the waypoint's index.</summary>
+	static MapLabelElement[] Labels()
+	{
+		MapLabelPanel labels = Game.Panel<MapLabelPanel>(PanelGroupType.WorldSpace, "maplabel");
+		return labels.GetComponentsInChildren<MapLabelElement>(true).Where(l => l.name.StartsWith("Gideon Path")).ToArray();
+	}
+
+	[Fact]
+	public void APathIsEditedOnTheMapAndTheSchedulesKeepTheirWaypoints()
+	{
+		Edit();
+		WaypointController path = gideon.waypointController;
+		Assert.Equal(3, path.GetComponentsInChildren<WaypointMarker>().Length);
+		path.GetComponentsInChildren<WaypointSegment>()[1].OnPointSelect(new Vector3(4.5f, 0, 8.3f));
+		Assert.Equal("Start 3,4, Door 3,8, Point 2 4.5,8, Table 6,8", Waypoints());
+		Assert.Equal(new[] { 0, 1, 3, 0, 1, 3 }, WaypointIndices());
+		Assert.Equal(4, Labels().Length);
+
+		path.GetComponentsInChildren<WaypointMarker>()[3].SetPosition(new Vector3(7, 0, 8));
+		path.GetComponentsInChildren<WaypointMarker>()[2].OnSelect(InteractionType.Secondary);
+		Labels()[1].OnLabelTextChanged("Hall");
+		Assert.Equal("Start 3,4, Hall 3,8, Table 7,8", Waypoints());
+		Assert.Equal(new[] { 0, 1, 2, 0, 1, 2 }, WaypointIndices());
+		path.OnClear();
+		Game.Run(0.1f);
+		Assert.Equal("Start 3,4, Hall 3,8", Waypoints());
+		Assert.Equal(2, Labels().Length);
+	}
 }
