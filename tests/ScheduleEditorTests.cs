@@ -28,7 +28,9 @@ public class ScheduleEditorTests
 	/// <summary>The level with one actor; the player walks no path, so it holds no waypoint controller.</summary>
 	static void Build()
 	{
-		Level.Build().timelineWidth = 4000f;
+		LevelController lc = Level.Build();
+		lc.timelineWidth = 4000f;
+		lc.maxZoom = 3f;
 		PlayerActor player = Object.FindObjectOfType<PlayerActor>();
 		player.waypointController.gameObject.SetActive(false);
 		player.waypointController = null;
@@ -388,5 +390,24 @@ public class ScheduleEditorTests
 		Game.Run(0.1f);
 		Assert.Equal("Start 3,4, Hall 3,8", Waypoints());
 		Assert.Equal(2, Labels().Length);
+	}
+
+	[Fact]
+	public void DraggingTheTimeMarkerOfAZoomedReplayScrubsToTheTimeUnderTheMouse()
+	{
+		Edit();
+		Game.Panel<RecordingPanel>(PanelGroupType.Editing, "recording").OnReplay();
+		panel.SetScheduleTimeScale(0.5f);
+		Assert.Equal(2f, panel.timeScale);
+		UI_ScheduleCurTimeMarker marker = Field<UI_ScheduleCurTimeMarker>(panel, "curTimeMarker");
+		marker.OnDragStart();
+		// 1500 px on a 1920 px screen, less the actor column (100) and the space left of the panel (910), is 490 units:
+		// the editor's 120 unit start and 12.5 s, each twice as wide.
+		InputDevice.SetMousePosition(new Vector3(1500, 100, 0));
+		Game.Run(0.1f);
+		marker.OnDragEnd();
+		Assert.Equal(12.5f, Game.gm.timelineController.GetCurTime(), 3);
+		Assert.Equal(490f, marker.rect.anchoredPosition.x, 3);
+		Assert.Equal(4f + 5f / 6f, gideon.transform.position.x, 3);
 	}
 }
