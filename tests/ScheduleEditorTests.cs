@@ -8,7 +8,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The editor's schedule panel (jobs J50-J55): a level loaded for editing with one actor whose schedule the scene holds.
+/// The editor's schedule panel (jobs J50-J55): a level loaded for editing with one actor whose schedules the scene holds.
 /// </summary>
 public class ScheduleEditorTests
 {
@@ -40,7 +40,7 @@ public class ScheduleEditorTests
 	/// <summary>
 	/// An actor as the scene holds it: its animated model, its path and its two schedules, each with the set of snapshots
 	/// recorded for it. Its alibi starts, walks to the door from 10 s to 20 s and talks at the table from 30 s to 40 s; its
-	/// lie walks, then waits from 25 s to 30 s. The alibi's recording is 1 m along x from the start, the lie's 1 m along z.
+	/// lie walks, then waits from 25 s to 30 s. The alibi's recording steps 1 m along x at 0 s and 15 s, the lie's along z.
 	/// </summary>
 	static RecordableActor Actor(string name, Vector3 position)
 	{
@@ -208,6 +208,7 @@ public class ScheduleEditorTests
 	public void AStartGroupLaysOutEveryActionWhenItsNeighbourIsStretched()
 	{
 		Edit();
+		// A start group holds a second action once another group's content is pasted onto it.
 		Items()[0].actions.Add(new ScheduleActionData("Wait", 0, 0, 0));
 		UI_ScheduleActionRowGroup rows = Rows("Gideon");
 		UI_ScheduleActionGroup walk = rows.GetActionGroup(0, 1);
