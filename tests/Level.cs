@@ -39,9 +39,11 @@ static class Level
 		GameObject player = new GameObject("Player");
 		player.tag = "Player";
 		player.AddComponent<NavMeshAgent>();
-		Scenes.Blank(player.AddComponent<PlayerActor>());
+		PlayerActor actor = player.AddComponent<PlayerActor>();
+		Scenes.Blank(actor);
 		// Only the witnesses follow waypoints; the player walks where it is sent.
-		player.GetComponent<PlayerActor>().waypointController = null;
+		actor.waypointController.gameObject.SetActive(false);
+		actor.waypointController = null;
 		return lc;
 	}
 }

@@ -25,15 +25,12 @@ public class ScheduleEditorTests
 		Game.Play("Editor", Build, GameMode.Editing);
 	}
 
-	/// <summary>The level with one actor; the player walks no path, so it holds no waypoint controller.</summary>
+	/// <summary>The level with one actor.</summary>
 	static void Build()
 	{
 		LevelController lc = Level.Build();
 		lc.timelineWidth = 4000f;
 		lc.maxZoom = 3f;
-		PlayerActor player = Object.FindObjectOfType<PlayerActor>();
-		player.waypointController.gameObject.SetActive(false);
-		player.waypointController = null;
 		gideon = Actor("Gideon", new Vector3(3, 0, 4));
 	}
 
