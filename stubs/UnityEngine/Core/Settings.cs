@@ -98,6 +98,9 @@ namespace UnityEngine
     {
         public static bool visible { get; set; } = true;
 
-        public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode) { }
+        // Stand-in only (not in Unity): the image that the screen shows, as last set.
+        public static Texture2D image { get; private set; }
+
+        public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode) { image = texture; }
     }
 }
