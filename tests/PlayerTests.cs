@@ -56,6 +56,52 @@ public class PlayerTests
 		return door;
 	}
 
+	/// <summary>A piece of evidence with its shell effect and one knowledge entry, filled before it wakes as in a scene.</summary>
+	static EvidenceController AddEvidence(Vector3 position)
+	{
+		GameObject go = new GameObject("Knife");
+		go.SetActive(false);
+		go.transform.position = position;
+		go.AddComponent<BoxCollider>();
+		EvidenceController ec = go.AddComponent<EvidenceController>();
+		KnowledgeDataContainer kdc = ScriptableObject.CreateInstance<KnowledgeDataContainer>();
+		kdc.data = new KnowledgeData { id = "Knife", name = "Knife" };
+		ec.knowledgeDataContainers.Add(kdc);
+		ec.shellObjects = new[] { new GameObject("Shell") };
+		new GameObject("Outline").AddComponent<cakeslice.Outline>().transform.SetParent(go.transform);
+		go.SetActive(true);
+		return ec;
+	}
+
+	/// <summary>A teleporter whose destination lies far off; the level's camera is the main one and carries the transition.</summary>
+	static Teleporter AddTeleporter(LevelController lc, Vector3 position)
+	{
+		GameObject cam = lc.GetCamera().gameObject;
+		cam.tag = "MainCamera";
+		TeleportTransition tt = cam.AddComponent<TeleportTransition>();
+		tt.burnRate = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.5f, 1f));
+		Scenes.Blank(tt);
+		GameObject go = new GameObject("Teleporter");
+		go.SetActive(false);
+		go.transform.position = position;
+		go.AddComponent<BoxCollider>();
+		Teleporter teleporter = go.AddComponent<Teleporter>();
+		GameObject destination = new GameObject("Destination");
+		destination.transform.position = new Vector3(30f, 0f, 30f);
+		Scenes.Set(teleporter, "destination", destination.transform);
+		teleporter.originProfile = ScriptableObject.CreateInstance<UnityEngine.Rendering.PostProcessing.PostProcessProfile>();
+		teleporter.originProfile.settings.Add(ScriptableObject.CreateInstance<UnityEngine.Rendering.PostProcessing.LensDistortion>());
+		go.SetActive(true);
+		return teleporter;
+	}
+
+	/// <summary>Sends a physics message, as the engine does when the actor's collider meets a trigger.</summary>
+	static void Send(Component target, string message, Collider other)
+	{
+		target.GetType().GetMethod(message, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public)
+			.Invoke(target, new object[] { other });
+	}
+
 	/// <summary>The action menu's shown buttons by label.</summary>
 	static Dictionary<string, Button> Actions()
 	{
@@ -120,5 +166,96 @@ public class PlayerTests
 		Assert.True(Vector3.Distance(player.transform.position, new Vector3(0f, 1f, 5f)) < 0.2f, player.transform.position.ToString());
 		Assert.True(door.GetComponent<Animator>().GetBool("Open"));
 		Assert.False(door.GetComponent<NavMeshObstacle>().enabled);
+	}
+
+	[Fact]
+	public void ExaminingEvidenceHidesItsShellAndAddsItsKnowledgeOnce()
+	{
+		Game.Start();
+		EvidenceController ec = null;
+		Game.Play("Two Brothers Case", () => { Build(); ec = AddEvidence(new Vector3(2f, 0.5f, 3f)); });
+		Point(ec.transform.position);
+		Assert.True(ec.outlineRenderer.enabled);
+		Assert.Equal("cursor_magnify", Cursor.image.name);
+		Click(ec.transform.position);
+		Game.Run(0.5f);
+		PointerDevice.Click(Actions()["Examine"].gameObject);
+		Game.Run(4f);
+		Assert.True(ec.IsExamined());
+		Assert.False(ec.shellObjects[0].activeSelf);
+		Assert.True(Game.gm.knowledgeController.IsKnowledgeDiscovered("Knife"));
+
+		Click(ec.transform.position);
+		Game.Run(0.5f);
+		Assert.True(Game.Panel<PlayerActionPanel>(PanelGroupType.HUD, "playerAction").IsVisible());
+		Assert.Empty(Actions());
+	}
+
+	[Fact]
+	public void ALockedDoorCannotBeOpenedUntilItsRoomIsUnlockedAndThenOpensAsTheActorPasses()
+	{
+		Game.Start();
+		Door door = null;
+		PlayerActor player = Game.Play("Two Brothers Case", () => door = AddDoor(Build(), new Vector3(0f, 1f, 6f), "Cellar")).GetPlayer();
+		Assert.True(door.GetComponent<NavMeshObstacle>().carving);
+		Click(door.transform.position);
+		Game.Run(0.5f);
+		Assert.False(Actions()["Locked"].interactable);
+		Assert.Single(Actions());
+
+		RoomController room = GameObject.Find("Room").GetComponent<RoomController>();
+		Assert.False(room.UpdateEntranceUnlockState("Attic"));
+		Assert.True(door.Locked);
+		Assert.True(room.UpdateEntranceUnlockState("Cellar"));
+		Assert.False(door.Locked);
+		Assert.False(door.GetComponent<NavMeshObstacle>().carving);
+
+		Collider trigger = new GameObject("DoorTrigger").AddComponent<BoxCollider>();
+		trigger.transform.SetParent(door.transform);
+		trigger.gameObject.AddComponent<DoorTrigger>();
+		Send(player, "OnTriggerEnter", trigger);
+		Assert.True(door.GetComponent<Animator>().GetBool("Open"));
+		Send(player, "OnTriggerExit", trigger);
+		Assert.False(door.GetComponent<Animator>().GetBool("Open"));
+	}
+
+	[Fact]
+	public void UsingATeleporterRunsTheTransitionAndWarpsThePlayerKeepingItsOffset()
+	{
+		Game.Start();
+		Teleporter teleporter = null;
+		PlayerActor player = Game.Play("Two Brothers Case", () => teleporter = AddTeleporter(Build(), new Vector3(0f, 0f, 4f))).GetPlayer();
+		TeleportTransition tt = Camera.main.GetComponent<TeleportTransition>();
+		Click(teleporter.transform.position);
+		Game.Run(0.5f);
+		PointerDevice.Click(Actions()["Use"].gameObject);
+		Game.Until(() => tt.ReadyToTeleport());
+		Assert.Equal(-35f, ((UnityEngine.Rendering.PostProcessing.LensDistortion)teleporter.originProfile.settings[0]).intensity.value);
+		Game.Until(() => tt.IsTransitionDone());
+		// The player stood at the interaction point, one unit beyond the teleporter.
+		Assert.True(Vector3.Distance(player.transform.position, new Vector3(30f, 0f, 31f)) < 0.2f, player.transform.position.ToString());
+	}
+
+	[Fact]
+	public void ATeleporterInUseRefusesAnotherUseUntilItsTeleportHasEnded()
+	{
+		Game.Start();
+		Teleporter teleporter = null;
+		PlayerActor player = Game.Play("Two Brothers Case", () => teleporter = AddTeleporter(Build(), new Vector3(0f, 0f, 1f))).GetPlayer();
+		int errors = 0;
+		Application.LogCallback count = (message, trace, type) => { if (type == LogType.Exception) errors++; };
+		Application.logMessageReceived += count;
+		teleporter.OnUse(player.gameObject);
+		Game.Run(0.2f);
+		teleporter.OnUse(player.gameObject);
+		Game.Run(3f);
+		Application.logMessageReceived -= count;
+		Assert.Equal(0, errors);
+		Assert.True(Vector3.Distance(player.transform.position, new Vector3(30f, 0f, 29f)) < 0.2f, player.transform.position.ToString());
+
+		teleporter.transform.position = new Vector3(30f, 0f, 28f);
+		teleporter.OnUse(player.gameObject);
+		Game.Run(3f);
+		Assert.True(Vector3.Distance(player.transform.position, new Vector3(30f, 0f, 31f)) < 0.2f, player.transform.position.ToString());
 	}
 }

@@ -80,13 +80,14 @@ public class Teleporter : MonoBehaviour, ISelectable
 
     public void OnUse(GameObject go)
     {
-        // justUsed blocks use until OnExit clears it.
+        // justUsed blocks use until the teleport has ended or OnExit clears it.
         if (justUsed)
             return;
 
         if (destination == null)
             return;
 
+        justUsed = true;
         pa = go.GetComponent<PlayerActor>();
         StartCoroutine(Teleport());
     }
@@ -126,6 +127,7 @@ public class Teleporter : MonoBehaviour, ISelectable
     {
         onTeleportEvent.Invoke();
         pa = null;
+        justUsed = false;
     }
 
     public void OnExit(GameObject go)
