@@ -258,4 +258,44 @@ public class PlayerTests
 		Game.Run(3f);
 		Assert.True(Vector3.Distance(player.transform.position, new Vector3(30f, 0f, 31f)) < 0.2f, player.transform.position.ToString());
 	}
+
+	[Fact]
+	public void InputGoesToTheCameraAndThePlayerAsThePauseAndATextFieldAllow()
+	{
+		Game.Start();
+		PlayerActor player = Game.Play("Two Brothers Case", () => Build()).GetPlayer();
+		Transform cam = Game.gm.levelController.GetCamera().transform;
+		Vector3 start = cam.position;
+		InputDevice.PressKey(KeyCode.UpArrow);
+		Game.Run(0.5f);
+		InputDevice.ReleaseKey(KeyCode.UpArrow);
+		Game.Run(0.1f);
+		Assert.True(cam.position.z > start.z + 1f, cam.position.ToString());
+
+		// Typing in the console's field: keys are the field's, the mouse still works.
+		Game.Press(KeyCode.BackQuote);
+		PointerDevice.Click(GameObject.Find("ConsoleInput"));
+		Assert.True(UI_InputField.InUse);
+		start = cam.position;
+		InputDevice.PressKey(KeyCode.UpArrow);
+		Game.Press(KeyCode.Escape);
+		InputDevice.ReleaseKey(KeyCode.UpArrow);
+		Assert.False(GameManager.GamePaused);
+		Assert.Equal(start, cam.position);
+		Click(new Vector3(2f, 0f, 2f));
+		Game.Run(2f);
+		Assert.True(Vector3.Distance(player.transform.position, new Vector3(2f, 0f, 2f)) < 0.2f, player.transform.position.ToString());
+		PointerDevice.Click(GameObject.Find("Ground"));
+		Assert.False(UI_InputField.InUse);
+
+		// Paused, the world takes no clicks.
+		Game.Press(KeyCode.Escape);
+		Assert.True(GameManager.GamePaused);
+		Game.Run(1f);
+		Click(new Vector3(-2f, 0f, 2f));
+		Game.Press(KeyCode.Escape);
+		Assert.False(GameManager.GamePaused);
+		Game.Run(2f);
+		Assert.True(Vector3.Distance(player.transform.position, new Vector3(2f, 0f, 2f)) < 0.2f, player.transform.position.ToString());
+	}
 }
