@@ -210,6 +210,9 @@ public class CameraMovementController : MonoBehaviour
     void UpdateWalls()
     {
         wallsHitNow.Clear();
+        // A hidden wall has turned its collider off, so the walls hidden by the ray are cast against
+        // with theirs on, and turned off again below while they stay hit.
+        SetColliders(wallsHit, true);
         if (player != null)
         {
             Vector3 toPlayer = player.position + Vector3.up * playerHeight - transform.position;
@@ -226,6 +229,7 @@ public class CameraMovementController : MonoBehaviour
                 ray = new Ray(ray.GetPoint(hit.distance + 0.01f), ray.direction);
             }
         }
+        SetColliders(wallsHit, false);
 
         for (int i = 0; i < wallsHitNow.Count; i++)
         {
@@ -245,6 +249,15 @@ public class CameraMovementController : MonoBehaviour
         {
             if (!walls[i].raycastHit)
                 walls[i].UpdateVisibility();
+        }
+    }
+
+    void SetColliders(List<WallSegmentController> segments, bool enabled)
+    {
+        for (int i = 0; i < segments.Count; i++)
+        {
+            Collider col = segments[i].GetComponent<Collider>();
+            if (col != null) col.enabled = enabled;
         }
     }
 }
