@@ -10,7 +10,7 @@ using Xunit;
 /// </summary>
 public class PlayerTests
 {
-	static LevelController Build()
+	internal static LevelController Build()
 	{
 		LevelController lc = Level.Build();
 		lc.minZoom = 4f;
@@ -103,7 +103,7 @@ public class PlayerTests
 	}
 
 	/// <summary>The action menu's shown buttons by label.</summary>
-	static Dictionary<string, Button> Actions()
+	internal static Dictionary<string, Button> Actions()
 	{
 		var buttons = new Dictionary<string, Button>();
 		foreach (Button b in Game.Panel<PlayerActionPanel>(PanelGroupType.HUD, "playerAction").GetComponentsInChildren<Button>())
@@ -112,7 +112,7 @@ public class PlayerTests
 	}
 
 	/// <summary>Moves the mouse onto the world point, as seen by the level's camera.</summary>
-	static void Point(Vector3 world)
+	internal static void Point(Vector3 world)
 	{
 		PointerDevice.Exit();
 		InputDevice.SetMousePosition(Game.gm.levelController.GetCamera().WorldToScreenPoint(world));
@@ -120,7 +120,7 @@ public class PlayerTests
 		EngineLoop.Step(1f / 30f);
 	}
 
-	static void Click(Vector3 world, int button = 0)
+	internal static void Click(Vector3 world, int button = 0)
 	{
 		Point(world);
 		InputDevice.PressMouse(button);
@@ -297,5 +297,38 @@ public class PlayerTests
 		Assert.False(GameManager.GamePaused);
 		Game.Run(2f);
 		Assert.True(Vector3.Distance(player.transform.position, new Vector3(2f, 0f, 2f)) < 0.2f, player.transform.position.ToString());
+	}
+
+	[Fact]
+	public void TheCursorFollowsWhatIsHoveredUnlessItIsLocked()
+	{
+		Game.Start();
+		Door door = null;
+		NonPlayerActor npc = null;
+		Game.Play("Two Brothers Case", () =>
+		{
+			door = AddDoor(Build(), new Vector3(-3f, 1f, 6f));
+			GameObject go = new GameObject("Witness");
+			go.transform.position = new Vector3(3f, 0.5f, 3f);
+			go.AddComponent<BoxCollider>();
+			go.AddComponent<NavMeshAgent>();
+			go.AddComponent<cakeslice.Outline>().enabled = false;
+			npc = go.AddComponent<NonPlayerActor>();
+		});
+		Point(npc.transform.position);
+		Assert.Equal("cursor_speak", Cursor.image.name);
+		Assert.True(npc.GetComponent<cakeslice.Outline>().enabled);
+		Point(new Vector3(0f, 0f, 2f));
+		Assert.Equal("cursor_defualt", Cursor.image.name);
+		Assert.False(npc.GetComponent<cakeslice.Outline>().enabled);
+		Point(door.transform.position);
+		Assert.Equal("cursor_point", Cursor.image.name);
+
+		Game.gm.cursorController.Lock();
+		Point(npc.transform.position);
+		Assert.Equal("cursor_point", Cursor.image.name);
+		Game.gm.cursorController.Unlock();
+		Point(new Vector3(0f, 0f, 2f));
+		Assert.Equal("cursor_defualt", Cursor.image.name);
 	}
 }

@@ -152,6 +152,7 @@ namespace UnityEngine
         public bool GetBool(int id) { var p = Find(id, 0, false); return p != null && p.b; }
 
         public void SetFloat(string name, float value) { SetFloat(StringToHash(name), value); }
+        public float GetFloat(string name) { var p = Find(StringToHash(name), 0, false); return p != null ? p.f : 0f; }
         public void SetFloat(int id, float value) { var p = Writable(id, AnimatorControllerParameterType.Float); if (p != null) p.f = value; }
 
         public void SetInteger(string name, int value) { SetInteger(StringToHash(name), value); }
