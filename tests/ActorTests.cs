@@ -158,4 +158,74 @@ public class ActorTests
 		Assert.True(evidence.IsExamined());
 		Assert.True(Game.gm.knowledgeController.IsKnowledgeDiscovered("WalkerFootprints"));
 	}
+
+	[Fact]
+	public void ALineOfSightConeMovesToItsSettingsDistancesAndResetsToItsOwn()
+	{
+		Game.Start();
+		LOSController los = null;
+		Game.Play("Two Brothers Case", () =>
+		{
+			Level.Build();
+			GameObject go = new GameObject("WitnessLOS");
+			go.SetActive(false);
+			var sources = new List<LOS.LOSSource>();
+			foreach (float reach in new[] { 10f, 25f })
+			{
+				GameObject source = new GameObject("Cone" + reach);
+				source.transform.SetParent(go.transform, false);
+				source.AddComponent<Camera>().farClipPlane = reach;
+				sources.Add(source.AddComponent<LOS.LOSSource>());
+			}
+			los = go.AddComponent<LOSController>();
+			Scenes.Set(los, "sources", sources);
+			go.SetActive(true);
+		});
+		// As a schedule's action sets it.
+		los.adjustLOS = true;
+		los.SetLOSAdjust(4f, 10f, 2f);
+		Game.Run(1f);
+		Assert.Equal(8f, los.InnerDist, 1);
+		Assert.Equal(20f, los.OuterDist, 1);
+		Game.Run(3f);
+		Assert.Equal(4f, los.InnerDist);
+		Assert.Equal(10f, los.OuterDist);
+		los.adjustLOS = false;
+		los.ResetLOSDist();
+		Assert.Equal(10f, los.InnerDist);
+		Assert.Equal(25f, los.OuterDist);
+	}
+
+	[Fact]
+	public void AWitnessTurnsItsHeadTowardThePlayerTalkingToItAndLeavesItToTheAnimationAfterwards()
+	{
+		Game.Start();
+		RecordableActor witness = null;
+		Transform head = null;
+		LevelController lc = Game.Play("Two Brothers Case", () =>
+		{
+			Level.Build();
+			GameObject go = new GameObject("Witness");
+			go.AddComponent<NavMeshAgent>();
+			head = new GameObject("Head").transform;
+			head.SetParent(go.transform, false);
+			head.localPosition = new Vector3(0f, 1.6f, 0f);
+			go.AddComponent<ActorFacingController>().headTransform = head;
+			witness = go.AddComponent<RecordableActor>();
+		});
+		PlayerActor player = lc.GetPlayer();
+		player.transform.position = new Vector3(5f, 0f, 0f);
+		player.head.localPosition = new Vector3(0f, 1.6f, 0f);
+		// As the dialogue with the witness begins.
+		Game.gm.interrogationController.AssignActor(witness);
+		Game.Run(0.1f);
+		Assert.InRange(Vector3.Angle(head.forward, player.head.position - head.position), 10f, 80f);
+		Game.Run(1.5f);
+		Assert.True(Vector3.Angle(head.forward, player.head.position - head.position) < 1f);
+
+		Game.gm.interrogationController.dialogueActor = null;
+		head.localRotation = Quaternion.identity;
+		Game.Run(0.1f);
+		Assert.Equal(Quaternion.identity, head.localRotation);
+	}
 }

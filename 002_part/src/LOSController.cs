@@ -47,21 +47,21 @@ public class LOSController : MonoBehaviour
 
     private void Awake()
     {
-        // InnerDist, OuterDist and the adjust methods read losCameras, which is only filled here.
+        // InnerDist, OuterDist and the adjust methods read losCameras, which is filled here.
         if (activateOnAwake)
         {
             ActivateLOSCone();
             DeactivateLOSHider();
-            for (int i = 0; i < sources.Count; i++) losCameras.Add(sources[i].SourceCamera);
+        }
+        for (int i = 0; i < sources.Count; i++) losCameras.Add(sources[i].SourceCamera);
 
-            if (sources.Count > 0)
-            {
-                originalInnerDist = sources[0].SourceCamera.farClipPlane;
-                originalOuterDist = sources[1].SourceCamera.farClipPlane;
-                // The outer cone moves this many times faster than the inner one. For example,
-                // inner 10 and outer 25 give a ratio of 2.5.
-                outerToInnerRatio = originalOuterDist / originalInnerDist;
-            }
+        if (sources.Count > 0)
+        {
+            originalInnerDist = sources[0].SourceCamera.farClipPlane;
+            originalOuterDist = sources[1].SourceCamera.farClipPlane;
+            // The outer cone moves this many times faster than the inner one. For example,
+            // inner 10 and outer 25 give a ratio of 2.5.
+            outerToInnerRatio = originalOuterDist / originalInnerDist;
         }
     }
 
