@@ -17,7 +17,10 @@ public class PlayerTests
 		lc.maxZoom = 16f;
 		lc.GetCamera().transform.rotation = Quaternion.Euler(50f, 0f, 0f);
 		// The player walks no waypoints of its own.
-		GameObject.FindGameObjectWithTag("Player").GetComponent<PlayerActor>().waypointController = null;
+		PlayerActor player = GameObject.FindGameObjectWithTag("Player").GetComponent<PlayerActor>();
+		player.waypointController.gameObject.SetActive(false);
+		Object.Destroy(player.waypointController.gameObject);
+		player.waypointController = null;
 		GameObject ground = new GameObject("Ground");
 		ground.transform.position = new Vector3(0f, -0.5f, 0f);
 		ground.AddComponent<BoxCollider>().size = new Vector3(100f, 1f, 100f);
@@ -130,13 +133,21 @@ public class PlayerTests
 	}
 
 	[Fact]
-	public void AClickOnTheGroundSendsThePlayerThere()
+	public void AClickOnTheGroundSendsThePlayerThereWalkingNearAndRunningFar()
 	{
 		Game.Start();
 		PlayerActor player = Game.Play("Two Brothers Case", () => Build()).GetPlayer();
-		Click(new Vector3(3f, 0f, 4f));
-		Game.Run(4f);
-		Assert.True(Vector3.Distance(player.transform.position, new Vector3(3f, 0f, 4f)) < 0.2f, player.transform.position.ToString());
+		Click(new Vector3(0f, 0f, 4f));
+		Game.Run(1f);
+		Assert.Equal(player.speedWalk, player.agent.speed);
+		Game.Run(2f);
+		Assert.True(Vector3.Distance(player.transform.position, new Vector3(0f, 0f, 4f)) < 0.1f, player.transform.position.ToString());
+
+		Click(new Vector3(0f, 0f, 14f));
+		Game.Run(1f);
+		Assert.Equal(player.speedRun, player.agent.speed);
+		Game.Run(3f);
+		Assert.True(Vector3.Distance(player.transform.position, new Vector3(0f, 0f, 14f)) < 0.1f, player.transform.position.ToString());
 	}
 
 	[Fact]
@@ -330,5 +341,26 @@ public class PlayerTests
 		Game.gm.cursorController.Unlock();
 		Point(new Vector3(0f, 0f, 2f));
 		Assert.Equal("cursor_defualt", Cursor.image.name);
+	}
+
+	[Fact]
+	public void WhileEditingTheKeysLeaveTheCameraAndAClickLeavesThePlayerButHoverStillOutlines()
+	{
+		Game.Start();
+		Door door = null;
+		PlayerActor player = Game.Play("Two Brothers Case", () => door = AddDoor(Build(), new Vector3(0f, 1f, 6f)), GameMode.Editing).GetPlayer();
+		Transform cam = Game.gm.levelController.GetCamera().transform;
+		Vector3 start = cam.position;
+		InputDevice.PressKey(KeyCode.UpArrow);
+		Game.Run(0.5f);
+		InputDevice.ReleaseKey(KeyCode.UpArrow);
+		Assert.Equal(start, cam.position);
+
+		Point(door.transform.position);
+		Assert.True(door.GetComponent<cakeslice.Outline>().enabled);
+		Click(new Vector3(3f, 0f, 3f));
+		Game.Run(2f);
+		Assert.Equal(Vector3.zero, player.transform.position);
+		Assert.False(door.GetComponent<cakeslice.Outline>().enabled);
 	}
 }
