@@ -10,12 +10,8 @@ public class CameraTests
 {
 	static LevelController Build()
 	{
-		LevelController lc = Level.Build();
-		lc.minZoom = 4f;
-		lc.maxZoom = 16f;
-		lc.GetCamera().transform.rotation = Quaternion.Euler(50f, 0f, 0f);
+		LevelController lc = PlayerTests.Build();
 		lc.GetCamera().gameObject.tag = "MainCamera";
-		GameObject.FindGameObjectWithTag("Player").GetComponent<PlayerActor>().waypointController = null;
 		return lc;
 	}
 

@@ -40,7 +40,8 @@ public class PlayerTests
 		go.AddComponent<MeshRenderer>();
 		go.AddComponent<cakeslice.Outline>();
 		Door door = go.AddComponent<Door>();
-		Scenes.Blank(door);
+		Scenes.Set(door, "lockedMaterial", new Material((Shader)null) { name = "Locked" });
+		Scenes.Set(door, "unlockedMaterial", new Material((Shader)null) { name = "Unlocked" });
 		RoomController rc = room.AddComponent<RoomController>();
 		Scenes.Set(rc, "entranceDoor", door);
 		if (unlockID == null)
@@ -123,12 +124,12 @@ public class PlayerTests
 		EngineLoop.Step(1f / 30f);
 	}
 
-	internal static void Click(Vector3 world, int button = 0)
+	internal static void Click(Vector3 world)
 	{
 		Point(world);
-		InputDevice.PressMouse(button);
+		InputDevice.PressMouse(0);
 		EngineLoop.Step(1f / 30f);
-		InputDevice.ReleaseMouse(button);
+		InputDevice.ReleaseMouse(0);
 		EngineLoop.Step(1f / 30f);
 	}
 
@@ -220,6 +221,7 @@ public class PlayerTests
 		Assert.True(room.UpdateEntranceUnlockState("Cellar"));
 		Assert.False(door.Locked);
 		Assert.False(door.GetComponent<NavMeshObstacle>().carving);
+		Assert.Equal("Unlocked", door.GetComponent<Renderer>().material.name);
 
 		Collider trigger = new GameObject("DoorTrigger").AddComponent<BoxCollider>();
 		trigger.transform.SetParent(door.transform);
