@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's Screen, Resolution, QualitySettings, SystemInfo and Cursor: plain held values.
+// Stand-in for the Unity engine's Screen, Resolution, QualitySettings, SystemInfo and Cursor: plain held values (the cursor keeps the image last set).
 using System;
 
 namespace UnityEngine
