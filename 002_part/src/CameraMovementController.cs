@@ -211,6 +211,9 @@ public class CameraMovementController : MonoBehaviour
     void UpdateWalls()
     {
         wallsHitNow.Clear();
+        // A hidden wall has turned its collider off, so the walls hidden by the ray are cast against
+        // with theirs on, and turned off again below while they stay hit.
+        SetColliders(wallsHit, true);
         if (player != null)
         {
             // A hidden wall has switched its own collider off; it is on again for the cast, so the
@@ -241,6 +244,7 @@ public class CameraMovementController : MonoBehaviour
                 collidersOff[i].enabled = false;
             }
         }
+        SetColliders(wallsHit, false);
 
         for (int i = 0; i < wallsHitNow.Count; i++)
         {
@@ -260,6 +264,15 @@ public class CameraMovementController : MonoBehaviour
         {
             if (!walls[i].raycastHit)
                 walls[i].UpdateVisibility();
+        }
+    }
+
+    void SetColliders(List<WallSegmentController> segments, bool enabled)
+    {
+        for (int i = 0; i < segments.Count; i++)
+        {
+            Collider col = segments[i].GetComponent<Collider>();
+            if (col != null) col.enabled = enabled;
         }
     }
 }
