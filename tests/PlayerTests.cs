@@ -16,11 +16,6 @@ public class PlayerTests
 		lc.minZoom = 4f;
 		lc.maxZoom = 16f;
 		lc.GetCamera().transform.rotation = Quaternion.Euler(50f, 0f, 0f);
-		// The player walks no waypoints of its own.
-		PlayerActor player = GameObject.FindGameObjectWithTag("Player").GetComponent<PlayerActor>();
-		player.waypointController.gameObject.SetActive(false);
-		Object.Destroy(player.waypointController.gameObject);
-		player.waypointController = null;
 		GameObject ground = new GameObject("Ground");
 		ground.transform.position = new Vector3(0f, -0.5f, 0f);
 		ground.AddComponent<BoxCollider>().size = new Vector3(100f, 1f, 100f);

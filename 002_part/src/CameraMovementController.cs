@@ -39,7 +39,6 @@ public class CameraMovementController : MonoBehaviour
     WallSegmentController[] walls;
     List<WallSegmentController> wallsHit = new List<WallSegmentController>();
     List<WallSegmentController> wallsHitNow = new List<WallSegmentController>();
-    List<Collider> collidersOff = new List<Collider>();
 
     bool init;
     float yaw, pitch, zoom;
@@ -216,15 +215,6 @@ public class CameraMovementController : MonoBehaviour
         SetColliders(wallsHit, true);
         if (player != null)
         {
-            // A hidden wall has switched its own collider off; it is on again for the cast, so the
-            // wall stays hidden while the ray still meets it.
-            collidersOff.Clear();
-            for (int i = 0; i < wallsHit.Count; i++)
-            {
-                Collider col = wallsHit[i].GetComponent<Collider>();
-                if (col && !col.enabled) { col.enabled = true; collidersOff.Add(col); }
-            }
-
             Vector3 toPlayer = player.position + Vector3.up * playerHeight - transform.position;
             float remaining = toPlayer.magnitude;
             Ray ray = new Ray(transform.position, toPlayer);
@@ -237,11 +227,6 @@ public class CameraMovementController : MonoBehaviour
                     wallsHitNow.Add(wall);
                 remaining -= hit.distance + 0.01f;
                 ray = new Ray(ray.GetPoint(hit.distance + 0.01f), ray.direction);
-            }
-
-            for (int i = 0; i < collidersOff.Count; i++)
-            {
-                collidersOff[i].enabled = false;
             }
         }
         SetColliders(wallsHit, false);
