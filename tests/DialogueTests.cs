@@ -111,4 +111,120 @@ public class DialogueTests
 		Assert.True(Game.Panel<BasePanel>(PanelGroupType.System, "autoSaving").IsVisible());
 		Assert.NotNull(new SaveLoadManager().Load("AutoSaveGame").GetLevel(Case).playerPosition);
 	}
+
+	[Fact]
+	public void AConditionalAlternateTakesOverWhenItsConditionHoldsAndItsNodeExists()
+	{
+		GameManager gm = Play(() =>
+		{
+			DialogueNode intro = Node("Abel_Intro", Line("Hello."));
+			intro.conditionalAlternateDialogues.Add(new DialogueCondition { type = DialogueConditionType.ContradictionTriggered, conditionID = "Lie", dialogueID = "Abel_Caught" });
+			intro.conditionalAlternateDialogues.Add(new DialogueCondition { type = DialogueConditionType.KnowledgeFound, conditionID = "Knife", dialogueID = "Abel_Missing" });
+			intro.conditionalAlternateDialogues.Add(new DialogueCondition { type = DialogueConditionType.KnowledgeFound, conditionID = "Knife", dialogueID = "Abel_Knife" });
+			Actor("Abel", intro, Node("Abel_Knife", Line("About that knife...")), Node("Abel_Caught", Line("You caught me.")));
+		});
+		DialogueController dc = gm.dialogueController;
+		dc.StartDialogue("Abel");
+		Game.Run(0.5f);
+		Assert.Equal("Hello.", Text());
+
+		// A met condition whose node is missing gives way to the next one
+		gm.knowledgeController.AddKnowledgeList(new List<string> { "Knife" }, null);
+		dc.StartDialogue("Abel");
+		Game.Run(0.5f);
+		Assert.Equal("About that knife...", Text());
+
+		// The earlier alternate wins
+		gm.interrogationController.ContradictionsTriggered.Add("Lie");
+		dc.StartDialogue("Abel");
+		Game.Run(0.5f);
+		Assert.Equal("You caught me.", Text());
+	}
+
+	[Fact]
+	public void ALinkInALineShowsItsTopicAndQueuesItsNode()
+	{
+		GameManager gm = Play(() =>
+		{
+			DialogueNode knife = Node("Abel_Knife", Line("It was mine."));
+			knife.knowledgeDataToAdd.Add(new KnowledgePair { knowledgeID = "Knife" });
+			Actor("Abel", Node("Abel_Intro", Line("Ask me about <link=\"Abel_Knife\">the knife</link>.")), knife);
+		});
+		gm.dialogueController.StartDialogue("Abel");
+		Game.Run(1.5f);
+
+		// The pointer on the link shows its text as a tooltip; a click shows the topic and asks it
+		TextMeshProUGUI label = Current();
+		TMP_CharacterInfo c = label.textInfo.characterInfo[label.textInfo.linkInfo[0].linkTextfirstCharacterIndex];
+		InputDevice.SetMousePosition(label.rectTransform.TransformPoint((c.bottomLeft + c.topRight) / 2));
+		PointerDevice.Enter(label.gameObject);
+		Game.Run(0.5f);
+		UI_TooltipPanel tooltip = Game.Panel<UI_TooltipPanel>(PanelGroupType.System, "tooltip");
+		Assert.True(tooltip.IsVisible());
+		PointerDevice.Click(label.gameObject);
+		Game.Run(0.5f);
+		Assert.False(tooltip.IsVisible());
+		UI_DialogueTopicPanel topic = Panel().GetComponentInChildren<UI_DialogueTopicPanel>();
+		Assert.True(topic.IsVisible());
+		Assert.Equal("the knife", topic.GetComponentInChildren<TextMeshProUGUI>().text);
+		Assert.True(gm.knowledgeController.IsKnowledgeDiscovered("Knife"));
+
+		// The topic's lines follow the line on screen; the topic hides by itself
+		Game.Press(KeyCode.Return);
+		Game.Run(0.5f);
+		Assert.Equal("It was mine.", Text());
+		Game.Run(5f);
+		Assert.False(topic.IsVisible());
+	}
+
+	[Fact]
+	public void SpeakersShowTheirPortraitsAndNamesFallingBackFromTheExpressionToTheNeutralThenTheDefault()
+	{
+		Sprite calm = new Sprite(), angry = new Sprite(), abelDefault = new Sprite(), playerDefault = new Sprite();
+		GameManager gm = Play(() =>
+		{
+			DialogueLine player = Line("Sad?");
+			player.speaker = DialogueSpeaker.Left;
+			player.speakerModel = "Player";
+			player.listenerModel = "Abel";
+			player.lExpression = "Sad";
+			DialogueNode intro = Node("Abel_Intro", Line("Go away!"), player);
+			intro.lines[0].sExpression = "Angry";
+			intro.newNeutralPortraitID = "Smiling";
+			NonPlayerActor abel = Actor("Abel", intro);
+			abel.portraits = new PortraitPool { portraits = { new PortraitEntry { id = "Calm", sprite = calm }, new PortraitEntry { id = "Angry", sprite = angry } } };
+			abel.neutralPortraitID = "Calm";
+			abel.defaultPortrait = abelDefault;
+			KnowledgeDataContainer name = ScriptableObject.CreateInstance<KnowledgeDataContainer>();
+			name.data = new KnowledgeData { id = "Abel", name = "Abel Baker" };
+			Scenes.Set(abel, "actorKnowledgeDataContainer", name);
+			GameObject.FindGameObjectWithTag("Player").GetComponent<PlayerActor>().defaultPortrait = playerDefault;
+		});
+		UI_PortraitPanel portraits = Game.Panel<UI_PortraitPanel>(PanelGroupType.HUD, "portrait");
+		gm.dialogueController.StartDialogue("Abel");
+		Game.Run(0.5f);
+		Assert.True(portraits.IsVisible());
+		Image left = GameObject.Find("leftPortrait").GetComponent<Image>(), right = GameObject.Find("rightPortrait").GetComponent<Image>();
+		Assert.Same(angry, right.sprite);
+		Assert.Equal("Abel Baker", GameObject.Find("rightName").GetComponent<TextMeshProUGUI>().text);
+		Assert.Same(playerDefault, left.sprite);
+
+		// An expression the actor lacks shows its neutral portrait
+		Game.Press(KeyCode.Return);
+		Game.Press(KeyCode.Return);
+		Game.Run(0.5f);
+		Assert.Same(calm, right.sprite);
+
+		// The node's new neutral portrait, which the actor lacks, is taken at the end: the default shows
+		Game.Press(KeyCode.Return);
+		Game.Run(0.5f);
+		Assert.False(portraits.IsVisible());
+		gm.dialogueController.StartDialogue("Abel");
+		Game.Run(0.5f);
+		Assert.Same(angry, right.sprite);
+		Game.Press(KeyCode.Return);
+		Game.Press(KeyCode.Return);
+		Game.Run(0.5f);
+		Assert.Same(abelDefault, right.sprite);
+	}
 }

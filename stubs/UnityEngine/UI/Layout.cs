@@ -1,4 +1,4 @@
-// Stand-in for Unity UI's layout components (LayoutElement, LayoutGroup) and LayoutRebuilder:
+// Stand-in for Unity UI's layout components (LayoutElement, LayoutGroup and the scenes' VerticalLayoutGroup) and LayoutRebuilder:
 // they hold their settings; no layout is computed.
 using UnityEngine.EventSystems;
 
@@ -15,6 +15,10 @@ namespace UnityEngine.UI
     public abstract class LayoutGroup : UIBehaviour
     {
         public TextAnchor childAlignment { get; set; }
+    }
+
+    public class VerticalLayoutGroup : LayoutGroup
+    {
     }
 
     public class LayoutRebuilder
