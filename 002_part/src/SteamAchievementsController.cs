@@ -20,6 +20,8 @@ public class SteamAchievementsController : AchievementsController
             return;
         }
 
+        m_GameID = new CGameID(SteamUtils.GetAppID());
+
         // Callbacks are created here, so they are only registered when Steam was initialized at
         // the time the component was enabled.
         m_UserStatsReceived = Callback<UserStatsReceived_t>.Create(OnUserStatsReceived);
@@ -103,8 +105,7 @@ public class SteamAchievementsController : AchievementsController
             return;
         }
 
-        // m_GameID is never assigned here, so it compares as 0 and these handlers act only on
-        // callbacks carrying that ID.
+        // Only callbacks for this game are handled.
         if ((ulong)m_GameID == pCallback.m_nGameID)
         {
             if (EResult.k_EResultOK == pCallback.m_eResult)

@@ -1,4 +1,4 @@
-// Stand-in for Steamworks.NET's callback types: Callback<T>, the user-stats callback structs and EResult.
+// Stand-in for Steamworks.NET's callback types: Callback<T>, the user-stats callback structs, EResult, AppId_t and CGameID.
 using System.Collections.Generic;
 
 namespace Steamworks
@@ -29,9 +29,24 @@ namespace Steamworks
         public uint m_nMaxProgress;
     }
 
+    public struct AppId_t
+    {
+        public uint m_AppId;
+
+        public AppId_t(uint value)
+        {
+            m_AppId = value;
+        }
+    }
+
     public struct CGameID
     {
         private ulong m_GameID;
+
+        public CGameID(AppId_t nAppID)
+        {
+            m_GameID = nAppID.m_AppId;
+        }
 
         public static explicit operator ulong(CGameID id)
         {

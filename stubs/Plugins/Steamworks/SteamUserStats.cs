@@ -17,10 +17,16 @@ namespace Steamworks
         private static readonly HashSet<string> stored = new HashSet<string>();
         private static readonly HashSet<string> achieved = new HashSet<string>();
 
-        // The callbacks' m_nGameID stays 0: no app id is known to the stand-in, and the game's unset CGameID is 0 too.
+        // The callbacks carry the running app's game id, as Steam's do.
+        private static ulong GameID
+        {
+            get { return (ulong)new CGameID(SteamUtils.GetAppID()); }
+        }
+
         public static bool RequestCurrentStats()
         {
             UserStatsReceived_t received = new UserStatsReceived_t();
+            received.m_nGameID = GameID;
             received.m_eResult = EResult.k_EResultOK;
             Callback<UserStatsReceived_t>.Raise(received);
             return true;
@@ -49,11 +55,13 @@ namespace Steamworks
                 if (stored.Add(name))
                 {
                     UserAchievementStored_t unlocked = new UserAchievementStored_t();
-                            unlocked.m_rgchAchievementName = name;
+                    unlocked.m_nGameID = GameID;
+                    unlocked.m_rgchAchievementName = name;
                     Callback<UserAchievementStored_t>.Raise(unlocked);
                 }
             }
             UserStatsStored_t result = new UserStatsStored_t();
+            result.m_nGameID = GameID;
             result.m_eResult = EResult.k_EResultOK;
             Callback<UserStatsStored_t>.Raise(result);
             return true;
