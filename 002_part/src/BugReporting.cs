@@ -95,7 +95,7 @@ public class BugReporting : MonoBehaviour
 			ResetUI();
 		}
 
-		if (logFileStream != null)
+		if (logFileStream == null)
         {
             logFileStream = File.Open(currentLogFilename, FileMode.OpenOrCreate, FileAccess.Write, FileShare.Read);
         }

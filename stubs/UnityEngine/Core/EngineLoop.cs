@@ -25,6 +25,8 @@ namespace UnityEngine
             Invoker.RunDue();
             Coroutines.Run(false);
             Lifecycle.Send(Lifecycle.Message.LateUpdate);
+            Lifecycle.Send(Lifecycle.Message.OnGUI);
+            GUIDevice.EndPass();
             Coroutines.Run(true);
             Lifecycle.ProcessDestroyQueue();
             Coroutines.s_InFrame = false;
@@ -60,7 +62,7 @@ namespace UnityEngine
 
     internal static class Lifecycle
     {
-        internal enum Message { Awake, OnEnable, Start, Update, LateUpdate, FixedUpdate, OnDisable, OnDestroy, OnApplicationQuit, Count }
+        internal enum Message { Awake, OnEnable, Start, Update, LateUpdate, FixedUpdate, OnDisable, OnDestroy, OnApplicationQuit, OnGUI, Count }
 
         static readonly Dictionary<Type, MethodInfo[]> s_Cache = new Dictionary<Type, MethodInfo[]>();
         static readonly List<Behaviour> s_Behaviours = new List<Behaviour>();
