@@ -1,0 +1,110 @@
+using System.Collections.Generic;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class TutorialTests
+{
+	const string Case = "Two Brothers Case";
+
+	static Button notebook, timeline;
+
+	/// <summary>
+	/// The base scene's tutorial modules and the controls they lock: the level start shows two lines and then allows the
+	/// notebook; the investigation guidance, once the level start is done, a line of its own; the accusation's module
+	/// is not done yet.
+	/// </summary>
+	static void Tutorials(UIManager um)
+	{
+		notebook = new GameObject("Notebook").AddComponent<Button>();
+		timeline = new GameObject("Timeline").AddComponent<Button>();
+		Scenes.Set(um, "buttons", new[] { notebook, timeline });
+		um.tutorialDialogueData.list = new List<TutorialDialogueData>
+		{
+			new TutorialDialogueData { id = TutorialModule.LevelStart, dialogues = new[] { "Welcome, inspector.", "Open your notebook." } },
+			new TutorialDialogueData { id = TutorialModule.InvestigationGuidance, dialogues = new[] { "Talk to everyone." } }
+		};
+		TutorialBox start = Module(um, TutorialModule.LevelStart);
+		Scenes.Set(start, "snapshotButtons", new[] { notebook });
+		Scenes.Set(start, "targetButtons", new[] { notebook });
+		Scenes.Set(Module(um, TutorialModule.InvestigationGuidance), "dependencies", new[] { start });
+		Module(um, TutorialModule.Accusation_Complete);
+	}
+
+	static TutorialBox Module(UIManager um, TutorialModule id)
+	{
+		TutorialBox box = new GameObject(id.ToString()).AddComponent<TutorialBox>();
+		box.transform.SetParent(um.tutorialObjectsParent.transform);
+		box.id = id;
+		return box;
+	}
+
+	static GameManager Play(bool newGame = true)
+	{
+		GameManager gm = Game.Start(reset: newGame);
+		Tutorials(Game.um);
+		Game.Play(Case, () =>
+		{
+			Level.Build();
+			DialogueNode intro = new DialogueNode("Abel_Intro");
+			intro.lines.Add(new DialogueLine("Hello.") { transitionType = EventTransitionType.Immediate, audioEventID = "", voiceOverID = "" });
+			StaticDialogueNode asset = ScriptableObject.CreateInstance<StaticDialogueNode>();
+			asset.data = intro;
+			ActorDialogueContainer dialogue = ScriptableObject.CreateInstance<ActorDialogueContainer>();
+			Scenes.Set(dialogue, "nodes", new List<StaticDialogueNode> { asset });
+			NonPlayerActor abel = new GameObject("Abel").AddComponent<NonPlayerActor>();
+			abel.dialogueContainer = dialogue;
+			Scenes.Blank(abel);
+		}, newGame: newGame);
+		return gm;
+	}
+
+	static string Slot()
+	{
+		UI_TutorialDialogueSlot slot = Object.FindObjectOfType<UI_TutorialDialogueSlot>();
+		return slot != null ? slot.GetComponentInChildren<TextMeshProUGUI>().text : null;
+	}
+
+	[Fact]
+	public void AModuleLocksTheControlsShowsItsLinesThenAllowsItsTargetsAfterItsDependenciesAndIsSaved()
+	{
+		GameManager gm = Play();
+		TutorialController ttc = gm.tutorialController;
+		Assert.True(ttc.IsActiveModule(TutorialModule.LevelStart));
+		Assert.False(notebook.interactable || timeline.interactable);
+		Assert.Equal("Welcome, inspector.", Slot());
+
+		// A conversation's end asks for the guidance, which waits for the level start
+		gm.dialogueController.StartDialogue("Abel");
+		Game.Run(1f);
+		Assert.True(ttc.IsActiveModule(TutorialModule.LevelStart));
+
+		// The confirm key moves through the lines (finishing the typing first); then the notebook is allowed
+		Game.Press(KeyCode.Return);
+		Assert.Equal("Open your notebook.", Slot());
+		Game.Press(KeyCode.Return);
+		Assert.Equal("Open your notebook.", Slot());
+		Game.Press(KeyCode.Return);
+		Assert.Null(Slot());
+		Assert.True(notebook.interactable);
+		Assert.False(timeline.interactable);
+		Assert.True(ttc.HasCompleted(TutorialModule.LevelStart));
+
+		gm.dialogueController.StartDialogue("Abel");
+		Game.Run(1f);
+		Assert.True(ttc.IsActiveModule(TutorialModule.InvestigationGuidance));
+		Assert.Equal("Talk to everyone.", Slot());
+		Assert.False(notebook.interactable);
+
+		// Saved before the guidance started; a continued level locks the controls again but for the done modules' targets
+		SavedGameData.Level level = new SaveLoadManager().Load("AutoSaveGame").GetLevel(Case);
+		Assert.True(level.GetVal("LevelStart", level.tutorials));
+		Assert.False(level.GetVal("InvestigationGuidance", level.tutorials));
+		EngineLoop.Reset();
+		gm = Play(false);
+		Assert.False(gm.tutorialController.AnyModuleActive);
+		Assert.True(notebook.interactable);
+		Assert.False(timeline.interactable);
+	}
+}
