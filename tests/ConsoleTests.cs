@@ -44,6 +44,9 @@ public class ConsoleTests
 		Game.Press(KeyCode.Return);
 		Assert.Equal(2f, gm.timelineController.GetTimeScale());
 		Assert.Equal("", field.text);
+		field.text = "Fly 3";
+		Game.Press(KeyCode.Return);
+		Assert.Equal(2f, gm.timelineController.GetTimeScale());
 
 		// Hidden, it runs nothing
 		Game.Press(KeyCode.BackQuote);

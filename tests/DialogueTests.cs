@@ -101,10 +101,10 @@ public class DialogueTests
 		Game.Run(0.5f);
 		Assert.Equal("Goodbye.", Text());
 
-		// The last line waits for the player, then the conversation closes and the game is saved
+		// The last line waits for a click on it, then the conversation closes and the game is saved
 		Game.Run(1f);
 		Assert.True(Panel().IsVisible());
-		Game.Press(KeyCode.Return);
+		PointerDevice.Click(Current().transform.parent.Find("Background").gameObject);
 		Game.Run(0.5f);
 		Assert.False(Panel().IsVisible());
 		Assert.True(gm.inputController.allowWorldSpaceInteraction);

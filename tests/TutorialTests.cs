@@ -40,10 +40,11 @@ public class TutorialTests
 		return box;
 	}
 
-	static GameManager Play(bool newGame = true)
+	static GameManager Play(bool newGame = true, System.Action<UIManager> more = null)
 	{
 		GameManager gm = Game.Start(reset: newGame);
 		Tutorials(Game.um);
+		if (more != null) more(Game.um);
 		Game.Play(Case, () =>
 		{
 			Level.Build();
@@ -106,5 +107,25 @@ public class TutorialTests
 		Assert.False(gm.tutorialController.AnyModuleActive);
 		Assert.True(notebook.interactable);
 		Assert.False(timeline.interactable);
+	}
+
+	[Fact]
+	public void TheNextModuleSetToWaitStartsWhenThePreviousIsDone()
+	{
+		GameManager gm = Play(more: um =>
+		{
+			TutorialBox found = Module(um, TutorialModule.EvidenceFound_Prompt);
+			Scenes.Set(found, "delayActivationUntilPrevTutorialCleared", true);
+			Scenes.Set(um.tutorialObjectsParent.GetComponentInChildren<TutorialBox>(), "next", found);
+			um.tutorialDialogueData.list.Add(new TutorialDialogueData { id = TutorialModule.EvidenceFound_Prompt, dialogues = new[] { "You found something." } });
+		});
+		TutorialController ttc = gm.tutorialController;
+		ttc.Activate(TutorialModule.EvidenceFound_Prompt);
+		Assert.True(ttc.IsActiveModule(TutorialModule.LevelStart));
+
+		for (int i = 0; i < 3; i++) Game.Press(KeyCode.Return);
+		Game.Run(0.2f);
+		Assert.True(ttc.IsActiveModule(TutorialModule.EvidenceFound_Prompt));
+		Assert.Equal("You found something.", Slot());
 	}
 }
