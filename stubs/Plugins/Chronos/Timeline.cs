@@ -35,8 +35,22 @@ namespace Chronos
         float assignedTotalTime;
 
         public float time { get; set; }
-        public float timeScale { get; private set; }
-        public bool isPaused { get; private set; }
+        /// <summary>
+        /// The clock's speed, 0 while it is paused, read at once: a timeline that nothing updates
+        /// (the player's) still shows it.
+        /// </summary>
+        public float timeScale
+        {
+            get { return clock.paused ? 0f : clock.localTimeScale; }
+        }
+        /// <summary>
+        /// The clock's pause, however it was set: the controller also unpauses the clock by giving
+        /// it a speed.
+        /// </summary>
+        public bool isPaused
+        {
+            get { return clock.paused; }
+        }
         /// <summary>
         /// Set by a seek to either end (a restart among them) and held until the next Update is
         /// done, so what the seek sets off can be told apart.
@@ -159,7 +173,6 @@ namespace Chronos
         /// </summary>
         protected virtual void Update()
         {
-            UpdateOwnTimescale();
             time = Mathf.Max(0f, time + Time.deltaTime * timeScale);
             for (int i = 0; i < components.Count; i++)
             {
@@ -168,15 +181,11 @@ namespace Chronos
             IsStartingOrEnding = false;
         }
 
+        /// <summary>
+        /// The scale is read from the clock whenever it is asked for, so there is nothing to keep.
+        /// </summary>
         public virtual void UpdateTimescale()
         {
-            UpdateOwnTimescale();
-        }
-
-        void UpdateOwnTimescale()
-        {
-            Clock c = clock;
-            timeScale = isPaused || c.paused ? 0f : c.localTimeScale;
         }
 
         /// <summary>
@@ -205,8 +214,8 @@ namespace Chronos
 
         public virtual void SetPauseState(bool isPaused)
         {
-            this.isPaused = isPaused;
-            UpdateOwnTimescale();
+            if (mode == TimelineMode.Local)
+                localClock.paused = isPaused;
             if (simpleAnimationRecorder != null)
                 simpleAnimationRecorder.HandlePauseStateChange(isPaused);
         }
