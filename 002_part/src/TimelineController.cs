@@ -262,9 +262,7 @@ public class TimelineController : MonoBehaviour
 
     public void SkipToBeginning()
     {
-        // Goes to 0.1, not 0, of the normalised length, so "beginning" lands a little way into the
-        // timeline.
-        centralTimeline.SkipToNormalizedTime(0.1f, 0f);
+        centralTimeline.SkipToNormalizedTime(0f, 0f);
         SetTimeScale(1f);
         IsPaused = true;
     }

@@ -173,9 +173,9 @@ public class TimelinePanel : BasePanel
 
 	public void OnFastForward()
 	{
-        // Fast forward raises any rewind or stop to at least 1x but never speeds up beyond the
-        // actor's current scale.
-        float newTimeScale = Mathf.Max(1, selectedActor.time.timeScale);
+        // Each fast forward raises the scale by 1 and never goes below 1, e.g. -2 becomes 1 and 2
+        // becomes 3.
+        float newTimeScale = Mathf.Max(1, selectedActor.time.timeScale + 1);
         SetTimeScale(newTimeScale);
 	}
 

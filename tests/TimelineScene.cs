@@ -1,0 +1,132 @@
+using System.Collections.Generic;
+using Chronos;
+using UnityEngine;
+using UnityEngine.AI;
+using UnityEngine.UI;
+
+/// <summary>
+/// The level objects the time-line jobs need, as an editor scene holds them: actors with a schedule, a path and a
+/// local time line on the "Characters" clock (the defaults of LocalTimeline.Reset), and the player without a path.
+/// </summary>
+static class TimelineScene
+{
+	/// <summary>
+	/// The editor on a level whose guard walks from the origin toward (10, 0, 0) from its first second, after
+	/// recording for the given time and turning to replay (paused at 0) through the recording panel.
+	/// </summary>
+	public static RecordableActor Recorded(float seconds, float duration = 10f)
+	{
+		RecordableActor guard = null;
+		Game.Start();
+		Game.Play("Two Brothers Case", () =>
+		{
+			Build(duration);
+			guard = Actor("Guard", Vector3.zero, new Vector3(10f, 0f, 0f));
+			guard.GetComponent<ActorScheduleController>().scheduleDataList[0].AddActionGroupToData(1f, 9f, 1).actions[0].waypointIndex = 1;
+		}, GameMode.Editing);
+		RecordingPanel recording = Game.Panel<RecordingPanel>(PanelGroupType.Editing, "recording");
+		recording.OnRecord();
+		Game.Run(seconds);
+		recording.OnReplay();
+		return guard;
+	}
+
+	public static LevelController Build(float duration = 60f)
+	{
+		LevelController lc = Level.Build(duration);
+		PlayerActor player = GameObject.FindGameObjectWithTag("Player").GetComponent<PlayerActor>();
+		Clock(player.gameObject.AddComponent<LocalTimeline>());
+		player.waypointController.gameObject.SetActive(false);
+		Object.Destroy(player.waypointController.gameObject);
+		player.waypointController = null;
+		ScheduleRows();
+		return lc;
+	}
+
+	/// <summary>
+	/// The schedule panels' templates as the base scene would hold them (its builder leaves them blank): rows and the
+	/// name fields of groups and actions are laid out by a LayoutElement.
+	/// </summary>
+	static void ScheduleRows()
+	{
+		foreach (UI_SchedulePanel panel in Object.FindObjectOfType<UIManager>().GetComponentsInChildren<UI_SchedulePanel>(true))
+			foreach (RectTransform rt in panel.GetComponentsInChildren<RectTransform>(true))
+				if ((rt.GetComponent<UI_ScheduleActionRow>() || rt.name == "nameTextParent") && !rt.GetComponent<LayoutElement>())
+					rt.gameObject.AddComponent<LayoutElement>();
+	}
+
+	/// <summary>An actor standing at the first point of its path, with one schedule of its start group.</summary>
+	public static RecordableActor Actor(string name, params Vector3[] path)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.position = path[0];
+		go.AddComponent<NavMeshAgent>();
+		ActorScheduleController schedule = go.AddComponent<ActorScheduleController>();
+		ScheduleData data = new ScheduleData(0) { actorID = name, scheduleID = "Default", startPos = path[0] };
+		data.AddStartActionGroupToData();
+		schedule.scheduleDataList.Add(data);
+		WaypointData waypoints = new WaypointData();
+		for (int i = 0; i < path.Length; i++) waypoints.waypoints.Add(new Waypoint("Point " + i, path[i]));
+		schedule.waypointsList.Add(waypoints);
+
+		LocalTimeline time = Clock(go.AddComponent<LocalTimeline>());
+
+		RecordableActor actor = go.AddComponent<RecordableActor>();
+		actor.time = time;
+		actor.waypointController = Path(name + " Path");
+		Scenes.Blank(actor);
+		// No line of sight, so none is recorded.
+		actor.losController.gameObject.SetActive(false);
+		actor.losController = null;
+		return actor;
+	}
+
+	/// <summary>The defaults LocalTimeline.Reset gives in the editor: the "Characters" clock, 400 s and one snapshot set.</summary>
+	static LocalTimeline Clock(LocalTimeline time)
+	{
+		time.mode = TimelineMode.Global;
+		time.globalClockKey = "Characters";
+		time.recordingDuration = 400f;
+		time.AddNewSnapshotData();
+		return time;
+	}
+
+	/// <summary>A path with its marker and segment prefabs and its look and turn markers.</summary>
+	static WaypointController Path(string name)
+	{
+		WaypointController path = new GameObject(name).AddComponent<WaypointController>();
+		GameObject marker = new GameObject("Waypoint");
+		marker.AddComponent<MeshRenderer>();
+		marker.AddComponent<BoxCollider>();
+		marker.AddComponent<WaypointMarker>();
+		marker.SetActive(false);
+		GameObject segment = new GameObject("Segment");
+		segment.AddComponent<BoxCollider>();
+		segment.AddComponent<WaypointSegment>();
+		segment.SetActive(false);
+		Scenes.Set(path, "waypointPrefab", marker);
+		Scenes.Set(path, "waypointSegmentPrefab", segment);
+		Scenes.Set(path, "lookTarget", Marker("Look", path.transform));
+		Scenes.Set(path, "turnTarget", Marker("Turn", path.transform));
+		Scenes.Blank(path);
+		return path;
+	}
+
+	static FacingTargetMarker Marker(string name, Transform parent)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.SetParent(parent);
+		go.AddComponent<BoxCollider>();
+		FacingTargetMarker marker = go.AddComponent<FacingTargetMarker>();
+		GameObject ground = new GameObject("Ground");
+		ground.transform.SetParent(go.transform);
+		ground.AddComponent<MeshRenderer>();
+		GameObject target = new GameObject("Target");
+		target.transform.SetParent(go.transform);
+		target.AddComponent<SphereCollider>();
+		target.AddComponent<MeshRenderer>();
+		Scenes.Set(marker, "groundMarker", ground);
+		Scenes.Set(marker, "targetMarker", target);
+		return marker;
+	}
+}

@@ -1,0 +1,110 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>The time-line clock in the editor: play, pause, speed and rewind, scrubbing, the ends and the time span.</summary>
+public class TimelineTests
+{
+	TimelineController tc;
+	TimelinePanel panel;
+
+	RecordableActor Recorded()
+	{
+		RecordableActor guard = TimelineScene.Recorded(4f);
+		tc = Game.gm.timelineController;
+		panel = Game.Panel<TimelinePanel>(PanelGroupType.Editing, "timeline");
+		return guard;
+	}
+
+	[Fact]
+	public void PlaysPausesScrubsAndRewindsTheRecordedTime()
+	{
+		RecordableActor guard = Recorded();
+		panel.OnPlay();
+		Game.Run(1f);
+		Assert.Equal(1f, tc.GetCurTime(), 1);
+		panel.OnPause();
+		Game.Run(1f);
+		Assert.Equal(1f, tc.GetCurTime(), 1);
+
+		tc.SetTime(3f);
+		Vector3 at3 = guard.transform.position;
+		Assert.True(at3.x > 1f, at3.ToString());
+		panel.OnRewind();
+		Game.Run(1f);
+		Assert.Equal(2f, tc.GetCurTime(), 1);
+		Assert.Equal(-1f, tc.GetTimeScale());
+		Assert.True(guard.transform.position.x < at3.x);
+
+		// Twice as fast backward, it stops at the start.
+		panel.OnRewind();
+		Game.Run(1.5f);
+		Assert.Equal(0f, tc.GetCurTime());
+		Assert.True(tc.IsPaused);
+		Assert.Equal(Vector3.zero, guard.transform.position);
+	}
+
+	[Fact]
+	public void SkipsToTheBeginningAndTheEnd()
+	{
+		RecordableActor guard = Recorded();
+		tc.SetTime(3f);
+		panel.OnSkipToEnd();
+		Assert.Equal(10f, tc.GetCurTime());
+		Assert.True(tc.IsPaused);
+		Assert.Equal(-1f, tc.GetTimeScale());
+
+		panel.OnSkipToBeginning();
+		Assert.Equal(0f, tc.GetCurTime());
+		Assert.Equal(0f, guard.time.time);
+		Assert.True(tc.IsPaused);
+		Assert.Equal(1f, tc.GetTimeScale());
+	}
+
+	[Fact]
+	public void FastForwardAndRewindStepTheSpeedWithinTheClocksBounds()
+	{
+		Recorded();
+		tc.SetTime(5f);
+		float[] forward = new float[4];
+		for (int i = 0; i < 4; i++) { panel.OnFastForward(); forward[i] = tc.GetTimeScale(); }
+		Assert.Equal(new[] { 1f, 2f, 3f, 3f }, forward);
+		float[] backward = new float[4];
+		for (int i = 0; i < 4; i++) { panel.OnRewind(); backward[i] = tc.GetTimeScale(); }
+		Assert.Equal(new[] { -1f, -2f, -3f, -3f }, backward);
+
+		// No speed runs past an end.
+		panel.OnSkipToBeginning();
+		panel.OnRewind();
+		Assert.Equal(0f, tc.GetTimeScale());
+		Assert.True(tc.IsPaused);
+		panel.OnSkipToEnd();
+		panel.OnFastForward();
+		Assert.Equal(0f, tc.GetTimeScale());
+		Assert.True(tc.IsPaused);
+	}
+
+	[Fact]
+	public void PlayPausesAtTheEndAndAtTheTimeSpansEnd()
+	{
+		Recorded();
+		tc.SetTime(9f);
+		panel.OnPlay();
+		Game.Run(2f);
+		Assert.True(tc.IsPaused);
+		Assert.InRange(tc.GetCurTime(), 10f, 10.1f);
+
+		// A span set by its markers: replays start at its beginning and pause at its end.
+		UI_SchedulePanel schedule = Game.Panel<UI_SchedulePanel>(PanelGroupType.Editing, "schedule");
+		schedule.timeSpanStartTime = 2f;
+		schedule.timeSpanEndTime = 5f;
+		RecordingPanel recording = Game.Panel<RecordingPanel>(PanelGroupType.Editing, "recording");
+		recording.SetTimespanRecordingActive(true);
+		recording.OnEdit();
+		recording.OnReplay();
+		Assert.Equal(2f, tc.GetCurTime());
+		panel.OnPlay();
+		Game.Run(4f);
+		Assert.True(tc.IsPaused);
+		Assert.InRange(tc.GetCurTime(), 5f, 5.1f);
+	}
+}
