@@ -11,24 +11,30 @@ using UnityEngine.UI;
 static class TimelineScene
 {
 	/// <summary>
-	/// The editor on a level whose guard walks from the origin toward (10, 0, 0) from its first second, after
-	/// recording for the given time and turning to replay (paused at 0) through the recording panel.
+	/// The editor on a level whose guard walks from the origin toward (10, 0, 0) from its first second; its path goes
+	/// on to (0, 0, 10).
 	/// </summary>
-	public static RecordableActor Recorded(float seconds, float duration = 10f)
+	public static RecordableActor Editor(float duration = 10f)
 	{
 		RecordableActor guard = null;
 		Game.Start();
 		Game.Play("Two Brothers Case", () =>
 		{
 			Build(duration);
-			guard = Actor("Guard", Vector3.zero, new Vector3(10f, 0f, 0f));
+			guard = Actor("Guard", Vector3.zero, new Vector3(10f, 0f, 0f), new Vector3(0f, 0f, 10f));
+			guard.transform.rotation = Quaternion.LookRotation(Vector3.right);
 			guard.GetComponent<ActorScheduleController>().scheduleDataList[0].AddActionGroupToData(1f, 9f, 1).actions[0].waypointIndex = 1;
 		}, GameMode.Editing);
+		return guard;
+	}
+
+	/// <summary>Records for the given time through the recording panel, then turns to replay (paused at 0).</summary>
+	public static void Record(float seconds)
+	{
 		RecordingPanel recording = Game.Panel<RecordingPanel>(PanelGroupType.Editing, "recording");
 		recording.OnRecord();
 		Game.Run(seconds);
 		recording.OnReplay();
-		return guard;
 	}
 
 	public static LevelController Build(float duration = 60f)

@@ -9,7 +9,8 @@ public class TimelineTests
 
 	RecordableActor Recorded()
 	{
-		RecordableActor guard = TimelineScene.Recorded(4f);
+		RecordableActor guard = TimelineScene.Editor();
+		TimelineScene.Record(4f);
 		tc = Game.gm.timelineController;
 		panel = Game.Panel<TimelinePanel>(PanelGroupType.Editing, "timeline");
 		return guard;

@@ -70,6 +70,13 @@ public class RecordingController : MonoBehaviour
             // The agents walk the schedules only while recording; replays come from the snapshots.
             if (actors[i].time) actors[i].SetNavMeshAgentEnabled(mode == TimelineState.Recording);
             if (actors[i].waypointController) actors[i].waypointController.UpdateRecorderMode(mode);
+            // A recording starts each schedule afresh: at its start group, or inside a time span at
+            // the group under the span's start.
+            if (mode == TimelineState.Recording && actors[i].scheduleController)
+            {
+                if (tc.TimeSpanActive) actors[i].scheduleController.ActivateActionGroupAtTime(tc.GetCurTime());
+                else actors[i].scheduleController.Restart();
+            }
         }
 
         if (recordingPanel) recordingPanel.UpdateButtonStates(mode);
