@@ -11,8 +11,8 @@ using UnityEngine.UI;
 static class TimelineScene
 {
 	/// <summary>
-	/// The editor on a level whose guard walks from the origin toward (10, 0, 0) from its first second; its path goes
-	/// on to (0, 0, 10).
+	/// The editor on a level whose guard walks from the origin toward (10, 0, 0) from its first second to its fifth; its
+	/// path goes on to (0, 0, 10).
 	/// </summary>
 	public static RecordableActor Editor(float duration = 10f)
 	{
@@ -23,7 +23,7 @@ static class TimelineScene
 			Build(duration);
 			guard = Actor("Guard", Vector3.zero, new Vector3(10f, 0f, 0f), new Vector3(0f, 0f, 10f));
 			guard.transform.rotation = Quaternion.LookRotation(Vector3.right);
-			guard.GetComponent<ActorScheduleController>().scheduleDataList[0].AddActionGroupToData(1f, 9f, 1).actions[0].waypointIndex = 1;
+			guard.GetComponent<ActorScheduleController>().scheduleDataList[0].AddActionGroupToData(1f, 5f, 1).actions[0].waypointIndex = 1;
 		}, GameMode.Editing);
 		return guard;
 	}
@@ -67,6 +67,7 @@ static class TimelineScene
 		GameObject go = new GameObject(name);
 		go.transform.position = path[0];
 		go.AddComponent<NavMeshAgent>();
+		go.AddComponent<Animator>();
 		ActorScheduleController schedule = go.AddComponent<ActorScheduleController>();
 		ScheduleData data = new ScheduleData(0) { actorID = name, scheduleID = "Default", startPos = path[0] };
 		data.AddStartActionGroupToData();

@@ -395,6 +395,7 @@ public class ScheduleController : MonoBehaviour {
 			while(ScheduleWithIdExists(item.scheduleID)){
 				item.scheduleID = item.scheduleID + " (Copy)";
 			}
+			item.index = scheduleDataList.Count;
 			scheduleDataList.Add (item);
 
 			//Duplicate snapshot data
@@ -406,6 +407,8 @@ public class ScheduleController : MonoBehaviour {
 	public virtual void DeleteScheduleAtIndex(int index){
 		if (index < scheduleDataList.Count) {
 			scheduleDataList.RemoveAt (index);
+			timeline.snapshotDataList.RemoveAt (index);
+			AssignScheduleData (scheduleDataList);
 		}
 	}
 	/// <summary>
