@@ -14,16 +14,18 @@ static class TimelineScene
 	/// The editor on a level whose guard walks from the origin toward (10, 0, 0) from its first second to its fifth; its
 	/// path goes on to (0, 0, 10).
 	/// </summary>
-	public static RecordableActor Editor(float duration = 10f)
+	public static RecordableActor Editor(float duration = 10f, bool reset = true)
 	{
 		RecordableActor guard = null;
-		Game.Start();
+		Game.Start(reset: reset);
 		Game.Play("Two Brothers Case", () =>
 		{
 			Build(duration);
 			guard = Actor("Guard", Vector3.zero, new Vector3(10f, 0f, 0f), new Vector3(0f, 0f, 10f));
 			guard.transform.rotation = Quaternion.LookRotation(Vector3.right);
-			guard.GetComponent<ActorScheduleController>().scheduleDataList[0].AddActionGroupToData(1f, 5f, 1).actions[0].waypointIndex = 1;
+			ScheduleActionGroupData walk = guard.GetComponent<ActorScheduleController>().scheduleDataList[0].AddActionGroupToData(1f, 5f, 1);
+			walk.id = "Walk";
+			walk.actions[0].waypointIndex = 1;
 		}, GameMode.Editing);
 		return guard;
 	}

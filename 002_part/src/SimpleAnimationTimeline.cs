@@ -140,11 +140,11 @@ public class SimpleAnimationTimeline : RecorderTimeline<SimpleAnimation, SimpleA
 			StateSnapshot fromState = from.states [i];
 			StateSnapshot toState = to.states [i];
 			state.nameHash = from.states[i].nameHash;
-			// Time lerps only when it runs backward or stays level between samples; a forward step
-			// holds the earlier time. A zero start time becomes 1 for anything but recordable
-			// objects.
+			// Time lerps when it runs forward or stays level between samples; a step back (a
+			// restarted state) holds the earlier time. A zero start time becomes 1 for anything but
+			// recordable objects.
 			if (fromState.normalizedTime != 0.0f) {
-				if (toState.normalizedTime <= fromState.normalizedTime) {
+				if (toState.normalizedTime >= fromState.normalizedTime) {
 					state.normalizedTime = Mathf.Lerp (fromState.normalizedTime, toState.normalizedTime, t);
 				} else {
 					state.normalizedTime = fromState.normalizedTime;
