@@ -77,4 +77,30 @@ public class ScheduleControllerTests
 		Game.gm.timelineController.SetTime(3f);
 		Assert.True(guard.transform.position.x > 2f);
 	}
+
+	[Fact]
+	public void AnAlibiGroupIsCorroboratedOnlyWhenTheWitnessSawTheSameGroupsDuringIt()
+	{
+		RecordableActor guard = null;
+		Game.Start();
+		Game.Play("Two Brothers Case", () =>
+		{
+			TimelineScene.Build();
+			guard = TimelineScene.Actor("Guard", Vector3.zero, Vector3.right);
+			TimelineScene.Actor("Maid", Vector3.forward, Vector3.right).GetTestimonyData().hasBeenSeen = true;
+			List<ScheduleData> schedules = guard.GetComponent<ActorScheduleController>().scheduleDataList;
+			schedules[0].AddActionGroupToData(10f, 40f, 1).id = "Kitchen";
+			schedules[0].AddActionGroupToData(40f, 50f, 2).id = "Yard";
+			// What the maid saw of him: the kitchen, the garden while he says he was still in the kitchen, and the yard.
+			schedules.Add(new ScheduleData(1) { actorID = "Guard", witnessID = "Maid" });
+			schedules[1].AddStartActionGroupToData();
+			schedules[1].AddActionGroupToData(5f, 15f, 1).id = "Kitchen";
+			schedules[1].AddActionGroupToData(20f, 30f, 2).id = "Garden";
+			schedules[1].AddActionGroupToData(42f, 48f, 3).id = "Yard";
+			guard.time.AddNewSnapshotData();
+		});
+		List<ScheduleActionGroupData> alibi = guard.scheduleController.activeTimelineData.items;
+		Assert.False(alibi.Find(g => g.id == "Kitchen").corroborated);
+		Assert.True(alibi.Find(g => g.id == "Yard").corroborated);
+	}
 }

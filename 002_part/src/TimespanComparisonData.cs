@@ -60,12 +60,9 @@ public struct TimespanComparisonData
 		}
 	}
 
-	/// <summary>
-	/// Misses the case where A fully contains B.
-	/// </summary>
 	public bool Overlap{
 		get{
-			return startTimeWithinTimespan || endTimeWithinTimespan;
+			return startTimeWithinTimespan || endTimeWithinTimespan || (startTimeEarlier && endTimeLater);
 		}
 	}
 
