@@ -145,11 +145,7 @@ public class RecordingTests
 				schedules[s].AddActionGroupToData(1f, 2f, 1).id = "Walk";
 				schedules[s].AddActionGroupToData(2f, 3f, 2).id = "Stroll";
 				schedules[s].AddActionGroupToData(3f, 9f, 3).id = "Rest";
-				for (int i = 0; i <= 8; i++)
-				{
-					guard.time.snapshotDataList[s].times.Add(i * 0.5f);
-					guard.time.snapshotDataList[s].transformSnapshots.Add(new Chronos.TransformTimeline.Snapshot { position = (s == 0 ? Vector3.right : Vector3.forward) * i * 0.5f, rotation = Quaternion.identity });
-				}
+				TimelineScene.Walked(guard.time, s, s == 0 ? Vector3.right : Vector3.forward);
 			}
 		});
 		guard.scheduleController.MergeScheduleAtSpecificAction(1, "Stroll");

@@ -90,6 +90,16 @@ static class TimelineScene
 		return actor;
 	}
 
+	/// <summary>A recorded set as the scene holds it: a walk along the direction at 1 a second, sampled every half second for 4 s.</summary>
+	public static void Walked(LocalTimeline time, int set, Vector3 direction)
+	{
+		for (int i = 0; i <= 8; i++)
+		{
+			time.snapshotDataList[set].times.Add(i * 0.5f);
+			time.snapshotDataList[set].transformSnapshots.Add(new TransformTimeline.Snapshot { position = direction * i * 0.5f, rotation = Quaternion.identity });
+		}
+	}
+
 	/// <summary>The defaults LocalTimeline.Reset gives in the editor: the "Characters" clock, 400 s and one snapshot set.</summary>
 	static LocalTimeline Clock(LocalTimeline time)
 	{

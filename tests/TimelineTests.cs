@@ -108,4 +108,26 @@ public class TimelineTests
 		Assert.True(tc.IsPaused);
 		Assert.InRange(tc.GetCurTime(), 5f, 5.1f);
 	}
+
+	[Fact]
+	public void AScrubInPlayGlidesToItsTimeAndPosesTheActorsOnTheWay()
+	{
+		RecordableActor guard = null;
+		Game.Start();
+		Game.Play("Two Brothers Case", () =>
+		{
+			TimelineScene.Build(10f);
+			guard = TimelineScene.Actor("Guard", Vector3.zero, Vector3.right);
+			TimelineScene.Walked(guard.time, 0, Vector3.right);
+		});
+		tc = Game.gm.timelineController;
+		tc.SetNormalizedTime(0.3f, 20f);
+		Game.Run(0.1f);
+		Assert.True(tc.IsLerpingToTargetTime());
+		Assert.InRange(tc.GetCurTime(), 0.01f, 2.9f);
+		Assert.Equal(tc.GetCurTime(), guard.transform.position.x, 3);
+		Game.Until(() => !tc.IsLerpingToTargetTime());
+		Assert.Equal(3f, tc.GetCurTime());
+		Assert.Equal(new Vector3(3f, 0f, 0f), guard.transform.position);
+	}
 }

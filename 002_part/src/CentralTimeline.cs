@@ -190,8 +190,8 @@ public class CentralTimeline : Timeline {
 
         lc.AudioController.PlayScrubEndTimeline();
 
-        // This closes the last sub-precisionDelta gap exactly.
-        time = targetTime;
+        // This closes the last sub-precisionDelta gap exactly, for the children too.
+        SkipToRealTimeWithoutlerp(targetTime);
 
         // This is cleared last, so IsLerpingToTargetTime stays true until the end cue and final
         // time are set.
