@@ -38,6 +38,35 @@ public class ScheduleControllerTests
 	}
 
 	[Fact]
+	public void AnObjectsActionMovesItOverTheActionsLengthWhileRecording()
+	{
+		Transform chair = null;
+		Game.Start();
+		Game.Play("Two Brothers Case", () =>
+		{
+			TimelineScene.Build(10f);
+			chair = new GameObject("Chair").transform;
+			ScheduleData schedule = new ScheduleData(0) { actorID = "Chair" };
+			schedule.AddStartActionGroupToData();
+			schedule.AddActionGroupToData(1f, 3f, 1).actions[0].position = new Vector3(0f, 0f, 6f);
+			ScheduleController schedules = chair.gameObject.AddComponent<ScheduleController>();
+			schedules.scheduleDataList.Add(schedule);
+			schedules.activeTimelineData = schedule;
+			chair.gameObject.AddComponent<RecordableObjectController>();
+			TimelineScene.Clock(chair.gameObject.AddComponent<LocalTimeline>());
+		}, GameMode.Editing);
+		TimelineScene.Record(4f);
+		TimelineController tc = Game.gm.timelineController;
+		tc.SetTime(1f);
+		Assert.Equal(Vector3.zero, chair.position);
+		// The action lasts from 1 s to 2.5 s.
+		tc.SetTime(1.75f);
+		Assert.Equal(3f, chair.position.z, 1);
+		tc.SetTime(3f);
+		Assert.Equal(new Vector3(0f, 0f, 6f), chair.position);
+	}
+
+	[Fact]
 	public void SchedulesAreAddedDuplicatedShiftedAndDeletedWithTheirSnapshotSets()
 	{
 		RecordableActor guard = TimelineScene.Editor();

@@ -101,7 +101,7 @@ static class TimelineScene
 	}
 
 	/// <summary>The defaults LocalTimeline.Reset gives in the editor: the "Characters" clock, 400 s and one snapshot set.</summary>
-	static LocalTimeline Clock(LocalTimeline time)
+	public static LocalTimeline Clock(LocalTimeline time)
 	{
 		time.mode = TimelineMode.Global;
 		time.globalClockKey = "Characters";
