@@ -9,63 +9,6 @@ using Xunit;
 public class RecordingTests
 {
 	[Fact]
-	public void TheRecordingPanelSwitchesBetweenEditingRecordingAndReplaying()
-	{
-		RecordableActor guard = TimelineScene.Editor();
-		RecordingController rc = Game.gm.recordingController;
-		TimelineController tc = Game.gm.timelineController;
-		RecordingPanel recording = Game.Panel<RecordingPanel>(PanelGroupType.Editing, "recording");
-		Button edit = recording.transform.Find("editButton").GetComponent<Button>();
-		Button record = recording.transform.Find("recordButton").GetComponent<Button>();
-		Collider marker = guard.waypointController.GetComponentInChildren<WaypointMarker>().GetComponent<Collider>();
-		Assert.Equal(TimelineState.Editing, rc.GetMode());
-		Assert.True(tc.IsPaused);
-		Assert.False(edit.interactable);
-		Assert.True(marker.enabled);
-
-		recording.OnRecord();
-		Game.Run(2f);
-		Assert.Equal(TimelineState.Recording, rc.GetMode());
-		Assert.True(guard.time.isRecording);
-		Assert.True(guard.agent.enabled);
-		Assert.Equal(2f, tc.GetCurTime(), 1);
-		Assert.False(record.interactable);
-		Assert.False(marker.enabled);
-
-		recording.OnReplay();
-		Assert.Equal(TimelineState.Replaying, rc.GetMode());
-		Assert.False(guard.time.isRecording);
-		Assert.False(guard.agent.enabled);
-		Assert.True(tc.IsPaused);
-		Assert.Equal(0f, tc.GetCurTime());
-
-		recording.OnEdit();
-		Assert.True(marker.enabled);
-		Assert.True(record.interactable);
-	}
-
-	[Fact]
-	public void RecordingInATimeSpanStopsAtItsEndAndTurnsToReplaying()
-	{
-		RecordableActor guard = TimelineScene.Editor();
-		TimelineScene.Record(6f);
-		RecordingPanel recording = Game.Panel<RecordingPanel>(PanelGroupType.Editing, "recording");
-		UI_SchedulePanel schedule = Game.Panel<UI_SchedulePanel>(PanelGroupType.Editing, "schedule");
-		schedule.timeSpanStartTime = 2f;
-		schedule.timeSpanEndTime = 4f;
-		recording.SetTimespanRecordingActive(true);
-		recording.OnEdit();
-		recording.OnRecord();
-		TimelineController tc = Game.gm.timelineController;
-		Assert.Equal(2f, tc.GetCurTime());
-		Game.Run(3f);
-		Assert.Equal(TimelineState.Replaying, Game.gm.recordingController.GetMode());
-		Assert.Equal(2f, tc.GetCurTime());
-		// What was recorded before the span is kept.
-		Assert.Contains(guard.time.transform.times, t => t > 1f && t < 2f);
-	}
-
-	[Fact]
 	public void ReplaysTheRecordedMotionForwardAndBackward()
 	{
 		RecordableActor guard = TimelineScene.Editor();
@@ -165,6 +108,89 @@ public class RecordingTests
 	}
 
 	[Fact]
+	public void AnAnimationStatesTimeIsInterpolatedBetweenSnapshots()
+	{
+		SimpleAnimation animation = null;
+		Game.Start();
+		Game.Play("Two Brothers Case", () =>
+		{
+			TimelineScene.Build();
+			animation = TimelineScene.Actor("Guard", Vector3.zero, Vector3.right).gameObject.AddComponent<SimpleAnimation>();
+			Scenes.Set(animation, "m_States", new[] { new SimpleAnimation.EditorState { name = "Idle", length = 4f } });
+		}, GameMode.Editing);
+		SimpleAnimation.State idle = animation.GetState(Animator.StringToHash("Idle"));
+		animation.Blend("Idle", 1f, 0f);
+		RecordingPanel recording = Game.Panel<RecordingPanel>(PanelGroupType.Editing, "recording");
+		recording.OnRecord();
+		// The Animator plays the state over four seconds.
+		for (int i = 0; i < 90; i++)
+		{
+			idle.normalizedTime = (Game.gm.timelineController.GetCurTime() + 1f / 30f) / 4f;
+			EngineLoop.Step(1f / 30f);
+		}
+		recording.OnReplay();
+		Game.gm.timelineController.SetTime(2.25f);
+		Assert.Equal(2.25f / 4f, idle.normalizedTime, 2);
+	}
+
+	[Fact]
+	public void TheRecordingPanelSwitchesBetweenEditingRecordingAndReplaying()
+	{
+		RecordableActor guard = TimelineScene.Editor();
+		RecordingController rc = Game.gm.recordingController;
+		TimelineController tc = Game.gm.timelineController;
+		RecordingPanel recording = Game.Panel<RecordingPanel>(PanelGroupType.Editing, "recording");
+		Button edit = recording.transform.Find("editButton").GetComponent<Button>();
+		Button record = recording.transform.Find("recordButton").GetComponent<Button>();
+		Collider marker = guard.waypointController.GetComponentInChildren<WaypointMarker>().GetComponent<Collider>();
+		Assert.Equal(TimelineState.Editing, rc.GetMode());
+		Assert.True(tc.IsPaused);
+		Assert.False(edit.interactable);
+		Assert.True(marker.enabled);
+
+		recording.OnRecord();
+		Game.Run(2f);
+		Assert.Equal(TimelineState.Recording, rc.GetMode());
+		Assert.True(guard.time.isRecording);
+		Assert.True(guard.agent.enabled);
+		Assert.Equal(2f, tc.GetCurTime(), 1);
+		Assert.False(record.interactable);
+		Assert.False(marker.enabled);
+
+		recording.OnReplay();
+		Assert.Equal(TimelineState.Replaying, rc.GetMode());
+		Assert.False(guard.time.isRecording);
+		Assert.False(guard.agent.enabled);
+		Assert.True(tc.IsPaused);
+		Assert.Equal(0f, tc.GetCurTime());
+
+		recording.OnEdit();
+		Assert.True(marker.enabled);
+		Assert.True(record.interactable);
+	}
+
+	[Fact]
+	public void RecordingInATimeSpanStopsAtItsEndAndTurnsToReplaying()
+	{
+		RecordableActor guard = TimelineScene.Editor();
+		TimelineScene.Record(6f);
+		RecordingPanel recording = Game.Panel<RecordingPanel>(PanelGroupType.Editing, "recording");
+		UI_SchedulePanel schedule = Game.Panel<UI_SchedulePanel>(PanelGroupType.Editing, "schedule");
+		schedule.timeSpanStartTime = 2f;
+		schedule.timeSpanEndTime = 4f;
+		recording.SetTimespanRecordingActive(true);
+		recording.OnEdit();
+		recording.OnRecord();
+		TimelineController tc = Game.gm.timelineController;
+		Assert.Equal(2f, tc.GetCurTime());
+		Game.Run(3f);
+		Assert.Equal(TimelineState.Replaying, Game.gm.recordingController.GetMode());
+		Assert.Equal(2f, tc.GetCurTime());
+		// What was recorded before the span is kept.
+		Assert.Contains(guard.time.transform.times, t => t > 1f && t < 2f);
+	}
+
+	[Fact]
 	public void ExportsARecordingAndImportsItIntoAFreshActorAfterNewClearsIt()
 	{
 		RecordableActor guard = TimelineScene.Editor();
@@ -189,32 +215,6 @@ public class RecordingTests
 		Assert.Equal(exported, Summary(new ActorData(guard)));
 		Game.gm.timelineController.SetTime(3f);
 		Assert.True(guard.transform.position.x > 2f);
-	}
-
-	[Fact]
-	public void AnAnimationStatesTimeIsInterpolatedBetweenSnapshots()
-	{
-		SimpleAnimation animation = null;
-		Game.Start();
-		Game.Play("Two Brothers Case", () =>
-		{
-			TimelineScene.Build();
-			animation = TimelineScene.Actor("Guard", Vector3.zero, Vector3.right).gameObject.AddComponent<SimpleAnimation>();
-			Scenes.Set(animation, "m_States", new[] { new SimpleAnimation.EditorState { name = "Idle", length = 4f } });
-		}, GameMode.Editing);
-		SimpleAnimation.State idle = animation.GetState(Animator.StringToHash("Idle"));
-		animation.Blend("Idle", 1f, 0f);
-		RecordingPanel recording = Game.Panel<RecordingPanel>(PanelGroupType.Editing, "recording");
-		recording.OnRecord();
-		// The Animator plays the state over four seconds.
-		for (int i = 0; i < 90; i++)
-		{
-			idle.normalizedTime = (Game.gm.timelineController.GetCurTime() + 1f / 30f) / 4f;
-			EngineLoop.Step(1f / 30f);
-		}
-		recording.OnReplay();
-		Game.gm.timelineController.SetTime(2.25f);
-		Assert.Equal(2.25f / 4f, idle.normalizedTime, 2);
 	}
 
 	/// <summary>The recorded times and positions of each set, the groups of each schedule and the points of each path.</summary>

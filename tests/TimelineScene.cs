@@ -1,12 +1,11 @@
-using System.Collections.Generic;
 using Chronos;
 using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.UI;
 
 /// <summary>
-/// The level objects the time-line jobs need, as an editor scene holds them: actors with a schedule, a path and a
-/// local time line on the "Characters" clock (the defaults of LocalTimeline.Reset), and the player without a path.
+/// The level objects the time-line jobs need, as a scene holds them: actors with a schedule, a path and a local time
+/// line on the "Characters" clock (the defaults of LocalTimeline.Reset), and the player with a time line and no path.
 /// </summary>
 static class TimelineScene
 {
@@ -39,6 +38,7 @@ static class TimelineScene
 		recording.OnReplay();
 	}
 
+	/// <summary>The level's objects (Level.Build), with the player's time line, which the timeline panel reads.</summary>
 	public static LevelController Build(float duration = 60f)
 	{
 		LevelController lc = Level.Build(duration);

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>The time-line clock in the editor: play, pause, speed and rewind, scrubbing, the ends and the time span.</summary>
+/// <summary>The time-line clock: play, pause, speed and rewind, scrubbing, the ends and the time span.</summary>
 public class TimelineTests
 {
 	TimelineController tc;
