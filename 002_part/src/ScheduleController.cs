@@ -407,6 +407,8 @@ public class ScheduleController : MonoBehaviour {
 	public virtual void DeleteScheduleAtIndex(int index){
 		if (index < scheduleDataList.Count) {
 			scheduleDataList.RemoveAt (index);
+			timeline.snapshotDataList.RemoveAt (index);
+			AssignScheduleData (scheduleDataList);
 		}
 	}
 	/// <summary>
