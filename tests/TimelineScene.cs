@@ -1,11 +1,10 @@
 using Chronos;
 using UnityEngine;
 using UnityEngine.AI;
-using UnityEngine.UI;
 
 /// <summary>
 /// The level objects the time-line jobs need, as a scene holds them: actors with a schedule, a path and a local time
-/// line on the "Characters" clock (the defaults of LocalTimeline.Reset), and the player with a time line and no path.
+/// line on the "Characters" clock (the defaults of LocalTimeline.Reset), and the player with a time line.
 /// </summary>
 static class TimelineScene
 {
@@ -44,23 +43,7 @@ static class TimelineScene
 		LevelController lc = Level.Build(duration);
 		PlayerActor player = GameObject.FindGameObjectWithTag("Player").GetComponent<PlayerActor>();
 		Clock(player.gameObject.AddComponent<LocalTimeline>());
-		player.waypointController.gameObject.SetActive(false);
-		Object.Destroy(player.waypointController.gameObject);
-		player.waypointController = null;
-		ScheduleRows();
 		return lc;
-	}
-
-	/// <summary>
-	/// The schedule panels' templates as the base scene would hold them (its builder leaves them blank): rows and the
-	/// name fields of groups and actions are laid out by a LayoutElement.
-	/// </summary>
-	static void ScheduleRows()
-	{
-		foreach (UI_SchedulePanel panel in Object.FindObjectOfType<UIManager>().GetComponentsInChildren<UI_SchedulePanel>(true))
-			foreach (RectTransform rt in panel.GetComponentsInChildren<RectTransform>(true))
-				if ((rt.GetComponent<UI_ScheduleActionRow>() || rt.name == "nameTextParent") && !rt.GetComponent<LayoutElement>())
-					rt.gameObject.AddComponent<LayoutElement>();
 	}
 
 	/// <summary>An actor standing at the first point of its path, with one schedule of its start group.</summary>
