@@ -182,6 +182,21 @@ namespace Chronos
 
         protected virtual void PrepareForRewind() { }
 
+        /// <summary>
+        /// Replaces all recorded data; a null list leaves that side empty.
+        /// </summary>
+        public void ImportSnapshots(List<float> times, List<TSnapshot> snapshots, bool setSnapshotToEnd = true)
+        {
+            this.times.Clear();
+            this.snapshots.Clear();
+            if (times != null)
+                this.times.AddRange(times);
+            if (snapshots != null)
+                this.snapshots.AddRange(snapshots);
+            if (setSnapshotToEnd)
+                SetSnapshotIndexToEnd();
+        }
+
         public void SetSnapshotIndexToEnd()
         {
             snapshotIndex = Mathf.Max(0, count - 1);

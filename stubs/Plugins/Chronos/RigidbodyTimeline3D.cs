@@ -1,6 +1,5 @@
 // Stand-in for the Chronos plug-in's RigidbodyTimeline3D, with the game's own additions: records and replays a rigidbody's world pose and velocities, keeping the body kinematic while it replays.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace Chronos
@@ -74,21 +73,6 @@ namespace Chronos
                 velocity = Vector3.Lerp(from.velocity, to.velocity, t),
                 angularVelocity = Vector3.Lerp(from.angularVelocity, to.angularVelocity, t)
             };
-        }
-
-        /// <summary>
-        /// Replaces all recorded data; a null list leaves that side empty.
-        /// </summary>
-        public void ImportSnapshots(List<float> times, List<Snapshot> snapshots, bool setSnapshotToEnd = true)
-        {
-            this.times.Clear();
-            this.snapshots.Clear();
-            if (times != null)
-                this.times.AddRange(times);
-            if (snapshots != null)
-                this.snapshots.AddRange(snapshots);
-            if (setSnapshotToEnd)
-                SetSnapshotIndexToEnd();
         }
     }
 }

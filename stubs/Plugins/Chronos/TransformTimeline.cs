@@ -1,6 +1,5 @@
 // Stand-in for the Chronos plug-in's TransformTimeline, with the game's own additions: records and replays a transform's world position and rotation.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace Chronos
@@ -34,21 +33,6 @@ namespace Chronos
                 position = Vector3.Lerp(from.position, to.position, t),
                 rotation = Quaternion.Lerp(from.rotation, to.rotation, t)
             };
-        }
-
-        /// <summary>
-        /// Replaces all recorded data; a null list leaves that side empty.
-        /// </summary>
-        public void ImportSnapshots(List<float> times, List<Snapshot> snapshots, bool setSnapshotToEnd = true)
-        {
-            this.times.Clear();
-            this.snapshots.Clear();
-            if (times != null)
-                this.times.AddRange(times);
-            if (snapshots != null)
-                this.snapshots.AddRange(snapshots);
-            if (setSnapshotToEnd)
-                SetSnapshotIndexToEnd();
         }
     }
 }
