@@ -129,7 +129,7 @@ public class PlayerTests
 	}
 
 	[Fact]
-	public void AClickOnTheGroundSendsThePlayerThereWalkingNearAndRunningFar()
+	public void AClickOnTheGroundSendsThePlayerThereWalkingNearRunningFarOrOnADoubleClick()
 	{
 		Game.Start();
 		PlayerActor player = Game.Play("Two Brothers Case", () => Build()).GetPlayer();
@@ -144,6 +144,12 @@ public class PlayerTests
 		Assert.Equal(player.speedRun, player.agent.speed);
 		Game.Run(3f);
 		Assert.True(Vector3.Distance(player.transform.position, new Vector3(0f, 0f, 14f)) < 0.1f, player.transform.position.ToString());
+
+		// A double click runs, however near.
+		Click(new Vector3(0f, 0f, 17f));
+		Click(new Vector3(0f, 0f, 17f));
+		Game.Run(0.5f);
+		Assert.Equal(player.speedRun, player.agent.speed);
 	}
 
 	[Fact]

@@ -191,9 +191,9 @@ public class PlayerActor : BaseActor
     public void OnMove(Vector3 target, bool doubleClick)
     {
         //Check the distance of the target position before setting destination
-        if ((target - transform.position).magnitude <= minWalkDist)
+        if (!doubleClick && (target - transform.position).magnitude <= minWalkDist)
         {
-            // Same speed rule as OnAction. doubleClick does not affect it.
+            // Same speed rule as OnAction, but a double click runs whatever the distance.
             targetSpeed = speedWalk;
         }
         else {
