@@ -66,7 +66,7 @@ public class ScheduleEditorTests
 		RecordableActor actor = go.AddComponent<RecordableActor>();
 		Scenes.Set(actor, "testimonyData", new TestimonyData());
 		Scenes.Set(actor, "knowledgeDataContainers", new List<KnowledgeDataContainer>());
-		actor.waypointController = Path(name + " Path");
+		actor.waypointController = TimelineScene.Path(name + " Path");
 		LocalTimeline time = go.AddComponent<LocalTimeline>();
 		time.mode = TimelineMode.Global;
 		time.globalClockKey = "Characters";
@@ -85,45 +85,6 @@ public class ScheduleEditorTests
 		data.transformSnapshots.Add(new TransformTimeline.Snapshot { position = start + step, rotation = Quaternion.identity });
 		data.transformSnapshots.Add(new TransformTimeline.Snapshot { position = start + step * 2, rotation = Quaternion.identity });
 		return data;
-	}
-
-	/// <summary>An actor's path as the scene holds it: the line, the marker and segment prefabs and the two facing targets.</summary>
-	static WaypointController Path(string name)
-	{
-		WaypointController wc = new GameObject(name).AddComponent<WaypointController>();
-		Scenes.Set(wc, "lineRenderer", wc.gameObject.AddComponent<LineRenderer>());
-		GameObject marker = new GameObject("Waypoint");
-		marker.AddComponent<MeshRenderer>();
-		marker.AddComponent<SphereCollider>();
-		marker.AddComponent<WaypointMarker>();
-		marker.SetActive(false);
-		Scenes.Set(wc, "waypointPrefab", marker);
-		GameObject segment = new GameObject("Segment");
-		segment.AddComponent<BoxCollider>();
-		segment.AddComponent<WaypointSegment>();
-		segment.SetActive(false);
-		Scenes.Set(wc, "waypointSegmentPrefab", segment);
-		Scenes.Set(wc, "lookTarget", Target("LookTarget", wc.transform));
-		Scenes.Set(wc, "turnTarget", Target("TurnTarget", wc.transform));
-		return wc;
-	}
-
-	static FacingTargetMarker Target(string name, Transform parent)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.SetParent(parent);
-		go.AddComponent<BoxCollider>();
-		FacingTargetMarker target = go.AddComponent<FacingTargetMarker>();
-		GameObject ground = new GameObject("Ground");
-		ground.transform.SetParent(go.transform);
-		ground.AddComponent<MeshRenderer>();
-		GameObject height = new GameObject("Height");
-		height.transform.SetParent(go.transform);
-		height.AddComponent<SphereCollider>();
-		height.AddComponent<MeshRenderer>();
-		Scenes.Set(target, "groundMarker", ground);
-		Scenes.Set(target, "targetMarker", height);
-		return target;
 	}
 
 	/// <summary>The editor panel's row group of an actor.</summary>

@@ -93,42 +93,42 @@ static class TimelineScene
 		return time;
 	}
 
-	/// <summary>A path with its marker and segment prefabs and its look and turn markers.</summary>
-	static WaypointController Path(string name)
+	/// <summary>An actor's path as the scene holds it: the line, the marker and segment prefabs and the two facing targets.</summary>
+	internal static WaypointController Path(string name)
 	{
-		WaypointController path = new GameObject(name).AddComponent<WaypointController>();
+		WaypointController wc = new GameObject(name).AddComponent<WaypointController>();
+		Scenes.Set(wc, "lineRenderer", wc.gameObject.AddComponent<LineRenderer>());
 		GameObject marker = new GameObject("Waypoint");
 		marker.AddComponent<MeshRenderer>();
-		marker.AddComponent<BoxCollider>();
+		marker.AddComponent<SphereCollider>();
 		marker.AddComponent<WaypointMarker>();
 		marker.SetActive(false);
+		Scenes.Set(wc, "waypointPrefab", marker);
 		GameObject segment = new GameObject("Segment");
 		segment.AddComponent<BoxCollider>();
 		segment.AddComponent<WaypointSegment>();
 		segment.SetActive(false);
-		Scenes.Set(path, "waypointPrefab", marker);
-		Scenes.Set(path, "waypointSegmentPrefab", segment);
-		Scenes.Set(path, "lookTarget", Marker("Look", path.transform));
-		Scenes.Set(path, "turnTarget", Marker("Turn", path.transform));
-		Scenes.Blank(path);
-		return path;
+		Scenes.Set(wc, "waypointSegmentPrefab", segment);
+		Scenes.Set(wc, "lookTarget", Target("LookTarget", wc.transform));
+		Scenes.Set(wc, "turnTarget", Target("TurnTarget", wc.transform));
+		return wc;
 	}
 
-	static FacingTargetMarker Marker(string name, Transform parent)
+	static FacingTargetMarker Target(string name, Transform parent)
 	{
 		GameObject go = new GameObject(name);
 		go.transform.SetParent(parent);
 		go.AddComponent<BoxCollider>();
-		FacingTargetMarker marker = go.AddComponent<FacingTargetMarker>();
+		FacingTargetMarker target = go.AddComponent<FacingTargetMarker>();
 		GameObject ground = new GameObject("Ground");
 		ground.transform.SetParent(go.transform);
 		ground.AddComponent<MeshRenderer>();
-		GameObject target = new GameObject("Target");
-		target.transform.SetParent(go.transform);
-		target.AddComponent<SphereCollider>();
-		target.AddComponent<MeshRenderer>();
-		Scenes.Set(marker, "groundMarker", ground);
-		Scenes.Set(marker, "targetMarker", target);
-		return marker;
+		GameObject height = new GameObject("Height");
+		height.transform.SetParent(go.transform);
+		height.AddComponent<SphereCollider>();
+		height.AddComponent<MeshRenderer>();
+		Scenes.Set(target, "groundMarker", ground);
+		Scenes.Set(target, "targetMarker", height);
+		return target;
 	}
 }
