@@ -24,17 +24,8 @@ public class DialogueTests
 	/// <summary>A character with its dialogue asset of the given nodes, as a level scene holds it.</summary>
 	static NonPlayerActor Actor(string name, params DialogueNode[] nodes)
 	{
-		ActorDialogueContainer dialogue = ScriptableObject.CreateInstance<ActorDialogueContainer>();
-		List<StaticDialogueNode> assets = new List<StaticDialogueNode>();
-		foreach (DialogueNode n in nodes)
-		{
-			StaticDialogueNode asset = ScriptableObject.CreateInstance<StaticDialogueNode>();
-			asset.data = n;
-			assets.Add(asset);
-		}
-		Scenes.Set(dialogue, "nodes", assets);
 		NonPlayerActor actor = new GameObject(name).AddComponent<NonPlayerActor>();
-		actor.dialogueContainer = dialogue;
+		actor.dialogueContainer = Level.Dialogues(nodes);
 		Scenes.Blank(actor);
 		return actor;
 	}

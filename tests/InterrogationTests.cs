@@ -55,22 +55,8 @@ public class InterrogationTests
 		time.recordingDuration = 60f;
 		schedule.scheduleDataList = schedules;
 		foreach (ScheduleData s in schedules) time.snapshotDataList.Add(new SnapshotData());
-		actor.dialogueContainer = Dialogues(nodes);
+		actor.dialogueContainer = Level.Dialogues(nodes);
 		return actor;
-	}
-
-	static ActorDialogueContainer Dialogues(params DialogueNode[] nodes)
-	{
-		ActorDialogueContainer container = ScriptableObject.CreateInstance<ActorDialogueContainer>();
-		List<StaticDialogueNode> assets = new List<StaticDialogueNode>();
-		foreach (DialogueNode node in nodes)
-		{
-			StaticDialogueNode asset = ScriptableObject.CreateInstance<StaticDialogueNode>();
-			asset.data = node;
-			assets.Add(asset);
-		}
-		Scenes.Set(container, "nodes", assets);
-		return container;
 	}
 
 	static KnowledgeDataContainer Knowledge(string id, KnowledgeType type)
@@ -460,10 +446,10 @@ public class InterrogationTests
 	{
 		lc.daemonActor = new GameObject("Daemon").AddComponent<DaemonActor>();
 		lc.daemonActor.id = "Leviathan";
-		lc.daemonActor.dialogues = Dialogues(Node("Daemon_Exorcism_Intro", "Name the daemon."), Node("Daemon_Exorcism_Attempt", "Begone!"),
+		lc.daemonActor.dialogues = Level.Dialogues(Node("Daemon_Exorcism_Intro", "Name the daemon."), Node("Daemon_Exorcism_Attempt", "Begone!"),
 			Node("Daemon_Exorcism_Failure", "It laughs at you."), Node("Daemon_Exorcism_WrongType", "That is no daemon."),
 			Node("Daemon_Exorcism_Success", "It is cast out."), Node("Daemon_Exorcism_Outro", "It is over."));
-		new GameObject("Event").AddComponent<NonPlayerActor>().dialogueContainer = Dialogues(Node("Event_CaseOutro", "Case closed."));
+		new GameObject("Event").AddComponent<NonPlayerActor>().dialogueContainer = Level.Dialogues(Node("Event_CaseOutro", "Case closed."));
 	}
 
 	[Fact]

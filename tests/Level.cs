@@ -46,4 +46,19 @@ static class Level
 		actor.waypointController = null;
 		return lc;
 	}
+
+	/// <summary>An actor's dialogue asset holding the given nodes, as the scene's asset holds them.</summary>
+	public static ActorDialogueContainer Dialogues(params DialogueNode[] nodes)
+	{
+		ActorDialogueContainer container = ScriptableObject.CreateInstance<ActorDialogueContainer>();
+		List<StaticDialogueNode> assets = new List<StaticDialogueNode>();
+		foreach (DialogueNode node in nodes)
+		{
+			StaticDialogueNode asset = ScriptableObject.CreateInstance<StaticDialogueNode>();
+			asset.data = node;
+			assets.Add(asset);
+		}
+		Scenes.Set(container, "nodes", assets);
+		return container;
+	}
 }
