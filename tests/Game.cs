@@ -36,17 +36,27 @@ static class Game
 		return gm;
 	}
 
-	/// <summary>Registers the level's scene and chooses it as a new game from the title, then waits for it to start.</summary>
+	/// <summary>
+	/// Registers the level's scene and chooses it as a new game from the title (for editing, through the title's Edit
+	/// and the case's button, as the player does), then waits for it to start.
+	/// </summary>
 	public static LevelController Play(string level, Action build, GameMode mode = GameMode.Gameplay, bool newGame = true)
 	{
 		SceneManager.RegisterSceneBuilder(level, build);
-		gm.OnLevelSelected(level, mode, newGame, true);
+		if (mode == GameMode.Editing) { Click("Edit"); Click(level); }
+		else gm.OnLevelSelected(level, mode, newGame, true);
 		Until(() => gm.levelController != null && GameManager.Mode == mode, 30f);
 		Run(1f);
 		// The loading panel's Continue starts the level, as the player does.
 		PointerDevice.Click(GameObject.Find("Continue"));
 		Run(1f);
 		return gm.levelController;
+	}
+
+	/// <summary>Clicks the active object of that name, as the player does.</summary>
+	public static void Click(string name)
+	{
+		Assert.True(PointerDevice.Click(GameObject.Find(name)), name);
 	}
 
 	public static T Panel<T>(PanelGroupType group, string id) where T : BasePanel

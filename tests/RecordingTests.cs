@@ -12,24 +12,22 @@ public class RecordingTests
 	public void ReplaysTheRecordedMotionForwardAndBackward()
 	{
 		RecordableActor guard = TimelineScene.Editor();
-		RecordingPanel recording = Game.Panel<RecordingPanel>(PanelGroupType.Editing, "recording");
 		var times = new List<float>();
 		var positions = new List<Vector3>();
-		recording.OnRecord();
+		Game.Click("recordButton");
 		for (int i = 0; i < 120; i++)
 		{
 			EngineLoop.Step(1f / 30f);
 			times.Add(guard.time.time);
 			positions.Add(guard.transform.position);
 		}
-		recording.OnReplay();
+		Game.Click("replayButton");
 		Assert.Equal(Vector3.zero, guard.transform.position);
 
-		TimelinePanel panel = Game.Panel<TimelinePanel>(PanelGroupType.Editing, "timeline");
-		panel.OnPlay();
+		Game.Click("playButton");
 		Follows(guard, times, positions);
 		Assert.True(guard.transform.position.x > 3f);
-		panel.OnRewind();
+		Game.Click("rewindButton");
 		Follows(guard, times, positions);
 		Assert.True(guard.transform.position.x < 1f);
 	}
@@ -52,8 +50,7 @@ public class RecordingTests
 	{
 		RecordableActor guard = TimelineScene.Editor();
 		TimelineScene.Record(4f);
-		RecordingPanel recording = Game.Panel<RecordingPanel>(PanelGroupType.Editing, "recording");
-		recording.OnEdit();
+		Game.Click("editButton");
 		ActorScheduleController schedules = guard.scheduleController;
 		schedules.AddNewSchedule();
 		schedules.scheduleDataList[1].AddActionGroupToData(1f, 9f, 1).actions[0].waypointIndex = 2;
@@ -120,15 +117,14 @@ public class RecordingTests
 		}, GameMode.Editing);
 		SimpleAnimation.State idle = animation.GetState(Animator.StringToHash("Idle"));
 		animation.Blend("Idle", 1f, 0f);
-		RecordingPanel recording = Game.Panel<RecordingPanel>(PanelGroupType.Editing, "recording");
-		recording.OnRecord();
+		Game.Click("recordButton");
 		// The Animator plays the state over four seconds.
 		for (int i = 0; i < 90; i++)
 		{
 			idle.normalizedTime = (Game.gm.timelineController.GetCurTime() + 1f / 30f) / 4f;
 			EngineLoop.Step(1f / 30f);
 		}
-		recording.OnReplay();
+		Game.Click("replayButton");
 		Game.gm.timelineController.SetTime(2.25f);
 		Assert.Equal(2.25f / 4f, idle.normalizedTime, 2);
 	}
@@ -139,16 +135,15 @@ public class RecordingTests
 		RecordableActor guard = TimelineScene.Editor();
 		RecordingController rc = Game.gm.recordingController;
 		TimelineController tc = Game.gm.timelineController;
-		RecordingPanel recording = Game.Panel<RecordingPanel>(PanelGroupType.Editing, "recording");
-		Button edit = recording.transform.Find("editButton").GetComponent<Button>();
-		Button record = recording.transform.Find("recordButton").GetComponent<Button>();
+		Button edit = GameObject.Find("editButton").GetComponent<Button>();
+		Button record = GameObject.Find("recordButton").GetComponent<Button>();
 		Collider marker = guard.waypointController.GetComponentInChildren<WaypointMarker>().GetComponent<Collider>();
 		Assert.Equal(TimelineState.Editing, rc.GetMode());
 		Assert.True(tc.IsPaused);
 		Assert.False(edit.interactable);
 		Assert.True(marker.enabled);
 
-		recording.OnRecord();
+		Game.Click("recordButton");
 		Game.Run(2f);
 		Assert.Equal(TimelineState.Recording, rc.GetMode());
 		Assert.True(guard.time.isRecording);
@@ -157,14 +152,14 @@ public class RecordingTests
 		Assert.False(record.interactable);
 		Assert.False(marker.enabled);
 
-		recording.OnReplay();
+		Game.Click("replayButton");
 		Assert.Equal(TimelineState.Replaying, rc.GetMode());
 		Assert.False(guard.time.isRecording);
 		Assert.False(guard.agent.enabled);
 		Assert.True(tc.IsPaused);
 		Assert.Equal(0f, tc.GetCurTime());
 
-		recording.OnEdit();
+		Game.Click("editButton");
 		Assert.True(marker.enabled);
 		Assert.True(record.interactable);
 	}
@@ -174,13 +169,12 @@ public class RecordingTests
 	{
 		RecordableActor guard = TimelineScene.Editor();
 		TimelineScene.Record(6f);
-		RecordingPanel recording = Game.Panel<RecordingPanel>(PanelGroupType.Editing, "recording");
 		UI_SchedulePanel schedule = Game.Panel<UI_SchedulePanel>(PanelGroupType.Editing, "schedule");
 		schedule.timeSpanStartTime = 2f;
 		schedule.timeSpanEndTime = 4f;
-		recording.SetTimespanRecordingActive(true);
-		recording.OnEdit();
-		recording.OnRecord();
+		Game.Click("timespanToggle");
+		Game.Click("editButton");
+		Game.Click("recordButton");
 		TimelineController tc = Game.gm.timelineController;
 		Assert.Equal(2f, tc.GetCurTime());
 		Game.Run(3f);
@@ -195,8 +189,7 @@ public class RecordingTests
 	{
 		RecordableActor guard = TimelineScene.Editor();
 		TimelineScene.Record(4f);
-		UI_RecordingFileIOPanel files = Game.Panel<UI_RecordingFileIOPanel>(PanelGroupType.Editing, "recordingFileIO");
-		files.OnExport();
+		Game.Click("Export");
 		string path = Path.Combine(Application.persistentDataPath, "Recordings", "Guard.json");
 		string exported = Summary(JsonConvert.DeserializeObject<ActorData>(File.ReadAllText(path)));
 		Assert.Contains("Walk@1", exported);
@@ -204,14 +197,13 @@ public class RecordingTests
 		// The next session, in the same save folder.
 		EngineLoop.Reset();
 		guard = TimelineScene.Editor(reset: false);
-		files = Game.Panel<UI_RecordingFileIOPanel>(PanelGroupType.Editing, "recordingFileIO");
-		files.OnCreateNew();
+		Game.Click("New");
 		ScheduleData schedule = Assert.Single(guard.scheduleController.scheduleDataList);
 		Assert.Equal("Start", Assert.Single(schedule.items).id);
 		Assert.Empty(Assert.Single(guard.time.snapshotDataList).times);
 		Assert.Equal(2, Assert.Single(guard.scheduleController.waypointsList).waypoints.Count);
 
-		files.OnImport();
+		Game.Click("Import");
 		Assert.Equal(exported, Summary(new ActorData(guard)));
 		Game.gm.timelineController.SetTime(3f);
 		Assert.True(guard.transform.position.x > 2f);

@@ -15,14 +15,12 @@ public class ScheduleEditorTests
 	static UI_SchedulePanel panel;
 	static RecordableActor gideon;
 
-	/// <summary>The level in editing mode; the editor's scene shows its schedule panel from the start.</summary>
+	/// <summary>The level in editing mode, chosen through the title's Edit.</summary>
 	static void Edit()
 	{
 		Game.Start();
+		Game.Play("Two Brothers Case", Build, GameMode.Editing);
 		panel = Game.Panel<UI_SchedulePanel>(PanelGroupType.Editing, "schedule");
-		Scenes.Set(panel, "startingVisibility", PanelVisibility.Visible);
-		panel.ForceVisibility(true);
-		Game.Play("Editor", Build, GameMode.Editing);
 	}
 
 	/// <summary>The level with one actor.</summary>
@@ -355,16 +353,14 @@ public class ScheduleEditorTests
 	public void DraggingTheTimeMarkerOfAZoomedReplayScrubsToTheTimeUnderTheMouse()
 	{
 		Edit();
-		Game.Panel<RecordingPanel>(PanelGroupType.Editing, "recording").OnReplay();
-		panel.SetScheduleTimeScale(0.5f);
+		Game.Click("replayButton");
+		GameObject.Find("zoomSlider").GetComponent<Slider>().value = 0.5f;
 		Assert.Equal(2f, panel.timeScale);
 		UI_ScheduleCurTimeMarker marker = Field<UI_ScheduleCurTimeMarker>(panel, "curTimeMarker");
-		marker.OnDragStart();
-		// 1500 px on a 1920 px screen, less the actor column (100) and the space left of the panel (910), is 490 units:
+		// To 1500 px on a 1920 px screen, less the actor column (100) and the space left of the panel (910): 490 units,
 		// the editor's 120 unit start and 12.5 s, each twice as wide.
-		InputDevice.SetMousePosition(new Vector3(1500, 100, 0));
-		Game.Run(0.1f);
-		marker.OnDragEnd();
+		GameObject handle = GameObject.Find("curTimeMarker/dragTrigger");
+		Drag(() => PointerDevice.Down(handle), () => PointerDevice.Up(handle), 100);
 		Assert.Equal(12.5f, Game.gm.timelineController.GetCurTime(), 3);
 		Assert.Equal(490f, marker.rect.anchoredPosition.x, 3);
 		Assert.Equal(4f + 5f / 6f, gideon.transform.position.x, 3);

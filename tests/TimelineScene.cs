@@ -31,10 +31,9 @@ static class TimelineScene
 	/// <summary>Records for the given time through the recording panel, then turns to replay (paused at 0).</summary>
 	public static void Record(float seconds)
 	{
-		RecordingPanel recording = Game.Panel<RecordingPanel>(PanelGroupType.Editing, "recording");
-		recording.OnRecord();
+		Game.Click("recordButton");
 		Game.Run(seconds);
-		recording.OnReplay();
+		Game.Click("replayButton");
 	}
 
 	/// <summary>The level's objects (Level.Build), with the player's time line, which the timeline panel reads.</summary>

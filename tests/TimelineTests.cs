@@ -5,14 +5,12 @@ using Xunit;
 public class TimelineTests
 {
 	TimelineController tc;
-	TimelinePanel panel;
 
 	RecordableActor Recorded()
 	{
 		RecordableActor guard = TimelineScene.Editor();
 		TimelineScene.Record(4f);
 		tc = Game.gm.timelineController;
-		panel = Game.Panel<TimelinePanel>(PanelGroupType.Editing, "timeline");
 		return guard;
 	}
 
@@ -20,24 +18,24 @@ public class TimelineTests
 	public void PlaysPausesScrubsAndRewindsTheRecordedTime()
 	{
 		RecordableActor guard = Recorded();
-		panel.OnPlay();
+		Game.Click("playButton");
 		Game.Run(1f);
 		Assert.Equal(1f, tc.GetCurTime(), 1);
-		panel.OnPause();
+		Game.Click("pauseButton");
 		Game.Run(1f);
 		Assert.Equal(1f, tc.GetCurTime(), 1);
 
 		tc.SetTime(3f);
 		Vector3 at3 = guard.transform.position;
 		Assert.True(at3.x > 1f, at3.ToString());
-		panel.OnRewind();
+		Game.Click("rewindButton");
 		Game.Run(1f);
 		Assert.Equal(2f, tc.GetCurTime(), 1);
 		Assert.Equal(-1f, tc.GetTimeScale());
 		Assert.True(guard.transform.position.x < at3.x);
 
 		// Twice as fast backward, it stops at the start.
-		panel.OnRewind();
+		Game.Click("rewindButton");
 		Game.Run(1.5f);
 		Assert.Equal(0f, tc.GetCurTime());
 		Assert.True(tc.IsPaused);
@@ -49,12 +47,12 @@ public class TimelineTests
 	{
 		RecordableActor guard = Recorded();
 		tc.SetTime(3f);
-		panel.OnSkipToEnd();
+		Game.Click("endButton");
 		Assert.Equal(10f, tc.GetCurTime());
 		Assert.True(tc.IsPaused);
 		Assert.Equal(-1f, tc.GetTimeScale());
 
-		panel.OnSkipToBeginning();
+		Game.Click("beginningButton");
 		Assert.Equal(0f, tc.GetCurTime());
 		Assert.Equal(0f, guard.time.time);
 		Assert.True(tc.IsPaused);
@@ -67,19 +65,19 @@ public class TimelineTests
 		Recorded();
 		tc.SetTime(5f);
 		float[] forward = new float[4];
-		for (int i = 0; i < 4; i++) { panel.OnFastForward(); forward[i] = tc.GetTimeScale(); }
+		for (int i = 0; i < 4; i++) { Game.Click("fastForwardButton"); forward[i] = tc.GetTimeScale(); }
 		Assert.Equal(new[] { 1f, 2f, 3f, 3f }, forward);
 		float[] backward = new float[4];
-		for (int i = 0; i < 4; i++) { panel.OnRewind(); backward[i] = tc.GetTimeScale(); }
+		for (int i = 0; i < 4; i++) { Game.Click("rewindButton"); backward[i] = tc.GetTimeScale(); }
 		Assert.Equal(new[] { -1f, -2f, -3f, -3f }, backward);
 
 		// No speed runs past an end.
-		panel.OnSkipToBeginning();
-		panel.OnRewind();
+		Game.Click("beginningButton");
+		Game.Click("rewindButton");
 		Assert.Equal(0f, tc.GetTimeScale());
 		Assert.True(tc.IsPaused);
-		panel.OnSkipToEnd();
-		panel.OnFastForward();
+		Game.Click("endButton");
+		Game.Click("fastForwardButton");
 		Assert.Equal(0f, tc.GetTimeScale());
 		Assert.True(tc.IsPaused);
 	}
@@ -89,7 +87,7 @@ public class TimelineTests
 	{
 		Recorded();
 		tc.SetTime(9f);
-		panel.OnPlay();
+		Game.Click("playButton");
 		Game.Run(2f);
 		Assert.True(tc.IsPaused);
 		Assert.InRange(tc.GetCurTime(), 10f, 10.1f);
@@ -98,12 +96,11 @@ public class TimelineTests
 		UI_SchedulePanel schedule = Game.Panel<UI_SchedulePanel>(PanelGroupType.Editing, "schedule");
 		schedule.timeSpanStartTime = 2f;
 		schedule.timeSpanEndTime = 5f;
-		RecordingPanel recording = Game.Panel<RecordingPanel>(PanelGroupType.Editing, "recording");
-		recording.SetTimespanRecordingActive(true);
-		recording.OnEdit();
-		recording.OnReplay();
+		Game.Click("timespanToggle");
+		Game.Click("editButton");
+		Game.Click("replayButton");
 		Assert.Equal(2f, tc.GetCurTime());
-		panel.OnPlay();
+		Game.Click("playButton");
 		Game.Run(4f);
 		Assert.True(tc.IsPaused);
 		Assert.InRange(tc.GetCurTime(), 5f, 5.1f);

@@ -417,6 +417,10 @@ public class UIManager : MonoBehaviour
 				break;
 			case GameMode.Editing:
 				GetPanelGroup(PanelGroupType.HUD).Hide();
+				editingGroup.Show();
+				worldSpaceGroup.Show();
+				GetPanels(PanelGroupType.Editing, "timeline", "schedule", "recording", "recordingFileIO").ForEach(panel => panel.Show());
+				GetPanel(PanelGroupType.WorldSpace, "maplabel").Show();
 				break;
 		}
 
