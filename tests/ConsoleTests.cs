@@ -47,6 +47,12 @@ public class ConsoleTests
 		field.text = "Fly 3";
 		Game.Press(KeyCode.Return);
 		Assert.Equal(2f, gm.timelineController.GetTimeScale());
+		// A time scale that is no number is refused too; the keys still work after it
+		field.text = "SetTimeScale fast";
+		Game.Press(KeyCode.Return);
+		field.text = "SetTimeScale";
+		Game.Press(KeyCode.Return);
+		Assert.Equal(2f, gm.timelineController.GetTimeScale());
 
 		// Hidden, it runs nothing
 		Game.Press(KeyCode.BackQuote);

@@ -169,17 +169,26 @@ public class DialogueTests
 	}
 
 	[Fact]
-	public void SpeakersShowTheirPortraitsAndNamesFallingBackFromTheExpressionToTheNeutralThenTheDefault()
+	public void SpeakersShowTheirPortraitsModelsAndNamesFallingBackFromTheExpressionToTheNeutralThenTheDefault()
 	{
 		Sprite calm = new Sprite(), angry = new Sprite(), abelDefault = new Sprite(), playerDefault = new Sprite();
+		DialogueModelController models = null;
 		GameManager gm = Play(() =>
 		{
+			// The level's 3-D dialogue models, one for each speaker, and their cameras
+			models = new GameObject("DialogueModels").AddComponent<DialogueModelController>();
+			foreach (string model in new[] { "Abel", "Player" }) new GameObject(model).AddComponent<Animator>().transform.SetParent(models.transform);
+			models.pivotRight = new GameObject("PivotRight").transform;
+			models.pivotRight.position = new Vector3(1, 0, 0);
+			models.pivotLeft = new GameObject("PivotLeft").transform;
+			(models.camRight = new GameObject("CamRight").AddComponent<Camera>()).enabled = false;
+			(models.camLeft = new GameObject("CamLeft").AddComponent<Camera>()).enabled = false;
 			DialogueLine player = Line("Sad?");
 			player.speaker = DialogueSpeaker.Left;
 			player.speakerModel = "Player";
 			player.listenerModel = "Abel";
 			player.lExpression = "Sad";
-			DialogueNode intro = Node("Abel_Intro", Line("Go away!"), player);
+			DialogueNode intro = Node("Abel_Intro", Line("Go away, I have nothing to say to you!"), player);
 			intro.lines[0].sExpression = "Angry";
 			intro.newNeutralPortraitID = "Smiling";
 			NonPlayerActor abel = Actor("Abel", intro);
@@ -199,6 +208,11 @@ public class DialogueTests
 		Assert.Same(angry, right.sprite);
 		Assert.Equal("Abel Baker", GameObject.Find("rightName").GetComponent<TextMeshProUGUI>().text);
 		Assert.Same(playerDefault, left.sprite);
+		Animator abelModel = models.transform.GetChild(0).GetComponent<Animator>();
+		Assert.True(abelModel.gameObject.activeSelf && models.transform.GetChild(1).gameObject.activeSelf);
+		Assert.Equal(models.pivotRight.position, abelModel.transform.position);
+		Assert.True(abelModel.GetBool("Talking"));
+		Assert.True(models.camRight.enabled && models.camLeft.enabled);
 
 		// An expression the actor lacks shows its neutral portrait
 		Game.Press(KeyCode.Return);

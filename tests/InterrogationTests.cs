@@ -163,6 +163,47 @@ public class InterrogationTests
 	}
 
 	[Fact]
+	public void AnotherWitnessTestimonyPlaysFromItsStartAfterOneHasPlayedToItsEnd()
+	{
+		Play(() =>
+		{
+			Witness("Miriam", new List<ScheduleData> { Alibi() }, Node("Miriam_Intro", "Hello."));
+			Witness("Gideon", new List<ScheduleData> { Schedule("Gideon", "Alibi", Group("Start", 0, 0, "I kept watch.", "")) }, Node("Gideon_Intro", "Yes?"));
+		});
+		TimelineController tc = Game.gm.timelineController;
+		Game.gm.settingsController.SetTestimonyAutoPause(false);
+		Game.gm.dialogueController.StartDialogue("Miriam");
+		Game.Until(() => tc.GetCurTime() >= tc.GetTotalTime(), 40f);
+
+		Game.gm.dialogueController.StartDialogue("Gideon");
+		Game.Run(1f);
+		Assert.InRange(tc.GetCurTime(), 0.5f, 1.5f);
+	}
+
+	[Fact]
+	public void TheTimelineExitEndsTheTestimonyAndTalkingAgainReplaysItInTheDialogueBox()
+	{
+		Play(() => Witness("Miriam", new List<ScheduleData> { Alibi() }, Node("Miriam_Intro", "Hello.")));
+		GameManager gm = Game.gm;
+		UI_DialoguePanel dialogue = Game.Panel<UI_DialoguePanel>(PanelGroupType.HUD, "dialogue");
+		gm.dialogueController.StartDialogue("Miriam");
+		Game.Run(0.5f);
+
+		// The timeline panel's exit; the panel is not shown in play yet, so it is reached as the time-line tests reach it
+		Game.Panel<TimelinePanel>(PanelGroupType.Editing, "timeline").OnExit();
+		Game.Run(0.5f);
+		Assert.False(gm.interrogationController.TestimonyActive);
+		Assert.False(dialogue.IsVisible());
+		Assert.True(gm.inputController.allowWorldSpaceInteraction);
+
+		// Her intro done, talking to her again goes straight to her testimony, told in the dialogue box.
+		gm.dialogueController.StartDialogue("Miriam");
+		Game.Run(0.5f);
+		Assert.True(gm.interrogationController.TestimonyActive);
+		Assert.True(dialogue.IsVisible());
+	}
+
+	[Fact]
 	public void RevealedSchedulesMergeIntoTheAlibiAndOtherWitnessesCorroborateIt()
 	{
 		RecordableActor miriam = null;

@@ -113,12 +113,18 @@ public class SettingsTests
 	[Fact]
 	public void LanguageChangesTheMenusTexts()
 	{
-		OpenSettings("GameplayTab");
+		OpenSettings("GraphicsTab");
+		Choose("ScreenMode", "WINDOWED");
+		Click("GameplayTab");
 		Choose("Language", "Français");
 		Assert.Equal("French", LocalizationManager.CurrentLanguage);
 		Click("GraphicsTab");
-		Assert.Equal(new[] { "PLEIN ÉCRAN EXCLUSIF", "FENÊTRE PLEIN ÉCRAN", "FENÊTRE MAXIMISÉE", "FENÊTRÉ" },
-			GameObject.Find("ScreenMode").GetComponent<Dropdown>().options.ConvertAll(o => o.text));
+		Dropdown screenMode = GameObject.Find("ScreenMode").GetComponent<Dropdown>();
+		Assert.Equal(new[] { "PLEIN ÉCRAN EXCLUSIF", "FENÊTRE PLEIN ÉCRAN", "FENÊTRE MAXIMISÉE", "FENÊTRÉ" }, screenMode.options.ConvertAll(o => o.text));
+		// The rebuilt lists keep showing the current values, so their first option can be chosen.
+		Assert.Equal("FENÊTRÉ", screenMode.options[screenMode.value].text);
+		Choose("ScreenMode", "PLEIN ÉCRAN EXCLUSIF");
+		Assert.Equal(FullScreenMode.ExclusiveFullScreen, Screen.fullScreenMode);
 		Click("SettingsBack");
 
 		Click("NewGame");
@@ -145,6 +151,10 @@ public class SettingsTests
 
 		Click("ResetToDefault");
 		Assert.Equal(100f, new SaveLoadManager().Load("AutoSaveGame").settings.masterVolume);
+		Click("GraphicsTab");
+		Dropdown screenMode = GameObject.Find("ScreenMode").GetComponent<Dropdown>();
+		Assert.Equal("FULL SCREEN WINDOW", screenMode.options[screenMode.value].text);
+		Click("AudioTab");
 		Assert.Equal("100", Shown("MasterVolumeValue"));
 		Assert.Equal(0f, gm.masterAudioController.GetParameter("MasterVolume"));
 

@@ -190,6 +190,7 @@ public class InterrogationController : MonoBehaviour
         if (fresh)
         {
             pc.playerActor.OnShowTestimony();
+            dp.Show(dialogueActor);
         }
         if (overlay)
         {
@@ -197,12 +198,13 @@ public class InterrogationController : MonoBehaviour
             overlay.Show();
         }
 
-        rc.ShowIndividualReplay(paused);
+        // Back to the start before the replay state is set: at the end, that state would stop the clock.
         if (!paused)
         {
             resumeAction = null;
             tc.SetTime(0f);
         }
+        rc.ShowIndividualReplay(paused);
         if (AccusationMode == AccusationMode.Finished)
         {
             sp.ShowCombinedSchedule();

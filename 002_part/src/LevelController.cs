@@ -38,6 +38,10 @@ public class LevelController : MonoBehaviour
     [HideInInspector] public List<EvidenceController> evidenceControllers = new List<EvidenceController>();
 
     public AudioController AudioController { get; private set; }
+    /// <summary>
+    /// The 3-D models that act out the dialogue's lines, in a level that has them.
+    /// </summary>
+    public DialogueModelController DialogueModels { get; private set; }
 
     private GameManager gm;
     private PlayerActor player;
@@ -70,6 +74,8 @@ public class LevelController : MonoBehaviour
             sections[i].Initialize(this);
         }
         if (sanctum) sanctum.Initialize(gm.sceneController);
+        DialogueModels = FindObjectOfType<DialogueModelController>();
+        if (DialogueModels) DialogueModels.Initialize();
 
         BridgeController[] bridges = FindObjectsOfType<BridgeController>();
         for (int i = 0; i < bridges.Length; i++)

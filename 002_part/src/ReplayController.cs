@@ -45,8 +45,17 @@ public class ReplayController : MonoBehaviour
         if (!paused) tc.IsPaused = false;
     }
 
+    /// <summary>
+    /// Also the timeline panel's exit: a running testimony is ended, and ending it hides the replay.
+    /// </summary>
     public void HideReplay()
     {
+        if (ic.TestimonyActive)
+        {
+            ic.HideTestimony();
+            return;
+        }
+
         schedulePanel.SetInteraction(TimelineState.Inactive);
         schedulePanel.DisableTimeMarker();
         schedulePanel.Hide();

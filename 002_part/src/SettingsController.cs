@@ -466,7 +466,8 @@ public class SettingsController : MonoBehaviour
     private void InitDropDownPanels()
     {
         // These option lists go through the panel with the final flag true, unlike language and
-        // resolution. ApplyLanguage rebuilds them after each language change.
+        // resolution. ApplyLanguage rebuilds them after each language change, then shows the current
+        // values again, since the rebuild leaves each on its first option.
         settingsPanel.InitParameterOptions(SettingType.ScreenMode.ToString(), new string[] { FullScreenMode.ExclusiveFullScreen.ToString(),
         FullScreenMode.FullScreenWindow.ToString(), FullScreenMode.MaximizedWindow.ToString(), FullScreenMode.Windowed.ToString()}, true);
 
@@ -562,6 +563,7 @@ public class SettingsController : MonoBehaviour
         if (settingsPanel != null)
         {
             InitDropDownPanels();
+            UpdateSettingsPanel();
         }
 
         // Invoked even when settingsPanel is null, so onLanguageChange must be set before any

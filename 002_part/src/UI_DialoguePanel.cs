@@ -30,6 +30,7 @@ public class UI_DialoguePanel : BasePanel
     private TimelineController tc;
     private UI_PortraitPanel portraitPanel;
     private UI_KnowledgeDescriptionPanel kdp;
+    private DialogueModelController models;
 
     private Vector2 dialoguePosition;
     private bool slotsInitialized;
@@ -68,6 +69,7 @@ public class UI_DialoguePanel : BasePanel
         tc = gm.timelineController;
         portraitPanel = uiManager.GetPanel(PanelGroupType.HUD, "portrait") as UI_PortraitPanel;
         kdp = uiManager.GetPanel(PanelGroupType.HUD, "knowledgeDescription") as UI_KnowledgeDescriptionPanel;
+        models = gm.levelController.DialogueModels;
 
         // This runs on every level load, but a slot subscribes to its typewriter in Initialize,
         // so the slots are set up only once.
@@ -99,6 +101,7 @@ public class UI_DialoguePanel : BasePanel
         if (!isVisible) ClearSlots();
         onExorcism = false;
         portraitPanel.Show();
+        if (models) models.ActivateCameras();
         Show();
     }
 
@@ -113,6 +116,7 @@ public class UI_DialoguePanel : BasePanel
     {
         base.Hide();
         portraitPanel.Hide();
+        if (models) models.DeactivateCameras();
         CloseContextMenu();
     }
 
@@ -136,10 +140,15 @@ public class UI_DialoguePanel : BasePanel
         current = slots[linesShown % slots.Length];
         linesShown++;
 
-        // The exorcism panel shows its own portraits.
+        // The exorcism panel shows its own portraits; the level's 3-D models, if any, act the line out.
         if (!isTestimony && !onExorcism)
         {
             portraitPanel.AssignPortrait(line.speakerModel, line.listenerModel, line.speaker, line.sExpression, line.lExpression);
+            if (models)
+            {
+                models.ActivateModels(line);
+                models.PlayAnim(line);
+            }
         }
 
         current.AssignData(line.text, line.termID, GetKnowledgeName(line.knowledgeID), line.speaker);
