@@ -181,7 +181,7 @@ public class InterrogationTests
 	}
 
 	[Fact]
-	public void TheTimelineExitEndsTheTestimonyAndTalkingAgainReplaysItInTheDialogueBox()
+	public void TheExitEndsTheTestimonyAndTalkingAgainReplaysItInTheDialogueBox()
 	{
 		Play(() => Witness("Miriam", new List<ScheduleData> { Alibi() }, Node("Miriam_Intro", "Hello.")));
 		GameManager gm = Game.gm;
@@ -189,8 +189,7 @@ public class InterrogationTests
 		gm.dialogueController.StartDialogue("Miriam");
 		Game.Run(0.5f);
 
-		// The timeline panel's exit; the panel is not shown in play yet, so it is reached as the time-line tests reach it
-		Game.Panel<TimelinePanel>(PanelGroupType.Editing, "timeline").OnExit();
+		Game.Click("ExitTestimony");
 		Game.Run(0.5f);
 		Assert.False(gm.interrogationController.TestimonyActive);
 		Assert.False(dialogue.IsVisible());

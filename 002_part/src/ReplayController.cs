@@ -46,7 +46,7 @@ public class ReplayController : MonoBehaviour
     }
 
     /// <summary>
-    /// Also the timeline panel's exit: a running testimony is ended, and ending it hides the replay.
+    /// Also the exit of the timeline panel and of the testimony overlay: a running testimony is ended, and ending it hides the replay.
     /// </summary>
     public void HideReplay()
     {

@@ -6,8 +6,8 @@ namespace UnityEngine.EventSystems
 {
     public enum EventTriggerType
     {
-        PointerDown = 2,
-        PointerUp = 3
+        PointerDown,
+        PointerUp
     }
 
     public class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
@@ -18,27 +18,21 @@ namespace UnityEngine.EventSystems
         [System.Serializable]
         public class Entry
         {
-            public EventTriggerType eventID = EventTriggerType.PointerDown;
+            public EventTriggerType eventID;
             public TriggerEvent callback = new TriggerEvent();
         }
 
-        [SerializeField] private List<Entry> m_Delegates = new List<Entry>();
+        public List<Entry> triggers = new List<Entry>();
 
-        public List<Entry> triggers
-        {
-            get { return m_Delegates; }
-            set { m_Delegates = value; }
-        }
+        public void OnPointerDown(PointerEventData eventData) { Execute(EventTriggerType.PointerDown, eventData); }
+
+        public void OnPointerUp(PointerEventData eventData) { Execute(EventTriggerType.PointerUp, eventData); }
 
         private void Execute(EventTriggerType id, BaseEventData eventData)
         {
-            foreach (Entry entry in m_Delegates)
+            foreach (Entry entry in triggers)
                 if (entry.eventID == id)
                     entry.callback.Invoke(eventData);
         }
-
-        public virtual void OnPointerDown(PointerEventData eventData) { Execute(EventTriggerType.PointerDown, eventData); }
-
-        public virtual void OnPointerUp(PointerEventData eventData) { Execute(EventTriggerType.PointerUp, eventData); }
     }
 }
