@@ -92,6 +92,7 @@ public class DemoTests
 		Game.Run(0.5f);
 		Assert.Equal("Skip", list.transform.Find("buttonText").GetComponent<TextMeshProUGUI>().text);
 		GameObject.Find("MailingListInput").GetComponent<TMP_InputField>().text = "reader@example.com";
+		Assert.Equal("OK", list.transform.Find("buttonText").GetComponent<TextMeshProUGUI>().text);
 		Click("MailingListOK");
 		Assert.False(list.IsVisible());
 		Assert.Equal("reader@example.com" + System.Environment.NewLine, File.ReadAllText(Path.Combine(Application.dataPath, "..", "subscriptions.txt")));

@@ -206,8 +206,9 @@ public class InterrogationTests
 		Assert.True(schedule.activeTimelineData.items.Find(g => g.id == "Pray").IsVerified);
 		Assert.False(schedule.activeTimelineData.items.Find(g => g.id == "Sneak").corroborated);
 
-		// Her label in the schedule switches back to her testimony.
-		System.Array.Find(Object.FindObjectsOfType<UI_ScheduleActorLabel>(), l => l.ID == "Miriam").SwitchTestimony();
+		// Her label's section in the schedule switches back to her testimony.
+		Transform label = System.Array.Find(Object.FindObjectsOfType<UI_ScheduleActorLabel>(), l => l.ID == "Miriam").transform;
+		Assert.True(PointerDevice.Click(label.Find("labelSectionTemplate(Clone)").gameObject));
 		Game.Run(0.5f);
 		Assert.Equal(miriam, ic.dialogueActor);
 		Assert.True(ic.TestimonyActive);
@@ -356,6 +357,9 @@ public class InterrogationTests
 		Game.Run(4.5f);
 		Assert.True(accusation.IsVisible());
 		Assert.False(GameObject.Find("Accuse").GetComponent<UnityEngine.UI.Button>().interactable);
+		PointerDevice.Enter(GameObject.Find("opportunity_0"));
+		Game.Run(0.5f);
+		Assert.True(Game.Panel<UI_TooltipPanel>(PanelGroupType.System, "accusationTooltip").IsVisible());
 
 		// A vague statement is no opportunity: she refuses it.
 		PointerDevice.Click(GameObject.Find("opportunity_0"));

@@ -142,8 +142,9 @@ public class KnowledgeTests
 		Ask(gm);
 		UI_InvestigationPanel investigation = HUD<UI_InvestigationPanel>("investigation");
 		UI_KnowledgePanel knowledge = HUD<UI_KnowledgePanel>("knowledge");
-		investigation.Show();
+		PointerDevice.Click(GameObject.Find("Notebook"));
 		Game.Run(0.5f);
+		Assert.True(investigation.IsVisible());
 		Assert.True(Badge(knowledge.GetTabObject(KnowledgeType.Physical)));
 
 		PointerDevice.Click(GameObject.Find("PhysicalTab"));
@@ -170,6 +171,12 @@ public class KnowledgeTests
 		Assert.True(daemonologie.IsVisible());
 		Assert.Equal("The Glutton", Text(daemonologie, "dName"));
 		Assert.Equal("Glutton description", Text(daemonologie, "dInfo"));
+
+		// The notebook's button closes it again.
+		PointerDevice.Click(GameObject.Find("Notebook"));
+		Game.Run(0.5f);
+		Assert.False(investigation.IsVisible());
+		Assert.False(daemonologie.IsVisible());
 	}
 
 	[Fact]
@@ -182,9 +189,11 @@ public class KnowledgeTests
 		Assert.Equal(NotificationBannerType.NewPsychologyBanner, banner.type);
 		Assert.Equal("<color=#FFFFFF>Rope name</color>", Text(banner));
 
-		banner.Select(true);
 		Game.Run(0.5f);
-		Assert.False(banner.NotificationActive);
+		PointerDevice.Click(banner.gameObject);
+		Game.Run(0.5f);
+		// Clicked, it hides, and its hide animation's end destroys it.
+		Assert.True(banner == null);
 		Assert.True(HUD<UI_KnowledgeDescriptionPanel>("knowledgeDescription").IsVisible());
 		Assert.Equal("ROPE LONG NAME", Text(HUD<UI_KnowledgeDescriptionPanel>("knowledgeDescription"), "nameText"));
 		Assert.True(Node("Rope").HiddenBadge());
@@ -204,7 +213,7 @@ public class KnowledgeTests
 		try
 		{
 			Assert.Equal("Couteau", Text(Node("Knife")));
-			Assert.Equal("<color=#FFFFFF>Victime</color>", Text(Banners()[1]));
+			Assert.Equal("<color=#FFFFFF>Victime</color>", Text(Banners().Find(b => b.id == "Victim")));
 			UI_KnowledgeDescriptionPanel description = HUD<UI_KnowledgeDescriptionPanel>("knowledgeDescription");
 			Assert.Equal("COUTEAU DE CUISINE", Text(description, "nameText"));
 			Assert.Equal("Trouvé par le témoin.", Text(description, "descText"));

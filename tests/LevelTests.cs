@@ -33,7 +33,9 @@ public class LevelTests
 		}, newGame: false);
 		Assert.Equal(GameMode.Gameplay, GameManager.Mode);
 		Assert.True(Game.Panel<MessagePanel>(PanelGroupType.HUD, "message").IsVisible());
-		Assert.True(Game.Panel<UI_TitleCardPanel>(PanelGroupType.System, "titleCard").IsVisible());
+		UI_TitleCardPanel titleCard = Game.Panel<UI_TitleCardPanel>(PanelGroupType.System, "titleCard");
+		Assert.True(titleCard.IsVisible());
+		Assert.Equal("Two Brothers Case", titleCard.GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
 		Assert.Equal(new Vector3(4f, 0f, -2f), lc.GetPlayer().transform.position);
 		Assert.Equal(90f, lc.GetPlayer().transform.rotation.eulerAngles.y, 2);
 		Assert.Equal("Sad", lc.GetActor("Gideon").neutralPortraitID);

@@ -84,6 +84,7 @@ public class PanelTests
 		em.AddImmediateEvent("after", () => log.Add("after"));
 		Game.Run(1f);
 		Assert.True(message.IsVisible());
+		Assert.Single(message.GetComponentsInChildren<Button>());
 		Assert.Equal("Pop up", Text(message, "messageTitleText"));
 		Assert.Equal("Pop Up test", Text(message, "messageContentText"));
 		Assert.Empty(log);

@@ -103,11 +103,13 @@ public class SettingsTests
 		Assert.Equal(0.02f, gm.inputController.camSensitivity, 4);
 		Assert.Equal("1", Shown("ZoomSensitivityValue"));
 		Choose("Blood", "ENABLED");
+		Choose("TestimonyAutoPause", "DISABLED");
+		Assert.False(gm.settingsController.enableTestimonyAutoPause);
 		Slide("Brightness", 0.3f);
 		Assert.True(gm.settingsController.enableBlood);
 		Assert.Equal(30f, gm.settingsController.GetCurrentSettings().brightness, 3);
 		Click("Apply");
-		Assert.True(new SaveLoadManager().Load("AutoSaveGame").settings.enableTestimonyAutoPause);
+		Assert.False(new SaveLoadManager().Load("AutoSaveGame").settings.enableTestimonyAutoPause);
 	}
 
 	[Fact]

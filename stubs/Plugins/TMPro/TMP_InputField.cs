@@ -1,5 +1,6 @@
-// Stand-in for TextMesh Pro's TMP_InputField: a selectable field holding editable text.
+// Stand-in for TextMesh Pro's TMP_InputField: a selectable field holding editable text (a change raises onValueChanged).
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
@@ -7,12 +8,30 @@ namespace TMPro
 {
     public class TMP_InputField : Selectable
     {
+        [System.Serializable]
+        public class OnChangeEvent : UnityEvent<string> { }
+
         [SerializeField] protected string m_Text = "";
+        [SerializeField] private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
 
         public string text
         {
             get { return m_Text; }
-            set { m_Text = value ?? ""; }
+            set
+            {
+                if (value == null)
+                    value = "";
+                if (m_Text == value)
+                    return;
+                m_Text = value;
+                m_OnValueChanged.Invoke(value);
+            }
+        }
+
+        public OnChangeEvent onValueChanged
+        {
+            get { return m_OnValueChanged; }
+            set { m_OnValueChanged = value; }
         }
 
         public virtual void OnSubmit(BaseEventData eventData)

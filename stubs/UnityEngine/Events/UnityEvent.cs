@@ -10,6 +10,7 @@ namespace UnityEngine.Events
 
         public void Invoke()
         {
+            InvokePersistent();
             foreach (Delegate d in Snapshot())
                 ((UnityAction)d)();
         }
@@ -22,6 +23,7 @@ namespace UnityEngine.Events
 
         public void Invoke(T0 arg0)
         {
+            InvokePersistent();
             foreach (Delegate d in Snapshot())
                 ((UnityAction<T0>)d)(arg0);
         }
