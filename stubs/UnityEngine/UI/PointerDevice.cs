@@ -113,7 +113,9 @@ namespace UnityEngine.EventSystems
                 Behaviour b = c as Behaviour;
                 if (handler == null || c == null || (b != null && !b.isActiveAndEnabled))
                     continue;
-                call(handler);
+                // As the event system does, a handler's exception is logged and the event goes on.
+                try { call(handler); }
+                catch (Exception e) { Debug.LogException(e); }
                 any = true;
             }
             return any;
