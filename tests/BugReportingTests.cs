@@ -107,4 +107,16 @@ public class BugReportingTests
 			if (receiver != null) receiver.Kill(true);
 		}
 	}
+
+	[Fact]
+	public void AfterTheDevF2KeyReloadsTheFirstSceneTheNewGamePassesTheSplash()
+	{
+		Game.Start();
+		Game.Press(KeyCode.F2);
+		Game.Run(1f);
+		Game.Press(KeyCode.Space);
+		UIManager um = null;
+		Game.Until(() => (um = UnityEngine.Object.FindObjectOfType<UIManager>()) != null && um.GetPanel(PanelGroupType.System, "title") != null
+			&& um.GetPanel(PanelGroupType.System, "title").IsVisible());
+	}
 }

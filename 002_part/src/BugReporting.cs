@@ -97,7 +97,7 @@ public class BugReporting : MonoBehaviour
 
 		if (logFileStream == null)
         {
-            logFileStream = File.Open(currentLogFilename, FileMode.OpenOrCreate, FileAccess.Write, FileShare.Read);
+            logFileStream = File.Open(currentLogFilename, FileMode.Append, FileAccess.Write, FileShare.Read);
         }
 
         Debug.Log("BugReporting: started monitoring log messages. Outputting to file " + currentLogFilename);
@@ -598,6 +598,7 @@ public class BugReporting : MonoBehaviour
         if (logFileStream != null)
         {
             logFileStream.Close();
+            logFileStream = null;
         }
     }
 
