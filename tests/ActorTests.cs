@@ -66,7 +66,13 @@ public class ActorTests
 	{
 		Game.Start();
 		BaseActor walker = null;
-		Game.Play("Two Brothers Case", () => { Level.Build(); walker = AddWalker(Vector3.zero, new Vector3(0f, 0f, 6f), new Vector3(6f, 0f, 6f)); });
+		Game.Play("Two Brothers Case", () =>
+		{
+			Level.Build();
+			walker = AddWalker(Vector3.zero, new Vector3(0f, 0f, 6f), new Vector3(6f, 0f, 6f));
+			walker.GetComponentInChildren<Animator>().runtimeAnimatorController = new RuntimeAnimatorController();
+			walker.GetComponentInChildren<Animator>().gameObject.AddComponent<AnimationIKController>();
+		});
 		Animator animator = walker.GetComponentInChildren<Animator>();
 		Game.Until(() => walker.transform.position.z > 3f);
 		Assert.True(animator.GetFloat("Speed") > 1f);
@@ -75,6 +81,14 @@ public class ActorTests
 		Game.Run(0.5f);
 		Assert.Equal(0f, animator.GetFloat("Speed"));
 		Assert.InRange(walker.transform.rotation.eulerAngles.y, 85f, 95f);
+
+		// The model's IK pass runs after each Animator update.
+		int passes = 0;
+		Application.LogCallback count = (message, trace, type) => { if (message == "Model: OnAnimatorIK") passes++; };
+		Application.logMessageReceived += count;
+		Game.Run(1f);
+		Application.logMessageReceived -= count;
+		Assert.Equal(30, passes);
 	}
 
 	[Fact]
@@ -139,7 +153,10 @@ public class ActorTests
 			walker.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
 			afc = AddFootprints(walker);
 		});
-		Assert.Equal(2, afc.footprints.Count);
+		// Each cycle of the looping walk lays a left and a right print.
+		int laid = afc.footprints.Count;
+		Game.Run(1f);
+		Assert.Equal(laid + 2, afc.footprints.Count);
 		Transform left = afc.footprints[0]._object.transform, right = afc.footprints[1]._object.transform;
 		EvidenceController evidence = Game.gm.levelController.GetEvidence().Find(e => e.name == "WalkerFootprints");
 		Assert.Equal(evidence.transform, left.parent);

@@ -374,25 +374,37 @@ namespace UnityEngine
             var clipInfo = new AnimatorClipInfo { m_Clip = m_Controller.animationClips[r.state], m_Weight = 1f };
             foreach (var e in state.events)
             {
-                if (e.time < from || e.time >= to)
-                    continue;
-                e.animatorClipInfo = clipInfo;
-                foreach (var c in GetComponents<MonoBehaviour>())
+                // A looping state's event fires in every cycle: once for each of its times in [from, to).
+                int times = state.loop && state.length > 0f ? Mathf.CeilToInt((to - e.time) / state.length) - Mathf.CeilToInt((from - e.time) / state.length) : e.time < from || e.time >= to ? 0 : 1;
+                for (int n = 0; n < times; n++)
                 {
-                    MethodInfo m = c.GetType().GetMethod(e.functionName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                    if (m == null)
-                        continue;
-                    var ps = m.GetParameters();
-                    m.Invoke(c, ps.Length == 0 ? null : new object[] { ps[0].ParameterType == typeof(AnimationEvent) ? e : ps[0].ParameterType == typeof(string) ? (object)e.stringParameter : ps[0].ParameterType == typeof(int) ? (object)e.intParameter : ps[0].ParameterType == typeof(float) ? (object)e.floatParameter : e.objectReferenceParameter });
-                    if (rt != r) return false;
+                    e.animatorClipInfo = clipInfo;
+                    foreach (var c in GetComponents<MonoBehaviour>())
+                    {
+                        MethodInfo m = c.GetType().GetMethod(e.functionName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                        if (m == null)
+                            continue;
+                        var ps = m.GetParameters();
+                        m.Invoke(c, ps.Length == 0 ? null : new object[] { ps[0].ParameterType == typeof(AnimationEvent) ? e : ps[0].ParameterType == typeof(string) ? (object)e.stringParameter : ps[0].ParameterType == typeof(int) ? (object)e.intParameter : ps[0].ParameterType == typeof(float) ? (object)e.floatParameter : e.objectReferenceParameter });
+                        if (rt != r) return false;
+                    }
                 }
             }
             return true;
         }
 
+        // After the update, the IK pass: OnAnimatorIK(layerIndex) on the object's scripts.
         private void Update()
         {
             Advance((m_UpdateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime) * m_Speed);
+            if (m_Controller == null || !isActiveAndEnabled)
+                return;
+            foreach (var c in GetComponents<MonoBehaviour>())
+            {
+                MethodInfo m = c.GetType().GetMethod("OnAnimatorIK", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (m != null)
+                    m.Invoke(c, m.GetParameters().Length == 0 ? null : new object[] { 0 });
+            }
         }
 
         // Leaving the active state returns the Animator to its default state and parameter values when it comes back.
