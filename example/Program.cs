@@ -1,5 +1,6 @@
 // The start: does the engine's part. It loads the first scene (Scenes), then runs frames until Application.Quit or the
-// end of standard input. Each input line is one event of the keyboard and mouse stand-in:
+// end of standard input, and quits as the engine does (OnApplicationQuit, then every object destroyed). Each input line
+// is one event of the keyboard and mouse stand-in:
 //   a KeyCode name (Escape, Return, BackQuote, ...)  presses and releases that key
 //   click NAME                                       clicks the active object of that name (a button, a panel, ...)
 //   wait SECONDS                                     lets that much game time pass
@@ -39,6 +40,8 @@ public static class Program
             else Console.WriteLine("? a KeyCode name, click NAME, wait SECONDS, set NAME VALUE or read NAME");
             Console.WriteLine("  shown: " + string.Join(", ", Shown()));
         }
+        // The end of input closes the game as the engine does on quit (a no-op when the game has quit itself).
+        Application.Quit();
         return 0;
     }
 

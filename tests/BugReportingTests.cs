@@ -99,6 +99,12 @@ public class BugReportingTests
 			Assert.Equal(new byte[] { 137, 80, 78, 71, 0, 0, 2, 128, 0, 0, 1, 104 }, new[] { png[0], png[1], png[2], png[3], png[16], png[17], png[18], png[19], png[20], png[21], png[22], png[23] });
 			Game.Run(2.5f);
 			Assert.False(BugReporting.Shown);
+
+			// Quitting closes the log file with the whole log
+			string last = "The last line " + Guid.NewGuid();
+			Debug.Log(last);
+			Application.Quit();
+			Assert.Contains(last, string.Concat(Array.ConvertAll(Directory.GetFiles(Environment.CurrentDirectory, "Log?.txt"), File.ReadAllText)));
 		}
 		finally
 		{

@@ -55,6 +55,9 @@ namespace UnityEngine
             if (quitRequested) return;
             quitRequested = true;
             Lifecycle.SendToAll(Lifecycle.Message.OnApplicationQuit);
+            // Then the engine destroys every scene object (OnDisable, OnDestroy); assets stay, as in EngineLoop.Reset.
+            foreach (Object o in Registry.all.Snapshot())
+                if (o is GameObject && ((GameObject)o).transform.parent == null) Lifecycle.DestroyNow(o);
         }
 
         internal static void Log(string condition, string stackTrace, LogType type)
