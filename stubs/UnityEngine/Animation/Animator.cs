@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's Animator: a parameter store that runs its RuntimeAnimatorController (states, bool/trigger transitions, exit time, StateMachineBehaviours, clip events).
+// Stand-in for the Unity engine's Animator: a parameter store that runs its RuntimeAnimatorController (states, bool/trigger transitions, exit time, StateMachineBehaviours, clip events, the IK pass).
 using System;
 using System.Collections.Generic;
 using System.Reflection;

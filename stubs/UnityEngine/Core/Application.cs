@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's Application, Debug and LogType: the log prints to standard output and raises
-// Application.logMessageReceived; persistentDataPath comes from UNITY_PERSISTENT_DATA_PATH or the temp folder.
+// Application.logMessageReceived; persistentDataPath comes from UNITY_PERSISTENT_DATA_PATH or the temp folder; Quit does the engine's quit.
 using System;
 using System.IO;
 
