@@ -12,26 +12,18 @@ namespace TMPro
         public class OnChangeEvent : UnityEvent<string> { }
 
         [SerializeField] protected string m_Text = "";
-        [SerializeField] private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
+        public OnChangeEvent onValueChanged = new OnChangeEvent();
 
         public string text
         {
             get { return m_Text; }
             set
             {
-                if (value == null)
-                    value = "";
-                if (m_Text == value)
+                if (m_Text == (value ?? ""))
                     return;
-                m_Text = value;
-                m_OnValueChanged.Invoke(value);
+                m_Text = value ?? "";
+                onValueChanged.Invoke(m_Text);
             }
-        }
-
-        public OnChangeEvent onValueChanged
-        {
-            get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
         }
 
         public virtual void OnSubmit(BaseEventData eventData)
