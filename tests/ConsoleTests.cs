@@ -47,10 +47,10 @@ public class ConsoleTests
 		field.text = "Fly 3";
 		Game.Press(KeyCode.Return);
 		Assert.Equal(2f, gm.timelineController.GetTimeScale());
-		// A time scale that is no number is refused too; the keys still work after it
+		// A command that fails (a time scale that is no number, a wrong argument) is refused too; the keys still work after it
 		field.text = "SetTimeScale fast";
 		Game.Press(KeyCode.Return);
-		field.text = "SetTimeScale";
+		field.text = "SetLOSFunction maybe";
 		Game.Press(KeyCode.Return);
 		Assert.Equal(2f, gm.timelineController.GetTimeScale());
 

@@ -397,9 +397,6 @@ public class InterrogationTests
 		Game.Run(4.5f);
 		Assert.True(accusation.IsVisible());
 		Assert.False(GameObject.Find("Accuse").GetComponent<UnityEngine.UI.Button>().interactable);
-		PointerDevice.Enter(GameObject.Find("opportunity_0"));
-		Game.Run(0.5f);
-		Assert.True(Game.Panel<UI_TooltipPanel>(PanelGroupType.System, "accusationTooltip").IsVisible());
 
 		// A vague statement is no opportunity: she refuses it.
 		PointerDevice.Click(GameObject.Find("opportunity_0"));
@@ -416,6 +413,12 @@ public class InterrogationTests
 		Present("Knife");
 		Game.Run(0.5f);
 		Assert.Contains("So I had the means.", Lines());
+		// The pointer on a filled part shows what fills it.
+		PointerDevice.Enter(GameObject.Find("means_0"));
+		Game.Run(0.5f);
+		UI_TooltipPanel tooltip = Game.Panel<UI_TooltipPanel>(PanelGroupType.System, "accusationTooltip");
+		Assert.True(tooltip.IsVisible());
+		Assert.Equal("Knife", tooltip.transform.Find("mainText").GetComponent<TMPro.TextMeshProUGUI>().text);
 		PointerDevice.Click(GameObject.Find("motive_0"));
 		Present("Envy");
 		Game.Run(0.5f);
@@ -542,6 +545,10 @@ public class InterrogationTests
 		Game.Run(4.5f);
 		PointerDevice.Click(GameObject.Find("opportunity_0"));
 		PresentStatement("Sneak");
+		// Leaving the testimony leaves the accusation too.
+		Game.Click("ExitTestimony");
+		Game.Run(0.5f);
+		Assert.False(Game.Panel<UI_AccusationPanel>(PanelGroupType.HUD, "accusation").IsVisible());
 
 		// The game is started again and the level continued from its autosave.
 		EngineLoop.Reset();

@@ -110,6 +110,11 @@ public class SettingsTests
 		Assert.Equal(30f, gm.settingsController.GetCurrentSettings().brightness, 3);
 		Click("Apply");
 		Assert.False(new SaveLoadManager().Load("AutoSaveGame").settings.enableTestimonyAutoPause);
+		// The default turns it on again, and its dropdown shows it.
+		Click("ResetToDefault");
+		Assert.True(gm.settingsController.enableTestimonyAutoPause);
+		Dropdown autoPause = GameObject.Find("TestimonyAutoPause").GetComponent<Dropdown>();
+		Assert.Equal("ENABLED", autoPause.options[autoPause.value].text);
 	}
 
 	[Fact]
@@ -129,11 +134,23 @@ public class SettingsTests
 		Assert.Equal(FullScreenMode.ExclusiveFullScreen, Screen.fullScreenMode);
 		Click("SettingsBack");
 
+		SceneManager.RegisterSceneBuilder("Gluttony Case", () => Level.Build());
 		Click("NewGame");
 		Click("Gluttony Case");
 		Game.Until(() => Game.Panel<LoadingPanel>(PanelGroupType.System, "levelLoading").IsVisible());
-		LoadingPanel loading = Game.Panel<LoadingPanel>(PanelGroupType.System, "levelLoading");
-		Assert.Equal("Chargement de l'affaire de la gourmandise.", loading.transform.Find("loreText").GetComponent<TextMeshProUGUI>().text);
+		TextMeshProUGUI lore = GameObject.Find("levelLoading/loreText").GetComponent<TextMeshProUGUI>();
+		Assert.Equal("Chargement de l'affaire de la gourmandise.", lore.text);
+
+		// In the level, before any daemon is known, the language changes back everywhere.
+		Game.Until(() => Game.gm.levelController != null);
+		Game.Run(1f);
+		Click("Continue");
+		Game.Run(0.5f);
+		Game.Press(KeyCode.Escape);
+		Click("Settings");
+		Click("GameplayTab");
+		Choose("Language", "English");
+		Assert.Equal("Loading the Gluttony Case.", lore.text);
 	}
 
 	[Fact]

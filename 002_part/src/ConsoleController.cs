@@ -39,12 +39,7 @@ public class ConsoleController : MonoBehaviour
         commands.Add("CheatConfession", arg => gm.interrogationController.CheatConfession());
         commands.Add("ShowEnding", arg => um.ShowEnding());
         commands.Add("ToggleCamMode", arg => gm.levelController.GetCamera().GetComponent<CameraMovementController>().ToggleCamMode());
-        commands.Add("SetTimeScale", arg =>
-        {
-            float scale;
-            if (float.TryParse(arg, out scale)) gm.timelineController.SetTimeScale(scale);
-            else Debug.LogWarning("Console: SetTimeScale needs a number, not \"" + arg + "\"");
-        });
+        commands.Add("SetTimeScale", arg => gm.timelineController.SetTimeScale(float.Parse(arg)));
         commands.Add("SetParticleObjectVisiblity", arg => gm.levelController.GetEvidence().ForEach(e => e.SetParticleObjectVisiblity(bool.Parse(arg))));
         commands.Add("SetLOSFunction", arg => gm.levelController.GetActors().ForEach(a => a.SetLOSFunction(bool.Parse(arg), a.scheduleController != null && a.scheduleController.isPrimarySchedule)));
         commands.Add("Fade", arg => Array.ForEach(FindObjectsOfType<RoofController>(), r => r.Fade((FadeType)Enum.Parse(typeof(FadeType), arg))));
@@ -71,6 +66,13 @@ public class ConsoleController : MonoBehaviour
         }
 
         Debug.Log("Console: " + string.Join(" ", words));
-        command(words.Length > 1 ? words[1] : string.Empty);
+        try
+        {
+            command(words.Length > 1 ? words[1] : string.Empty);
+        }
+        catch (Exception e)
+        {
+            Debug.LogWarning("Console: " + words[0] + " failed: " + e.Message);
+        }
     }
 }

@@ -238,6 +238,7 @@ public class InterrogationController : MonoBehaviour
 
         rc.HideReplay();
         if (overlay) overlay.Hide();
+        if (ap && ap.IsVisible()) ap.CancelAccusation();
         ac.ActivateTestimonyMusic(testimonyActor.GetID(), false);
         ac.SetTimelineIsPaused(false);
         testimonyActor.SetLOSForInvestigation();

@@ -428,12 +428,14 @@ public class SettingsController : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// Public, and unlike the other setters it does not refresh the panel.
-    /// </summary>
     public void SetTestimonyAutoPause(bool enableTestimonyAutoPause)
     {
         this.enableTestimonyAutoPause = enableTestimonyAutoPause;
+
+        if (settingsPanel)
+        {
+            settingsPanel.UpdateParameter(SettingType.TestimonyAutoPause.ToString(), enableTestimonyAutoPause ? ActiveMode.Enabled.ToString() : ActiveMode.Disabled.ToString());
+        }
     }
 
     private void SetGraphicsQuality(Quality graphicsQuality, bool updateUI = false)
@@ -477,6 +479,9 @@ public class SettingsController : MonoBehaviour
         settingsPanel.InitParameterOptions(SettingType.Blood.ToString(), new string[] { ActiveMode.Enabled.ToString(),
                 ActiveMode.Disabled.ToString()}, true);
 
+        settingsPanel.InitParameterOptions(SettingType.TestimonyAutoPause.ToString(), new string[] { ActiveMode.Enabled.ToString(),
+                ActiveMode.Disabled.ToString()}, true);
+
         settingsPanel.InitParameterOptions(SettingType.GraphicsQuality.ToString(), new string[] { Quality.Low.ToString(),
                 Quality.Medium.ToString(), Quality.High.ToString(), Quality.Ultra.ToString()}, true);
 
@@ -499,6 +504,7 @@ public class SettingsController : MonoBehaviour
         settingsPanel.UpdateParameter(SettingType.UiVolume.ToString(), uiVolume.ToString());
         settingsPanel.UpdateParameter(SettingType.PlaybackDevice.ToString(), playbackDevice.ToString());
         settingsPanel.UpdateParameter(SettingType.Blood.ToString(), enableBlood? ActiveMode.Enabled.ToString() : ActiveMode.Disabled.ToString());
+        settingsPanel.UpdateParameter(SettingType.TestimonyAutoPause.ToString(), enableTestimonyAutoPause ? ActiveMode.Enabled.ToString() : ActiveMode.Disabled.ToString());
         settingsPanel.UpdateParameter(SettingType.GraphicsQuality.ToString(), graphicsQuality.ToString());
         settingsPanel.UpdateParameter(SettingType.vSyncEnabled.ToString(), vSyncEnabled ? ActiveMode.Enabled.ToString() : ActiveMode.Disabled.ToString());
     }

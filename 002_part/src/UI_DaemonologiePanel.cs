@@ -119,6 +119,7 @@ public class UI_DaemonologiePanel : BasePanel
 
     public void OnLanguageChange()
     {
+        if (daemons.Count == 0) return;
         UpdateDaemonInfo();
     }
 
