@@ -177,6 +177,7 @@ public class KnowledgeTests
 		Game.Run(0.5f);
 		Assert.False(investigation.IsVisible());
 		Assert.False(daemonologie.IsVisible());
+		Assert.False(knowledge.gameObject.activeInHierarchy);
 	}
 
 	[Fact]

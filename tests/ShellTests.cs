@@ -150,10 +150,13 @@ public class ShellTests
 	public void PauseActionPausesAndResumeContinuesTheGame()
 	{
 		Game.Start();
+		// The hidden HUD's controls take no clicks, at the title or behind the pause menu.
+		Assert.False(PointerDevice.Click(GameObject.Find("Notebook")));
 		Game.Play("Gluttony Case", () => Level.Build());
 		BasePanelGroup hud = Game.um.GetPanelGroup(PanelGroupType.HUD);
 		Game.Press(KeyCode.Escape);
 		Game.Run(0.5f);
+		Assert.False(PointerDevice.Click(GameObject.Find("Notebook")));
 		Assert.True(GameManager.GamePaused);
 		Assert.Equal(0f, Time.timeScale);
 		Assert.True(Game.Panel<TitlePanel>(PanelGroupType.System, "title").IsVisible());
@@ -166,6 +169,8 @@ public class ShellTests
 		Assert.Equal(1f, Time.timeScale);
 		Assert.False(Game.Panel<TitlePanel>(PanelGroupType.System, "title").IsVisible());
 		Assert.True(hud.IsVisible());
+		Click("Notebook");
+		Assert.True(Game.Panel<BasePanel>(PanelGroupType.HUD, "investigation").IsVisible());
 	}
 
 	[Fact]

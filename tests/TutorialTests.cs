@@ -8,18 +8,20 @@ public class TutorialTests
 {
 	const string Case = "Two Brothers Case";
 
-	static Button notebook, timeline;
+	static Button notebook, daemonology;
+	static UI_Tab tab;
 
 	/// <summary>
-	/// The base scene's tutorial modules and the controls they lock: the level start shows two lines and then allows the
-	/// notebook; the investigation guidance, once the level start is done, a line of its own; the accusation's module
-	/// is not done yet.
+	/// The base scene's tutorial modules and the HUD's controls they lock (the notebook's button, its daemonology and
+	/// evidence tabs): the level start shows two lines and then allows the notebook; the investigation guidance, once
+	/// the level start is done, a line of its own; the accusation's module is not done yet.
 	/// </summary>
 	static void Tutorials(UIManager um)
 	{
-		notebook = new GameObject("Notebook").AddComponent<Button>();
-		timeline = new GameObject("Timeline").AddComponent<Button>();
-		Scenes.Set(um, "buttons", new[] { notebook, timeline });
+		Transform hud = um.GetPanelGroup(PanelGroupType.HUD).transform;
+		notebook = hud.Find("Notebook").GetComponent<Button>();
+		daemonology = hud.Find("investigation/DaemonologieTab").GetComponent<Button>();
+		tab = hud.Find("investigation/PhysicalTab").GetComponent<UI_Tab>();
 		um.tutorialDialogueData.list = new List<TutorialDialogueData>
 		{
 			new TutorialDialogueData { id = TutorialModule.LevelStart, dialogues = new[] { "Welcome, inspector.", "Open your notebook." } },
@@ -73,7 +75,7 @@ public class TutorialTests
 		GameManager gm = Play();
 		TutorialController ttc = gm.tutorialController;
 		Assert.True(ttc.IsActiveModule(TutorialModule.LevelStart));
-		Assert.False(notebook.interactable || timeline.interactable);
+		Assert.False(notebook.interactable || daemonology.interactable || tab.Interactable);
 		Assert.Equal("Welcome, inspector.", Slot());
 
 		// A conversation's end asks for the guidance, which waits for the level start
@@ -89,7 +91,7 @@ public class TutorialTests
 		Game.Press(KeyCode.Return);
 		Assert.Null(Slot());
 		Assert.True(notebook.interactable);
-		Assert.False(timeline.interactable);
+		Assert.False(daemonology.interactable || tab.Interactable);
 		Assert.True(ttc.HasCompleted(TutorialModule.LevelStart));
 
 		gm.dialogueController.StartDialogue("Abel");
@@ -106,7 +108,7 @@ public class TutorialTests
 		gm = Play(false);
 		Assert.False(gm.tutorialController.AnyModuleActive);
 		Assert.True(notebook.interactable);
-		Assert.False(timeline.interactable);
+		Assert.False(daemonology.interactable || tab.Interactable);
 	}
 
 	[Fact]

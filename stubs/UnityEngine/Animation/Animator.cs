@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine's Animator: a parameter store that runs its RuntimeAnimatorController (states, bool/trigger transitions, exit time, StateMachineBehaviours, clip events, the IK pass).
+// Stand-in for the Unity engine's Animator: a parameter store that runs its RuntimeAnimatorController (states, bool/trigger transitions, exit time, StateMachineBehaviours, clip events, the IK pass);
+// entering a state sets the CanvasGroup values that the state's clip sets.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -249,6 +250,14 @@ namespace UnityEngine
         {
             r.state = index;
             r.time = time;
+            var values = m_Controller.states[index].canvasGroup;
+            var group = values != null ? GetComponent<CanvasGroup>() : null;
+            if (group != null)
+            {
+                group.alpha = values.alpha;
+                group.interactable = values.interactable;
+                group.blocksRaycasts = values.blocksRaycasts;
+            }
             var info = Info(index, time);
             foreach (var b in Behaviours(index))
             {

@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine's RuntimeAnimatorController: a controller asset (parameters, states, transitions) in a JSON-friendly form.
+// Stand-in for the Unity engine's RuntimeAnimatorController: a controller asset (parameters, states, transitions) in a JSON-friendly form;
+// a state may carry the CanvasGroup values that its clip sets.
 using System;
 using System.Collections.Generic;
 
@@ -24,6 +25,16 @@ namespace UnityEngine
             public bool loop;
             public string[] behaviours;
             public AnimationEvent[] events;
+            public CanvasGroupValues canvasGroup;
+        }
+
+        // The CanvasGroup values that a state's clip sets on the Animator's object (a UI panel's look and reach).
+        [Serializable]
+        public class CanvasGroupValues
+        {
+            public float alpha = 1f;
+            public bool interactable = true;
+            public bool blocksRaycasts = true;
         }
 
         [Serializable]
