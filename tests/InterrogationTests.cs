@@ -143,6 +143,25 @@ public class InterrogationTests
 	}
 
 	[Fact]
+	public void WithVoiceOversOffAStatementToldAfterItsPauseHasNoVoice()
+	{
+		Play(() => Witness("Miriam", new List<ScheduleData> { Alibi() }, Node("Miriam_Intro", "Hello.")));
+		TimelineController tc = Game.gm.timelineController;
+		Game.gm.settingsController.SetTestimonyAutoPause(true);
+		GameManager.PlayVoiceOvers = false;
+		try
+		{
+			Game.gm.dialogueController.StartDialogue("Miriam");
+			Game.Run(0.5f);
+			Game.Until(() => tc.IsPaused);
+			Game.Press(KeyCode.Space);
+			Assert.Contains("I prayed.", Lines());
+			Assert.Equal("", VoiceOver());
+		}
+		finally { GameManager.PlayVoiceOvers = true; }
+	}
+
+	[Fact]
 	public void WithoutAutoPauseEachStatementIsToldAsItBeginsAndPausingTheGameStopsTheTestimony()
 	{
 		Play(() => Witness("Miriam", new List<ScheduleData> { Alibi() }, Node("Miriam_Intro", "Hello.")));

@@ -105,6 +105,29 @@ public class RecordingTests
 	}
 
 	[Fact]
+	public void MergingAGroupThatBeginsInsideAnEarlierGroupReplacesThatGroupToo()
+	{
+		RecordableActor guard = null;
+		Game.Start();
+		Game.Play("Two Brothers Case", () =>
+		{
+			TimelineScene.Build();
+			guard = TimelineScene.Actor("Guard", Vector3.zero, Vector3.right);
+			List<ScheduleData> schedules = guard.GetComponent<ActorScheduleController>().scheduleDataList;
+			schedules.Add(new ScheduleData(1) { actorID = "Guard", scheduleID = "Seen" });
+			schedules[1].AddStartActionGroupToData();
+			guard.time.AddNewSnapshotData();
+			// He says he walked until 3 s; she saw him stroll from 2 s.
+			schedules[0].AddActionGroupToData(1f, 3f, 1).id = "Walk";
+			schedules[0].AddActionGroupToData(3f, 5f, 2).id = "Stroll";
+			schedules[1].AddActionGroupToData(1f, 2f, 1).id = "Walk";
+			schedules[1].AddActionGroupToData(2f, 5f, 2).id = "Stroll";
+		});
+		guard.scheduleController.MergeScheduleAtSpecificAction(1, "Stroll");
+		Assert.Equal(new[] { 0f, 2f, 5f }, guard.scheduleController.activeTimelineData.items.ConvertAll(g => g.endTime));
+	}
+
+	[Fact]
 	public void AnAnimationStatesTimeIsInterpolatedBetweenSnapshots()
 	{
 		SimpleAnimation animation = null;
@@ -172,16 +195,22 @@ public class RecordingTests
 		UI_SchedulePanel schedule = Game.Panel<UI_SchedulePanel>(PanelGroupType.Editing, "schedule");
 		schedule.timeSpanStartTime = 2f;
 		schedule.timeSpanEndTime = 4f;
+		guard.scheduleController.scheduleDataList[0].items[1].actions[0].animParameters.Add(new ScheduleAnimationParameterData { id = "Wave", type = AnimatorControllerParameterType.Trigger, boolVal = true });
 		Game.Click("timespanToggle");
 		Game.Click("editButton");
 		Game.Click("recordButton");
 		TimelineController tc = Game.gm.timelineController;
 		Assert.Equal(2f, tc.GetCurTime());
+		// Starting inside the walk does not replay its one-shot animation.
+		Assert.False(guard.GetComponent<Animator>().GetBool("Wave"));
 		Game.Run(3f);
 		Assert.Equal(TimelineState.Replaying, Game.gm.recordingController.GetMode());
 		Assert.Equal(2f, tc.GetCurTime());
 		// What was recorded before the span is kept.
 		Assert.Contains(guard.time.transform.times, t => t > 1f && t < 2f);
+		// In the walk's last half second no action of it is applied yet.
+		guard.scheduleController.ActivateActionGroupAtTime(4.8f);
+		Assert.Equal(1f, guard.scheduleController.AnimSpeed);
 	}
 
 	[Fact]

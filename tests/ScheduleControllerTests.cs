@@ -108,6 +108,32 @@ public class ScheduleControllerTests
 	}
 
 	[Fact]
+	public void ASchedulesReusedSnapshotSetFollowsItsCopiesAndDeletions()
+	{
+		RecordableActor guard = TimelineScene.Editor();
+		TimelineScene.Record(4f);
+		Game.Panel<RecordingPanel>(PanelGroupType.Editing, "recording").OnEdit();
+		ActorScheduleController schedules = guard.scheduleController;
+		TimelineController tc = Game.gm.timelineController;
+		// The walk's set moves to 1; schedule 2 reuses it, and so does its copy, 3.
+		schedules.AddNewSchedule();
+		schedules.ShiftScheduleIndex(0, 1);
+		schedules.AddNewSchedule();
+		schedules.SetSnapshotReuse(2, true);
+		schedules.SetSnapshotIndex(2, 1);
+		schedules.DuplicateScheduleAtIndex(2);
+
+		schedules.DeleteScheduleAtIndex(0);
+		for (int i = 1; i < 3; i++)
+		{
+			guard.transform.position = Vector3.zero;
+			schedules.SetIndex(i);
+			tc.SetTime(3f);
+			Assert.True(guard.transform.position.x > 2f, i + ": " + guard.transform.position);
+		}
+	}
+
+	[Fact]
 	public void AnAlibiGroupIsCorroboratedOnlyWhenTheWitnessSawTheSameGroupsDuringIt()
 	{
 		RecordableActor guard = null;

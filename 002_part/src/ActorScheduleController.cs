@@ -171,7 +171,7 @@ public class ActorScheduleController : ScheduleController
             bool playVO = GameManager.PlayVoiceOvers && actionGroupChanged && !string.IsNullOrEmpty(curActionGroup.voiceClipID);
             // A forced refresh, the "Start" group, a group starting at 0, or auto-pause being off
             // activates the group straight away; otherwise playback is interrupted and the group
-            // activates later with voice-over.
+            // activates later, with voice-over when playVO allows it.
             if ((forceUpdate) || (curActionGroup.id == "Start" || curActionGroup.startTime == 0f || !sc.enableTestimonyAutoPause))
             {
                 if (playVO)
@@ -185,7 +185,7 @@ public class ActorScheduleController : ScheduleController
             }
             else
             {
-                interruptTestimony(ActivateCurActionGroupWithVO);
+                interruptTestimony(playVO ? (UnityEngine.Events.UnityAction)ActivateCurActionGroupWithVO : ActivateCurActionGroup);
             }
                         
         }
@@ -352,6 +352,7 @@ public class ActorScheduleController : ScheduleController
             expandsAbove = false;
 
             mergedActions.Clear();
+            firstMergeIndex = -1;
 
             for (int i = 0; i < mergeFrom.items.Count; i++)
             {
@@ -401,6 +402,7 @@ public class ActorScheduleController : ScheduleController
                 {
                     if (data.StartsEarlierEndsWithin)
                     {
+                        mergeStartTime = main.items[i].startTime;
                         expandsBelow = true;
                     }
                     else if (data.StartsWithinEndsLater)

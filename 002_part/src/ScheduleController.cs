@@ -52,7 +52,7 @@ public class ScheduleController : MonoBehaviour {
 	public float AnimSpeed{
 		get{
 			if (curActionGroup != null)
-				if(actionIndex < curActionGroup.actions.Count)
+				if(actionIndex >= 0 && actionIndex < curActionGroup.actions.Count)
 					return curActionGroup.actions[actionIndex].speed * 1.0f;
 			return 1.0f;
 		}
@@ -258,7 +258,7 @@ public class ScheduleController : MonoBehaviour {
 					case AnimatorControllerParameterType.Trigger:
 						// Triggers fire only when both flagged and allowed by the caller, so seeks
 						// skip them.
-						if (actionToActivate.animParameters[i].boolVal)
+						if (playTriggeredAnims && actionToActivate.animParameters[i].boolVal)
 							animator.SetTrigger (actionToActivate.animParameters [i].id);
 						break;
 					case AnimatorControllerParameterType.Int:
@@ -409,6 +409,11 @@ public class ScheduleController : MonoBehaviour {
 			scheduleDataList.RemoveAt (index);
 			timeline.snapshotDataList.RemoveAt (index);
 			AssignScheduleData (scheduleDataList);
+			for (int i = 0; i < scheduleDataList.Count; i++) {
+				if (scheduleDataList [i].snapshotIndex > index) {
+					scheduleDataList [i].snapshotIndex--;
+				}
+			}
 		}
 	}
 	/// <summary>

@@ -607,6 +607,9 @@ public class ScheduleData
         this.actorID = data.actorID;
         this.index = data.index;
         this.witnessID = data.witnessID;
+        this.snapshotIndex = data.snapshotIndex;
+        this.reuseSnapshot = data.reuseSnapshot;
+        this.isFinalTimeline = data.isFinalTimeline;
         this.items = new List<ScheduleActionGroupData>();
         this.startPos = data.startPos;
 
