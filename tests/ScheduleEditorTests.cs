@@ -152,12 +152,44 @@ public class ScheduleEditorTests
 	}
 
 	[Fact]
+	public void AGroupLeftLastByADeleteInsertsAGroupBehindIt()
+	{
+		Edit();
+		UI_ScheduleActionRowGroup rows = Rows("Gideon");
+		rows.GetActionGroup(0, 2).OnDeleteClicked();
+		// The walk keeps the insert button shown for the gap to the talk.
+		Assert.True(Field<Button>(rows.GetActionGroup(0, 1), "insertBehindButton").gameObject.activeSelf);
+		rows.GetActionGroup(0, 1).OnInsertClicked();
+		Assert.Equal(new[] { "Start", "Walk", "New Action Group " }, Items().Select(g => g.id));
+	}
+
+	[Fact]
 	public void AnActionAddedToAGroupStartsWhereThePreviousActionIs()
 	{
 		Edit();
 		Rows("Gideon").GetActionGroup(0, 1).OnAddClicked();
 		Assert.Equal(new[] { "Start Action", "New Action" }, Items()[1].actions.Select(a => a.label));
 		Assert.Equal(new Vector3(3, 0, 4), Items()[1].actions[1].position);
+	}
+
+	[Fact]
+	public void AnElementStretchedPastItsMaximumShrinksItsNeighbourOnlyByWhatItGrew()
+	{
+		// An element 100 wide that may grow to 150, and 20 further on its neighbour, 200 wide.
+		Game.Reset();
+		StretchableElement[] row = new StretchableElement[2];
+		for (int i = 0; i < 2; i++)
+		{
+			RectTransform rect = new GameObject("Element" + i).AddComponent<RectTransform>();
+			rect.pivot = new Vector2(0, 0.5f);
+			rect.anchoredPosition = new Vector2(i * 120, 0);
+			rect.sizeDelta = new Vector2(100 + i * 100, 10);
+			row[i] = rect.gameObject.AddComponent<StretchableElement>();
+			row[i].maxSize = 150;
+		}
+		row[0].AssignNeighbours(null, row[1]);
+		Drag(row[0].OnRightDragStart, row[0].OnRightDragEnd, 10);
+		Assert.Equal(new[] { 150f, 150f, 320f }, new[] { row[0].GetEndPoint().x, row[1].GetStartPoint().x, row[1].GetEndPoint().x });
 	}
 
 	[Fact]
@@ -190,6 +222,7 @@ public class ScheduleEditorTests
 		UI_ScheduleActionInspector action = Actions(inspector)[0];
 		action.OnLookPosToggle(true);
 		FacingTargetMarker look = Field<FacingTargetMarker>(gideon.waypointController, "LookTarget");
+		Assert.Equal(Items()[1].actions[0].lookPos, look.transform.Find("Height").position);
 		look.OnStartDrag(look.transform.position);
 		look.SetPosition(new Vector3(7, 0, 9));
 		look.OnEndDrag();
@@ -372,5 +405,65 @@ public class ScheduleEditorTests
 		Assert.Equal(12.5f, Game.gm.timelineController.GetCurTime(), 3);
 		Assert.Equal(490f, marker.rect.anchoredPosition.x, 3);
 		Assert.Equal(4f + 5f / 6f, gideon.transform.position.x, 3);
+	}
+
+	[Fact]
+	public void TheTimeRowShowsEveryMarkerOfALongerRangeAfterAShorterOne()
+	{
+		Edit();
+		UI_ScheduleTimeRow row = Field<UI_ScheduleTimeRow>(panel, "timeRow");
+		row.GenerateMarkersInWorldTime(new Vector2Int { x = 6 }, new Vector2Int { x = 7 });
+		panel.OnDataLoaded();
+		// The level's 6:00 to 18:00, every 5 minutes.
+		Assert.Equal(144, row.GetComponentsInChildren<UI_ScheduleTimeMarker>().Count(m => m.name.StartsWith("Time Marker")));
+		row.GenerateMarkersInEngineTime(0, 10, 5);
+		row.GenerateMarkersInEngineTime(0, 20, 5);
+		Assert.Equal(4, row.GetComponentsInChildren<UI_ScheduleTimeMarker>().Count(m => m.name.StartsWith("Time Marker")));
+	}
+
+	[Fact]
+	public void APasteRefreshesTheRowsAfterALevelWithMoreActors()
+	{
+		// The first level's two labels outlast it, as the next level has one actor.
+		Game.Start();
+		Game.Play("Gluttony Case", () => { Build(); Actor("Ezra", new Vector3(6, 0, 4)); }, GameMode.Editing);
+		Game.gm.levelController = null;
+		UnityEngine.SceneManagement.SceneManager.RegisterSceneBuilder("Two Brothers Case", Build);
+		Game.gm.OnLevelSelected("Two Brothers Case", GameMode.Editing, true, true);
+		Game.Until(() => Game.gm.levelController != null, 30f);
+		Game.Run(1f);
+		PointerDevice.Click(GameObject.Find("Continue"));
+		Game.Run(1f);
+		panel = Game.Panel<UI_SchedulePanel>(PanelGroupType.Editing, "schedule");
+		UI_ScheduleActionRowGroup rows = Rows("Gideon");
+		Menu(rows.GetActionGroup(0, 2), m => m.OnCopy());
+		Menu(rows.GetActionGroup(0, 1), m => m.OnPasteExactTime());
+		Assert.Equal("Talk 30-40, Talk 40-50", Times(0));
+	}
+
+	[Fact]
+	public void AViewButtonTogglesItsSectionOnceAfterTheLevelsReferencesAreAssignedAgain()
+	{
+		Game.Start();
+		MeshRenderer floor = null;
+		Game.Play("Two Brothers Case", () =>
+		{
+			Build();
+			LevelSectionController crypt = new GameObject("Crypt").AddComponent<LevelSectionController>();
+			floor = new GameObject("Floor").AddComponent<MeshRenderer>();
+			floor.transform.SetParent(crypt.transform);
+			Scenes.Set(Object.FindObjectOfType<LevelController>(), "sections", new List<LevelSectionController> { crypt });
+		}, GameMode.Editing);
+		ViewControlPanel view = new GameObject("viewControl").AddComponent<ViewControlPanel>();
+		GameObject button = new GameObject("ViewButton");
+		button.AddComponent<Button>();
+		new GameObject("Label").AddComponent<Text>().transform.SetParent(button.transform);
+		Scenes.Set(view, "buttonPrefab", button);
+		Scenes.Set(view, "buttonParent", view.gameObject.AddComponent<RectTransform>());
+		// Each level loaded assigns the level's references to the panels again.
+		view.AssignReferences(Game.gm, Game.um);
+		view.AssignReferences(Game.gm, Game.um);
+		view.GetComponentInChildren<Button>().onClick.Invoke();
+		Assert.False(floor.enabled);
 	}
 }

@@ -51,13 +51,13 @@ public class FacingTargetMarker : MonoBehaviour, ISelectable, IDraggable
     }
 
     /// <summary>
-    /// The drag offset keeps the grab point under the cursor; while dragging only the root moves,
-    /// and height follows when not dragging.
+    /// The drag offset keeps the grab point under the cursor; the root stays on the ground, while
+    /// dragging only the root moves, and height follows when not dragging.
     /// </summary>
     public void SetPosition(Vector3 pos)
     {
         pos -= dragOffset;
-        transform.position = new Vector3(pos.x, pos.y, pos.z);
+        transform.position = new Vector3(pos.x, 0, pos.z);
         if (beingDragged)
         {
             return;

@@ -175,6 +175,7 @@ public class StretchableElement : MonoBehaviour {
 			newSize = minSize;
 		}
 		else if (newSize > maxSize) {
+			deltaX = maxSize - origSize.x;
 			newSize = maxSize;
 			Debug.Log ("Max size reached");
 		}

@@ -346,9 +346,9 @@ public class UI_ScheduleActionRow : MonoBehaviour
             group.rectTransform.anchoredPosition = groups[index - 1].GetEndPoint();
         }
 
-        // This reads groups[index + 1], so inserting at the last index throws. If the new group
-        // overlaps its successor, its width is shortened by that overlap.
-        float disX = groups.Count > 0 ? group.GetEndPoint().x - groups[index + 1].GetStartPoint().x : 0;
+        // If the new group overlaps its successor, its width is shortened by that overlap. A group
+        // inserted last has no successor.
+        float disX = index + 1 < groups.Count ? group.GetEndPoint().x - groups[index + 1].GetStartPoint().x : 0;
         if (disX > 0)
             group.rectTransform.sizeDelta = new Vector2(group.rectTransform.sizeDelta.x - disX, group.rectTransform.sizeDelta.y);
         return group;

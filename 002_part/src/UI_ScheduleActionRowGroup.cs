@@ -28,7 +28,6 @@ public class UI_ScheduleActionRowGroup : MonoBehaviour, ICollapsable
 
     public void Initialize(ScheduleController schedule, List<ScheduleController> allSchedules, UI_SchedulePanel panel, UnityAction onRefreshInspector, float width, float offset)
     {
-        name = schedule.name;
         this.schedule = schedule;
         // A copy is made, so later changes to the caller's list are not seen by the witness
         // lookups.
@@ -39,12 +38,12 @@ public class UI_ScheduleActionRowGroup : MonoBehaviour, ICollapsable
         Rect.sizeDelta = new Vector2(width, Rect.sizeDelta.y);
         this.onRefreshInspector = onRefreshInspector;
         this.panel = panel;
-        // With a null schedule the group is only sized and named, and no rows are made. Note that
-        // schedule.name has already been read above.
+        // With a null schedule the group is only sized, and no rows are made.
         if (schedule == null)
         {
             return;
         }
+        name = schedule.name;
         GenerateRows(schedule.MainTimeline, schedule.scheduleDataList, offset);
         // Rows are named after the actor ID of the first schedule entry. The selection and
         // notification methods compare against this name.

@@ -91,18 +91,17 @@ public class UI_ScheduleActorLabel : UI_Collapsable
     }
 
     /// <summary>
-    /// init is set last so UpdateCollapseState, which base code may call earlier, returns until
-    /// sections exist.
+    /// init is set once the sections exist, so UpdateCollapseState, which base code may call
+    /// earlier, returns until then.
     /// </summary>
     private void Initialize()
     {
         GenerateSchedules();
+        init = true;
 
         UpdateButtonAndToggleStates();
         UpdateCollapseState();
         gameObject.SetActive(scheduleController.isVisible);
-
-        init = true;
     }
 
     private void AssignIdAndName(GameObject go)

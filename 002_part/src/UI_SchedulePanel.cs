@@ -479,10 +479,7 @@ public class UI_SchedulePanel : BasePanel, IGridHandler {
 
 		// if we can't find a schedule in the given schedule index, make an empty one for the actor
 		if (data == null) {
-			// The fresh ScheduleData is stored in the list, but the local data stays null, so in
-			// the editor this call logs the missing actor and shows nothing until the next
-			// selection.
-			tContr.scheduleDataList[scheduleIndex] = new ScheduleData(scheduleIndex);
+			data = tContr.scheduleDataList[scheduleIndex] = new ScheduleData(scheduleIndex);
 		}
 
 		// if we are in gameplay mode (not editing) and the schedule index is 0, we are on the combined timeline
@@ -811,9 +808,7 @@ public class UI_SchedulePanel : BasePanel, IGridHandler {
 	private void OnTargetTimeMarkerUpdate(float scheduleOffset) {
 		float x = Chronosight.Util.EngineTimeToUISpace(tc.GetTargetTime()) * timeScale + scheduleViewOffset + scheduleRowOffset * timeScale;
 		targetTimeMarker.SetPosition(x);
-		// The time text uses the current time, not the target time, so both markers show the same
-		// stamp while the target marker sits elsewhere.
-		if (updateTimeText) targetTimeMarker.SetTimeText(Chronosight.Util.EngineTimeToTimeStamp(lc.startTime, tc.GetCurTime(), minuteToUIRatio));
+		if (updateTimeText) targetTimeMarker.SetTimeText(Chronosight.Util.EngineTimeToTimeStamp(lc.startTime, tc.GetTargetTime(), minuteToUIRatio));
 	}
 
 	private void OnTimeSpanMarkerUpdate(float scheduleOffset) {
@@ -860,10 +855,10 @@ public class UI_SchedulePanel : BasePanel, IGridHandler {
 	}
 
 	public void OnRefreshSchedule() {
-		for (int i = 0; i < labelElements.Count; ++i) {
+		// Labels and row groups are paired by index, and the label count can exceed the schedule
+		// count, so the loop stops at the shorter list.
+		for (int i = 0; i < labelElements.Count && i < schedules.Count; ++i) {
 			labelElements[i].RefreshActiveState();
-			// Labels and row groups are paired by index, and the label count can exceed the
-			// schedule count, so this loop relies on both lists lining up with schedules.
 			rowGroups[i].Initialize(schedules[i], schedules, this, OnRefreshInspector, lc.timelineWidth, scheduleRowOffset);
 		}
 	}

@@ -8,8 +8,8 @@ public class UI_ScheduleTimeMarker : MonoBehaviour
 	[SerializeField] TMPro.TextMeshProUGUI timeTextTMPro; /* Chosen if the game uses the newer TextMeshPRO component */
 
     /// <summary>
-    /// Holds the hour after 12H conversion; only AssignWorldTimeText writes it, and hours 0 and 12
-    /// pass through unchanged, so midnight shows as 0.
+    /// Holds the hour after 12H conversion; only AssignWorldTimeText writes it, and midnight shows
+    /// as 12.
     /// </summary>
     int displayHour;																													// what hour to show the time dispplay as, so we can convert 0-12 and 13-23
     /// <summary>
@@ -42,9 +42,10 @@ public class UI_ScheduleTimeMarker : MonoBehaviour
         string text = "";																// the text
 
         displayHour = hour;
-		// Only hours 13 and up are reduced, so 13 becomes 1 and 23 becomes 11, while 0 stays 0 and
-		// 12 stays 12.
+		// Hours 13 and up are reduced, so 13 becomes 1 and 23 becomes 11, while 12 stays 12 and 0
+		// becomes 12.
 		if(hour > 12) { displayHour -= 12; }											// if the hour is above 12, we should lower it so it's 12H formatted, basically 24H minus 12
+		if(displayHour == 0) { displayHour = 12; }
 
         // Use a custom format that makes single-digit minutes show up as two-digits (i.e. add the "0" if it's less than 10, otherwise it wouldn't display, it'd look like 9:4 instead of 9:04)
         text = displayHour + ":";

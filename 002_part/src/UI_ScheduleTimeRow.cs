@@ -17,6 +17,7 @@ public class UI_ScheduleTimeRow : MonoBehaviour, IPointerUpHandler, IPointerDown
     [SerializeField] Image tiledTimeMarker;
     [SerializeField] bool useZoomScale = true;
     List<UI_ScheduleTimeMarker> markers = new List<UI_ScheduleTimeMarker>();
+    UI_ScheduleTimeMarker startMarker;
 
     UI_SchedulePanel panel;
     CanvasGroup cg;
@@ -67,7 +68,7 @@ public class UI_ScheduleTimeRow : MonoBehaviour, IPointerUpHandler, IPointerDown
         }
 
         for (int i = 0; i < count; i++) {
-            // Reused markers that were deactivated earlier are not reactivated here.
+            markers[i].gameObject.SetActive(true);
             markers[i].AssignEngineTimeText(lastTime + i * interval);
         }
         for (int i = count; i < markers.Count; i++) {
@@ -107,17 +108,17 @@ public class UI_ScheduleTimeRow : MonoBehaviour, IPointerUpHandler, IPointerDown
         }
 
         for (int i = 0; i < hourCounters.Count; i++) {
-            // Only index 0 gets the start-time offset; reused markers that were deactivated are
-            // not reactivated here.
+            markers[i].gameObject.SetActive(true);
+            // Only index 0 gets the start-time offset.
             markers[i].AssignWorldTimeText(hourCounters[i], minCounters[i], i == 0);
         }
         for (int i = hourCounters.Count; i < markers.Count; i++) {
             markers[i].gameObject.SetActive(false);
         }
 
-        // The start marker is not tracked in markers, so each call with addStartMarker set adds
-        // another one, and later pooling and zoom passes never touch it.
-        if(addStartMarker) {
+        // The start marker is not tracked in markers, so later pooling and zoom passes never touch
+        // it; it is made once.
+        if(addStartMarker && startMarker == null) {
             AddStartMarker();
         }
     }
@@ -151,7 +152,7 @@ public class UI_ScheduleTimeRow : MonoBehaviour, IPointerUpHandler, IPointerDown
     void AddStartMarker()
     {
         // Parented to this row's own rect, so it scrolls and zooms with the other markers.
-        var marker = Instantiate(template, rect);
+        var marker = startMarker = Instantiate(template, rect);
         marker.gameObject.SetActive(true);
         marker.AssignStartText();
         // First sibling puts it ahead of the generated markers in the row's layout order.

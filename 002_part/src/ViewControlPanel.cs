@@ -18,7 +18,8 @@ public class ViewControlPanel : BasePanel
         lc = gm.levelController;
         var sections = lc.GetSections();
         // Creates only the buttons missing from earlier calls, so repeated calls reuse existing
-        // buttons. Extra buttons beyond the section count are left as they are.
+        // buttons, each losing its earlier listener. Extra buttons beyond the section count are
+        // left as they are.
         for (int i = buttons.Count; i < sections.Count; ++i)
         {
             var go = Instantiate(buttonPrefab, buttonParent);
@@ -32,6 +33,7 @@ public class ViewControlPanel : BasePanel
             // the shared loop state.
             var id = sections[i].name;
             buttons[i].GetComponentInChildren<Text>().text = sections[i].name;
+            buttons[i].GetComponentInChildren<Button>().onClick.RemoveAllListeners();
             buttons[i].GetComponentInChildren<Button>().onClick.AddListener(() => OnViewToggle(id));
         }
     }
