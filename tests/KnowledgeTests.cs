@@ -133,6 +133,13 @@ public class KnowledgeTests
 		gm.knowledgeController.AddKnowledgeElement("Knife", "Police");
 		Assert.Equal(4, Banners().Count);
 		Assert.Equal("Case Note Updated: <color=#FFFFFF>Knife</color>", Text(Banners()[3]));
+
+		// Choosing the knife clears both its banners, and only those
+		Game.Run(0.5f);
+		HUD<UI_InvestigationPanel>("investigation").SetPhysicalSubTabActive();
+		HUD<UI_KnowledgePanel>("knowledge").OnKnowledgeSelected("Knife");
+		Game.Run(0.5f);
+		Assert.Equal(new[] { "Victim", "Glutton" }, Banners().ConvertAll(b => b.id));
 	}
 
 	[Fact]
@@ -178,6 +185,18 @@ public class KnowledgeTests
 		Assert.False(investigation.IsVisible());
 		Assert.False(daemonologie.IsVisible());
 		Assert.False(knowledge.gameObject.activeInHierarchy);
+	}
+
+	[Fact]
+	public void KnowledgeAddedToOtherTabsLeavesTheShownTabsGrid()
+	{
+		GameManager gm = Play();
+		PointerDevice.Click(GameObject.Find("Notebook"));
+		Game.Run(0.5f);
+		PointerDevice.Click(GameObject.Find("PsychologicalTab"));
+		Ask(gm);
+		// The knife and the victim take the first slots of their tabs; the shown tab's, where links find their paths, stays free
+		Assert.False(HUD<UI_KnowledgePanel>("knowledge").PosOccupied(new Vector2(UI_KnowledgePanel.GRID_LEFT_EDGE, UI_KnowledgePanel.GRID_TOP_EDGE)));
 	}
 
 	[Fact]
@@ -240,6 +259,8 @@ public class KnowledgeTests
 		Assert.Equal("Pride long name", Text(daemonologie, "dName"));
 		daemonologie.MoveRight();
 		Assert.Equal("Pride long name", Text(daemonologie, "dName"));
+		// Nor does the notebook keep the last level's link
+		Assert.Single(HUD<UI_KnowledgePanel>("knowledge").transform.Find("CharacterContent/CharacterNodes").GetComponentsInChildren<UI_KnowledgeLineRenderer>(true));
 	}
 
 	[Fact]

@@ -58,6 +58,7 @@ public class UI_DialogueSlot : MonoBehaviour
 
     private string termID;
     private string dialogueText;
+    private string knowledgeName;
 
     TextAnimatorPlayer textAnimatorPlayer;
     bool textAnimatorFinished = false;
@@ -122,6 +123,7 @@ public class UI_DialogueSlot : MonoBehaviour
         this.speaker = speaker;
 
         this.dialogueText = dialogueText;
+        this.knowledgeName = knowledgeName;
         string translate = LocalizationManager.GetTranslation(termID);
 
         string currentStr = string.IsNullOrEmpty(translate) ? dialogueText : translate;
@@ -157,13 +159,12 @@ public class UI_DialogueSlot : MonoBehaviour
     }
 
     /// <summary>
-    /// Re-translates from the stored term, but the %knowledgeName substitution is not repeated
-    /// here.
+    /// Re-translates from the stored term, with the same %knowledgeName substitution.
     /// </summary>
     public void OnLanguageChange()
     {
         string translate = LocalizationManager.GetTranslation(termID);
-        dialogueLabel.SetText(string.IsNullOrEmpty(translate) ? dialogueText : translate);
+        dialogueLabel.SetText((string.IsNullOrEmpty(translate) ? dialogueText : translate).Replace("%knowledgeName", knowledgeName));
     }
 
     /// <summary>

@@ -41,9 +41,9 @@ public class UI_HoverButton : MonoBehaviour, IPointerEnterHandler, IPointerExitH
 	}
 
 	public void SetInteractable (bool interactable) {
-		// Without a Selectable nothing is stored, so isInteractable keeps its value.
+		isInteractable = interactable;
 		if (selectable)
-			selectable.interactable = isInteractable = interactable;
+			selectable.interactable = interactable;
 	}
 
 	public void OnPointerEnter (PointerEventData eventData) {
@@ -79,9 +79,8 @@ public class UI_HoverButton : MonoBehaviour, IPointerEnterHandler, IPointerExitH
 	}
 
 	void UpdateCursor () {
-		cursorChangedBythisObject = true;
-		// The flag is set even when the cursor is not changed.
 		if (cc && IsInteractable) {
+			cursorChangedBythisObject = true;
 			switch (type) {
 				case HoverButtonCursor.Default:
 					cc.SetToDefualt ();
@@ -103,10 +102,9 @@ public class UI_HoverButton : MonoBehaviour, IPointerEnterHandler, IPointerExitH
 	}
 
 	void ResetCursor () {
-		if (cursorChangedBythisObject)
-			cursorChangedBythisObject = false;
-		if (cc && IsInteractable)
+		if (cc && (IsInteractable || cursorChangedBythisObject))
 			cc.SetToDefualt ();
+		cursorChangedBythisObject = false;
 	}
 
 	void OnDisable () {

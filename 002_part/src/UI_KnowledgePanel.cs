@@ -116,8 +116,6 @@ public class UI_KnowledgePanel : BasePanel, IGridHandler
         bannerPanel = uiManager.GetPanel(PanelGroupType.HUD, "notificationBanner") as UI_NotificationBannerPanel;
         playerActionPanel = uiManager.GetPanel(PanelGroupType.HUD, "playerAction") as PlayerActionPanel;
 
-        // Destroys only node objects; link line objects are dropped from the lists but not
-        // destroyed here.
         ClearNodesAndData();
 
         AllowInteraction = true;
@@ -130,6 +128,11 @@ public class UI_KnowledgePanel : BasePanel, IGridHandler
         for (int i = 0; i < nodes.Count; ++i)
         {
             Destroy(nodes[i].gameObject);
+        }
+
+        for (int i = 0; i < linkList.Count; ++i)
+        {
+            Destroy(linkList[i].gameObject);
         }
 
         dataList.Clear();
@@ -329,6 +332,8 @@ public class UI_KnowledgePanel : BasePanel, IGridHandler
         node.rect.anchoredPosition = new Vector2(GRID_LEFT_EDGE, GRID_TOP_EDGE);
 
         AddNodeToValidGridPos(node, data.type);
+        // Back to the shown tab's grid, which link paths and removals use
+        SetGridByKnowledgeType(GetActiveTab());
 
         // Add to local list to manage
         nodes.Add(node);
@@ -567,9 +572,6 @@ public class UI_KnowledgePanel : BasePanel, IGridHandler
                 {
                     KnowledgePropertyData linkProperty = kc.GetKnowledgeProperty(data.links[i].linkPropertyID);
 
-                    UI_KnowledgeLineRenderer line = Instantiate(lineRendererTemplate, characterNodeParent);
-                    line.Initialize(this, this);
-
                     if (data.links[i] == null)
                     {
                         Debug.LogError(data.name + ": link is null at" + data.links[i]);
@@ -578,8 +580,11 @@ public class UI_KnowledgePanel : BasePanel, IGridHandler
                     if (linkProperty == null)
                     {
                         Debug.LogError("Knowledge property data doesn't exist for " + data.links[i].linkPropertyID);
-                        return;
+                        continue;
                     }
+
+                    UI_KnowledgeLineRenderer line = Instantiate(lineRendererTemplate, characterNodeParent);
+                    line.Initialize(this, this);
                     line.DrawLine(data.links[i].linkDisplayName, node, childNode);
 
                     node.AddOriginatingLink(line);

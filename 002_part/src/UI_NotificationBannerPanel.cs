@@ -155,13 +155,13 @@ public class UI_NotificationBannerPanel : BasePanel
 
     public void ClearBanner(string id)
     {
-        for (int i = 0; i < activeBanners.Count; i++)
+        for (int i = activeBanners.Count - 1; i >= 0; i--)
         {
             if (activeBanners[i].id == id)
             {
                 activeBanners[i].Hide();
-                // Entries are nulled rather than removed so the loop indices stay valid; the nulls
-                // are stripped after the loop.
+                // Entries are nulled rather than removed; Hide's callback strips the nulls so far,
+                // which all lie after i, so walking from the end keeps the indices valid.
                 activeBanners[i] = null;
             }
         }
