@@ -97,8 +97,14 @@ public class BugReportingTests
 			// A 360-pixel-high PNG of the (blank) screen
 			byte[] png = file("screenshot");
 			Assert.Equal(new byte[] { 137, 80, 78, 71, 0, 0, 2, 128, 0, 0, 1, 104 }, new[] { png[0], png[1], png[2], png[3], png[16], png[17], png[18], png[19], png[20], png[21], png[22], png[23] });
+			// B pressed while the result shows opens the form (pausing the game), which takes a click once the result has shown
+			Game.Press(KeyCode.B);
+			Assert.Equal(0f, Time.timeScale);
 			Game.Run(2.5f);
+			GUIDevice.Click("Close");
+			Game.Run(0.1f);
 			Assert.False(BugReporting.Shown);
+			Assert.Equal(1f, Time.timeScale);
 
 			// Quitting closes the log file with the whole log
 			string last = "The last line " + Guid.NewGuid();

@@ -69,6 +69,19 @@ public class DemoTests
 	}
 
 	[Fact]
+	public void DemoLoadingPanelsLoreFollowsALanguageChosenFromIt()
+	{
+		StartDemo();
+		Game.Press(KeyCode.Space);
+		Click("demoLevelLoading/LoadingSettings");
+		Click("GameplayTab");
+		Dropdown language = GameObject.Find("Language").GetComponent<Dropdown>();
+		language.value = language.options.FindIndex(o => o.text == "Français");
+		Game.Run(0.1f);
+		Assert.Equal("Chargement de l'affaire des deux frères.", GameObject.Find("demoLevelLoading/loreText").GetComponent<TextMeshProUGUI>().text);
+	}
+
+	[Fact]
 	public void IdleDemoReloadsTheCaseWithItsTrailerButNotWhileTheTrailerPlays()
 	{
 		GameManager gm = StartDemo();

@@ -74,6 +74,18 @@ public class PanelTests
 	}
 
 	[Fact]
+	public void AGroupStartingHiddenAndDisabledStillFindsItsPanels()
+	{
+		EngineLoop.Reset();
+		BasePanelGroup group = new GameObject("group").AddComponent<BasePanelGroup>();
+		BasePanel panel = new GameObject("panel").AddComponent<BasePanel>();
+		panel.transform.SetParent(group.transform, false);
+		group.Initialize();
+		Assert.False(group.gameObject.activeSelf);
+		Assert.Same(panel, group.GetPanel("panel"));
+	}
+
+	[Fact]
 	public void MessagePopupWaitsInTheQueueAndItsButtonsRunTheirActionsOrHideIt()
 	{
 		Game.Start();

@@ -12,9 +12,8 @@ public class BasePanelGroup : BaseUIGroup
     {
         base.Initialize();
 
-        // Includes inactive children? No: GetComponentsInChildren skips inactive objects by
-        // default, so panels inactive at this point are not members.
-        members = GetComponentsInChildren<BasePanel>();
+        // Includes inactive children, since a group starting hidden has just deactivated itself.
+        members = GetComponentsInChildren<BasePanel>(true);
 
         for (int i = 0; i < members.Length; i++)
         {

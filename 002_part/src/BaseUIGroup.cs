@@ -5,7 +5,7 @@ using UnityEngine.Events;
 
 /// <summary>
 /// Panel shown and hidden through the Animator bool "Show". isVisible is the requested state and
-/// changes at once. _isVisible changes only when a Show or Hide animation state exits.
+/// changes at once. _isVisible changes when a Show or Hide animation state exits, or when forced.
 /// </summary>
 public class BaseUIGroup : MonoBehaviour {
 	[SerializeField] private bool disableWhenHidden = true;
@@ -107,6 +107,7 @@ public class BaseUIGroup : MonoBehaviour {
 		// Play is skipped while the animator's object is inactive.
 		if (animator.gameObject.activeSelf)
 			animator.Play (isVisible ? "Visible" : "Invisible");
+		this._isVisible = isVisible;
 		if (debug)
 			Debug.Log ("Animator state is visible? " + animator.GetBool ("Show"));
 	}

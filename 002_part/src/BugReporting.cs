@@ -340,9 +340,10 @@ public class BugReporting : MonoBehaviour
 			Debug.Log("[BugReporting] Submission response: \nForm upload complete!");
 		}
 
-        // The result message stays visible for two seconds before the panel hides.
-        yield return new WaitForSeconds(2f);
+        // The result message stays visible for two real-time seconds before the panel hides.
+        yield return new WaitForSecondsRealtime(2f);
 
+        request.Dispose();
         request = null;
 		showProgress = false;
         if (!success)

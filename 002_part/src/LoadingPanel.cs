@@ -72,7 +72,7 @@ public class LoadingPanel : BasePanel
     public void ShowForSpecificLevel(string levelName)
     {
         UpdateLoreText(levelName);
-        UpdateImage();
+        UpdateImage(levelName);
         loadingText.enabled = true;
         loreText.enabled = true;
         Show();

@@ -19,8 +19,14 @@ public class SaveLoadManager
     {
         // FileMode.Create overwrites any earlier save of the same name.
         FileStream stream = new FileStream(Application.persistentDataPath + "/" + filename + format, FileMode.Create);
-        formatter.Serialize(stream, data);
-        stream.Close();
+        try
+        {
+            formatter.Serialize(stream, data);
+        }
+        finally
+        {
+            stream.Close();
+        }
     }
 
 

@@ -594,7 +594,8 @@ public class SettingsController : MonoBehaviour
 
     private void ApplyCanvasScale()
     {
-        if (setCanvasWidthHeightFactor == null)
+        // Without an applied resolution (settings not applied at start) there is no ratio to scale to.
+        if (setCanvasWidthHeightFactor == null || _resolution.height == 0)
         {
             return;
         }

@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine.Networking
 {
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         private static readonly HttpClient client = new HttpClient();
 
@@ -59,6 +59,10 @@ namespace UnityEngine.Networking
                 Task.Run(Send);
             }
             return m_Operation;
+        }
+
+        public void Dispose()
+        {
         }
 
         private async Task Send()
