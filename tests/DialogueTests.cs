@@ -188,7 +188,15 @@ public class DialogueTests
 			player.speakerModel = "Player";
 			player.listenerModel = "Abel";
 			player.lExpression = "Sad";
-			DialogueNode intro = Node("Abel_Intro", Line("Go away, I have nothing to say to you!"), player);
+			// Then they change sides, and the player speaks to no one
+			DialogueLine swapped = Line("You again? I told you, I saw nothing at all.");
+			swapped.speaker = DialogueSpeaker.Left;
+			swapped.speakerModel = "Abel";
+			swapped.listenerModel = "Player";
+			DialogueLine alone = Line("Fine.");
+			alone.speakerModel = "Player";
+			alone.listenerModel = "";
+			DialogueNode intro = Node("Abel_Intro", Line("Go away, I have nothing to say to you!"), player, swapped, alone);
 			intro.lines[0].sExpression = "Angry";
 			intro.newNeutralPortraitID = "Smiling";
 			NonPlayerActor abel = Actor("Abel", intro);
@@ -219,6 +227,18 @@ public class DialogueTests
 		Game.Press(KeyCode.Return);
 		Game.Run(0.5f);
 		Assert.Same(calm, right.sprite);
+
+		// The speakers change sides: both models show; the next line's speaker alone talks
+		Game.Press(KeyCode.Return);
+		GameObject playerModel = models.transform.GetChild(1).gameObject;
+		Assert.True(abelModel.gameObject.activeSelf && playerModel.activeSelf);
+		Assert.Equal(models.pivotRight.position, playerModel.transform.position);
+		Assert.True(abelModel.GetBool("Talking"));
+		Game.Press(KeyCode.Return);
+		Game.Press(KeyCode.Return);
+		Assert.False(abelModel.GetBool("Talking"));
+		Assert.True(playerModel.GetComponent<Animator>().GetBool("Talking"));
+		Game.Run(0.5f);
 
 		// The node's new neutral portrait, which the actor lacks, is taken at the end: the default shows
 		Game.Press(KeyCode.Return);

@@ -55,6 +55,33 @@ public class LevelTests
 	}
 
 	[Fact]
+	public void ASoundEventPlaysOnceWhenTheTimeLinePassesItsTime()
+	{
+		GameManager gm = Game.Start();
+		Game.Play("Two Brothers Case", () =>
+		{
+			Level.Build();
+			AudioController ac = Object.FindObjectOfType<AudioController>();
+			ac.debug = true;
+			// The gong is for Abel's testimony; no one is questioned here.
+			ac.soundEvents = new[]
+			{
+				new AudioController.SoundEvent { name = "Bell", time = 1.01f },
+				new AudioController.SoundEvent { name = "Gong", time = 1.01f, validActorContradictions = new[] { new AudioController.ActorContradictionPairs { actorID = "Abel" } } }
+			};
+		});
+		int bells = 0, errors = 0;
+		Application.LogCallback count = (message, trace, type) => { if (message.StartsWith("Triggering SoundEvent : Bell")) bells++; if (type == LogType.Exception) errors++; };
+		Application.logMessageReceived += count;
+		// The player plays the time line past the events' time.
+		gm.timelineController.IsPaused = false;
+		Game.Run(2f);
+		Application.logMessageReceived -= count;
+		Assert.Equal(0, errors);
+		Assert.Equal(1, bells);
+	}
+
+	[Fact]
 	public void AutoSaveWritesTheLevelAndReadingItBackRestoresIt()
 	{
 		GameManager gm = Game.Start();
@@ -97,5 +124,29 @@ public class LevelTests
 		Game.Run(1f);
 		Assert.Contains("Age_of_Truth", gm.achievementsController.UnlockedAchievements);
 		Assert.True(Game.Panel<CreditsPanel>(PanelGroupType.System, "credits").IsVisible());
+	}
+
+	[Fact]
+	public void TheEndingPlayedAgainShowsItsBackgrounds()
+	{
+		GameManager gm = Game.Start();
+		// Two backgrounds; the ending's second line crosses to the second
+		UI_CinematicPanel ending = Game.Panel<UI_CinematicPanel>(PanelGroupType.System, "endingCinematic");
+		Image first = ending.transform.Find("EndingBackground").GetComponent<Image>();
+		Image second = new GameObject("SecondBackground").AddComponent<Image>();
+		second.transform.SetParent(ending.transform);
+		Scenes.Set(ending, "bgs", new[] { first, second });
+		Scenes.Set(ending, "lines", new[] { new UI_CinematicPanel.Line { id = "", voID = "" }, new UI_CinematicPanel.Line { id = "", voID = "", transition = true } });
+		Game.Play("Cathedral Case Ending", () => Level.Build(), newGame: false);
+		Game.um.ShowEnding();
+		Game.Until(() => Game.Panel<CreditsPanel>(PanelGroupType.System, "credits").IsVisible());
+
+		// The ending's case played again
+		gm.levelController = null;
+		Game.Play("Cathedral Case Ending", () => Level.Build(), newGame: false);
+		Game.um.ShowEnding();
+		Game.Run(2.5f);
+		Assert.True(first.gameObject.activeSelf);
+		Assert.Equal(1f, first.canvasRenderer.GetAlpha());
 	}
 }

@@ -88,6 +88,10 @@ public class TutorialTests
 		Assert.Equal("Open your notebook.", Slot());
 		Game.Press(KeyCode.Return);
 		Assert.Equal("Open your notebook.", Slot());
+		// A change of language redraws the last line, which still waits for the key
+		gm.settingsController.OnValueChanged(SettingType.Language, "Français");
+		gm.settingsController.OnValueChanged(SettingType.Language, "English");
+		Game.Run(1f);
 		Game.Press(KeyCode.Return);
 		Assert.Null(Slot());
 		Assert.True(notebook.interactable);
@@ -109,6 +113,19 @@ public class TutorialTests
 		Assert.False(gm.tutorialController.AnyModuleActive);
 		Assert.True(notebook.interactable);
 		Assert.False(daemonology.interactable || tab.Interactable);
+	}
+
+	[Fact]
+	public void TutorialsResetDuringAModulesLinesReleaseTheDialogue()
+	{
+		GameManager gm = Play(more: um => Scenes.Set(um.tutorialObjectsParent.GetComponentInChildren<TutorialBox>(), "lockDialogueUntilTutorialTextCleared", true));
+		Assert.Equal("Welcome, inspector.", Slot());
+		// The console's ResetTutorials, as a level load does
+		gm.tutorialController.ResetTutorials();
+		gm.dialogueController.StartDialogue("Abel");
+		Game.Run(1f);
+		// The conversation's line plays and it ends
+		Assert.False(gm.dialogueController.DialogueActive);
 	}
 
 	[Fact]

@@ -272,9 +272,9 @@ public class AudioController : MonoBehaviour
             if (soundEvents == null) { return; }
             for (int i = 0; i < soundEvents.Length; i++)
             {
-                // An event fires when the current time is within one frame's deltaTime of its
-                // time, so a large jump or fast scrub can skip it.
-                if (Mathf.Abs(soundEvents[i].time - curTime) < Time.deltaTime && VerifySoundEventTrigger(soundEvents[i]))
+                // An event fires when the current time comes within one frame's deltaTime of its
+                // time, not again while it stays there, so a large jump or fast scrub can skip it.
+                if (Mathf.Abs(soundEvents[i].time - curTime) < Time.deltaTime && Mathf.Abs(soundEvents[i].time - prevCurTime) >= Time.deltaTime && VerifySoundEventTrigger(soundEvents[i]))
                 {
                     soundEventTarget = soundEvents[i].target;
                     // Events with no target play at the current dialogue actor instead.
@@ -295,7 +295,7 @@ public class AudioController : MonoBehaviour
 
     /// <summary>
     /// With no actor or contradiction rules the event always plays. Otherwise only the first entry
-    /// matching the dialogue actor decides, and any other actor gives false.
+    /// matching the dialogue actor decides, and any other actor, or none, gives false.
     /// </summary>
     public bool VerifySoundEventTrigger(SoundEvent soundEvent)
     {
@@ -307,7 +307,7 @@ public class AudioController : MonoBehaviour
         bool result = false;
         for (int i = 0; i < soundEvent.validActorContradictions.Length; i++)
         {
-            if (soundEvent.validActorContradictions[i].actorID == ic.dialogueActor.GetID())
+            if (ic.dialogueActor != null && soundEvent.validActorContradictions[i].actorID == ic.dialogueActor.GetID())
             {
                 // An empty contradiction ID means play only while no triggered contradiction
                 // contains this actor's ID.

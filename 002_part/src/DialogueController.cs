@@ -425,8 +425,8 @@ public class DialogueController : MonoBehaviour
     /// </summary>
     void ProcessDialogueQueue()
     {
-        if (!CheckForDialogueTransition()) return;
         if (lockDialogueForTutorialText) { return; }
+        if (!CheckForDialogueTransition()) return;
 
         curDialogueLine = null;
 

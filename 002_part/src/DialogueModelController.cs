@@ -22,6 +22,7 @@ public class DialogueModelController : MonoBehaviour
     float timePerWord = 0.25f;
 
     Animator speakerAnim;
+    Animator talkingAnim;
     Animator currentRightAnim;
     Animator currentLeftAnim;
 
@@ -90,7 +91,7 @@ public class DialogueModelController : MonoBehaviour
 
     void SetLeftModel(Animator anim)
     {
-        if (currentLeftAnim)
+        if (currentLeftAnim && currentLeftAnim != currentRightAnim)
         {
             currentLeftAnim.gameObject.SetActive(false);
         }
@@ -129,6 +130,7 @@ public class DialogueModelController : MonoBehaviour
             if (talkRotine != null)
             {
                 StopCoroutine(talkRotine);
+                if (talkingAnim) talkingAnim.SetBool("Talking", false);
             }
             talkRotine = StartCoroutine(Talk(timePerWord * line.text.Length / averageWordSize));
         }
@@ -136,14 +138,14 @@ public class DialogueModelController : MonoBehaviour
     }
 
     /// <summary>
-    /// Assumes a speaker was set by ActivateModels; the stopped coroutine never resets Talking,
-    /// which the next run sets again anyway.
+    /// Assumes a speaker was set by ActivateModels; a stopped run's Talking is reset by PlayAnim.
     /// </summary>
     IEnumerator Talk(float duration)
     {
-        speakerAnim.SetBool("Talking", true);
+        talkingAnim = speakerAnim;
+        talkingAnim.SetBool("Talking", true);
         yield return new WaitForSeconds(duration);
-        speakerAnim.SetBool("Talking", false);
+        talkingAnim.SetBool("Talking", false);
         talkRotine = null;
     }
 

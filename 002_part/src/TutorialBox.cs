@@ -182,9 +182,8 @@ public class TutorialBox: MonoBehaviour
         // CASE: This module is already active
         if (activated)
         {
-            // prevActiveTutorial can be null here, since activated is also set by OnLoadData, so
-            // the debug line can fail when debug is on.
-            if (debug) Debug.Log(id + ": ignoring activation. This module is already active! " + prevActiveTutorial.id);
+            // prevActiveTutorial can be null here, since activated is also set by OnLoadData.
+            if (debug) Debug.Log(id + ": ignoring activation. This module is already active! " + (prevActiveTutorial != null ? prevActiveTutorial.id.ToString() : ""));
             return prevActiveTutorial;
         }
 
@@ -410,6 +409,8 @@ public class TutorialBox: MonoBehaviour
     public void OnReset()
     {
         ExecuteEndActions();
+        if (processDialogue != null) StopCoroutine(processDialogue);
+        dc.lockDialogueForTutorialText = false;
 
         pc.AllowWorldSpaceInteraction(true);
         actionPanel.SetActions(true);
@@ -419,15 +420,15 @@ public class TutorialBox: MonoBehaviour
         enabled = completed = activated = false;
     }
     /// <summary>
-    /// Redisplays the current line in the new language; index -1 means no line is showing. Only the
-    /// last line is shown without a continue callback.
+    /// Redisplays the current line in the new language; index -1 means no line is showing. Only a
+    /// last line kept on screen (clearEndDialogue off) is shown without a continue callback.
     /// </summary>
     public void OnLanguageChange()
     {
         if (currentDialogueIndex != -1)
         {
             string currDialogue = I2.Loc.LocalizationManager.GetTranslation("Tutorials/" + id + "_" + currentDialogueIndex);
-            if (currentDialogueIndex == dialogue.Length - 1)
+            if (!clearEndDialogue && currentDialogueIndex == dialogue.Length - 1)
             {
                 updateDialogue(true, string.IsNullOrEmpty(currDialogue) ? dialogue[currentDialogueIndex] : currDialogue, true, null);
             }
@@ -494,6 +495,7 @@ public class TutorialBox: MonoBehaviour
             if (clearEndDialogue)
             {
                 updateDialogue(false, string.Empty, true, null);
+                currentDialogueIndex = -1;
             }
         }
 
@@ -529,7 +531,7 @@ public class TutorialBox: MonoBehaviour
         {
             for (int i = 0; i < objectsToEnable.Length; i++)
             {
-                objectsToEnable[i].SetActive(true);
+                if (objectsToEnable[i] != null) objectsToEnable[i].SetActive(true);
             }
         }
 

@@ -53,7 +53,7 @@ public class UI_CinematicPanel : BasePanel
     {
         Show();
         this.onCinematicCompleted = onCinematicCompleted;
-        lineIndex = bgIndex = 0;
+        timer = lineIndex = bgIndex = 0;
         ResetImages();
 
         // The music event fires on every Show, before the first line appears, so the music covers
@@ -82,6 +82,7 @@ public class UI_CinematicPanel : BasePanel
         for (int i = 0; i < bgs.Length; i++)
         {
             bgs[i].color = Color.white;
+            bgs[i].canvasRenderer.SetAlpha(1f);
             bgs[i].gameObject.SetActive(false);
         }
     }

@@ -40,11 +40,19 @@ namespace UnityEngine
         }
     }
 
-    // Alpha is accepted and dropped: nothing reads it back.
+    // Alpha is kept (a Graphic's CrossFadeAlpha sets it at once) and read back.
     public sealed class CanvasRenderer : Component
     {
+        private float m_Alpha = 1f;
+
         public void SetAlpha(float alpha)
         {
+            m_Alpha = alpha;
+        }
+
+        public float GetAlpha()
+        {
+            return m_Alpha;
         }
     }
 }
