@@ -124,4 +124,18 @@ public class CameraTests
 		Assert.Equal(cmc.camTrackingPos, cam.position);
 		Assert.Equal(new Vector3(5f, 1f, 0f) - cam.forward * 12f, cam.position);
 	}
+
+	[Fact]
+	public void AScreenShakeStartedAgainWhileShakingEndsWhereTheFirstBegan()
+	{
+		Game.Start();
+		ScreenShake shake = Game.um.uiScreenShake;
+		Scenes.Set(shake, "shakeDecayGraph", new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(2f, 1f)));
+		Vector3 rest = shake.transform.position;
+		shake.OnScreenShakeStart();
+		Game.Run(0.5f);
+		shake.OnScreenShakeStart();
+		Game.Run(3f);
+		Assert.Equal(rest, shake.transform.position);
+	}
 }

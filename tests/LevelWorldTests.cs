@@ -155,7 +155,7 @@ public class LevelWorldTests
 
 	/// <summary>
 	/// A level from 6 to 18 o'clock over 60 s: lamps and birdsong from 8 to 10 fading over an hour, a market stall open
-	/// from 8 to 10, the sky and the clouds.
+	/// from 8 to 10, a banner whose cloth material follows the clock, the sky and the clouds.
 	/// </summary>
 	static LevelController TimeOfDayLevel()
 	{
@@ -175,6 +175,7 @@ public class LevelWorldTests
 			market.objects = new[] { new GameObject("Stall") };
 			market.components = new Component[] { Add<BoxCollider>("Counter"), Add<Animator>("Merchant") };
 			foreach (TimeBasedComponent c in new TimeBasedComponent[] { lamps, birds, market }) { c.startHour = 8f; c.endHour = 10f; }
+			Add<SkinnedMeshRenderer>("Banner").gameObject.AddComponent<TimeBasedAnimatedMaterial>();
 			Add<EntroPi.CloudShadows>("Clouds").SpeedMultiplier = 2f;
 			GameObject.Find("Clouds").AddComponent<TimeBasedCloudShadows>();
 			Scenes.Set(Object.FindObjectOfType<CentralTimeline>(), "skyController", Add<UnityEngine.AzureSky.AzureSkyController>("Sky"));
@@ -205,6 +206,7 @@ public class LevelWorldTests
 		Assert.True(stall.activeSelf);
 		Assert.True(GameObject.Find("Counter").GetComponent<Collider>().enabled);
 		Assert.Equal(2f, GameObject.Find("Clouds").GetComponent<EntroPi.CloudShadows>().SpeedMultiplier);
+		Assert.Single(GameObject.Find("Banner").GetComponents<Renderer>());
 
 		SetHour(7.75f);
 		Assert.Equal(1.5f, lamps.intensity, 3);
@@ -232,13 +234,18 @@ public class LevelWorldTests
 	}
 
 	[Fact]
-	public void TheEnablerSwitchesAnimatorsWithItsWindow()
+	public void TheEnablerSwitchesAnimatorsAndLightsWithItsWindow()
 	{
 		TimeOfDayLevel();
+		Light lantern = GameObject.Find("Merchant").AddComponent<Light>();
+		TimeBasedEnabler market = GameObject.Find("Market").GetComponent<TimeBasedEnabler>();
+		market.components = new Component[] { market.components[0], market.components[1], lantern };
 		SetHour(12f);
 		Assert.False(GameObject.Find("Merchant").GetComponent<Animator>().enabled);
+		Assert.False(lantern.enabled);
 		SetHour(9f);
 		Assert.True(GameObject.Find("Merchant").GetComponent<Animator>().enabled);
+		Assert.True(lantern.enabled);
 	}
 
 	/// <summary>

@@ -240,12 +240,14 @@ public class PlayerTests
 		Teleporter teleporter = null;
 		PlayerActor player = Game.Play("Two Brothers Case", () => teleporter = AddTeleporter(Build(), new Vector3(0f, 0f, 4f))).GetPlayer();
 		TeleportTransition tt = Camera.main.GetComponent<TeleportTransition>();
+		int textures = Object.FindObjectsOfType<Texture2D>().Length;
 		Click(teleporter.transform.position);
 		Game.Run(0.5f);
 		PointerDevice.Click(Actions()["Use"].gameObject);
 		Game.Until(() => tt.ReadyToTeleport());
 		Assert.Equal(-35f, ((UnityEngine.Rendering.PostProcessing.LensDistortion)teleporter.originProfile.settings[0]).intensity.value);
 		Game.Until(() => tt.IsTransitionDone());
+		Assert.Equal(textures, Object.FindObjectsOfType<Texture2D>().Length);
 		// The player stood at the interaction point, one unit beyond the teleporter.
 		Assert.True(Vector3.Distance(player.transform.position, new Vector3(30f, 0f, 31f)) < 0.2f, player.transform.position.ToString());
 	}

@@ -129,6 +129,23 @@ public class ShellTests
 	}
 
 	[Fact]
+	public void ACaseLockAlsoSwitchesTheLightAndSoundItLists()
+	{
+		GameManager gm = Game.Start(BuildMode.RELEASE);
+		SaveLoadEnabler gluttony = GameObject.Find("Gluttony Case Lock").GetComponent<SaveLoadEnabler>();
+		Light light = gluttony.gameObject.AddComponent<Light>();
+		AudioSource sound = gluttony.gameObject.AddComponent<AudioSource>();
+		gluttony.components = new Component[] { light, sound };
+		gm.OnLoadData(gm.data);
+		Assert.False(light.enabled);
+		Assert.False(sound.enabled);
+		gm.data.UnlockLevel("Gluttony Case");
+		gm.OnLoadData(gm.data);
+		Assert.True(light.enabled);
+		Assert.True(sound.enabled);
+	}
+
+	[Fact]
 	public void CreditsEndOnAnyKeyOnlyOnceSkippingIsAllowed()
 	{
 		Game.Start();

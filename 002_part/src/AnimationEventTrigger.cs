@@ -66,7 +66,7 @@ public class AnimationEventTrigger : MonoBehaviour
 			}
 			if (debug)
 			{
-				Debug.Log(transform.parent.name + "/" + gameObject.name + ": " + animationEvent.animatorClipInfo.clip.name + "  Triggering " + animationEvent.stringParameter +" sound. "+animationEvent.time+" vs "+timeline.time);
+				Debug.Log((transform.parent ? transform.parent.name + "/" : "") + gameObject.name + ": " + animationEvent.animatorClipInfo.clip.name + "  Triggering " + animationEvent.stringParameter +" sound. "+animationEvent.time+" vs "+timeline.time);
 			}
 		}
 		

@@ -89,7 +89,8 @@ public class RecordableActor : NonPlayerActor
         {
             if (knowledgeDataContainers[i] == null)
                 Debug.LogError(name + ": knowledge data container null at index " + i);
-            knowledgeList.Add(knowledgeDataContainers[i].data);
+            else
+                knowledgeList.Add(knowledgeDataContainers[i].data);
         }
         // Intitialize actor knowledge data
 		if (actorKnowledgeDataContainer)
@@ -318,6 +319,7 @@ public class RecordableActor : NonPlayerActor
         if(simpleAnimation == null)
         {
             Debug.LogError(name + ": simple anim is null!");
+            yield break;
         }
         simpleAnimation.GetComponentInChildren<Animator>().enabled = false;
         // The Animator stays disabled for exactly one frame.

@@ -63,8 +63,8 @@ public class SaveLoadEnabler : SaveLoadComponent
 				//Returning the parent type
 				System.Type type = components[k].GetType().BaseType;
 
-				// Animator is tested with "is" first, because its direct base is not one of the
-				// types checked below.
+				// Animator is tested with "is" first; every other Behaviour (a light, an audio source,
+				// any script) is tested with "is" below, because its direct base may be none of these.
 				if(components[k] is Animator)
                 {
 					Animator comp = (components[k] as Animator);
@@ -93,9 +93,9 @@ public class SaveLoadEnabler : SaveLoadComponent
 							comp.enabled = true;
 					}
 				}
-				else if (type == typeof(MonoBehaviour))
+				else if (components[k] is Behaviour)
 				{
-					MonoBehaviour comp = (components[k] as MonoBehaviour);
+					Behaviour comp = (components[k] as Behaviour);
 					if (comp.enabled)
 					{
 						if (!enable)

@@ -13,6 +13,7 @@ public class ScreenShake : MonoBehaviour
     protected AnimationCurve shakeDecayGraph;
 
     Coroutine screenShakeOverTimeRoutine;
+    Vector3 startPos;
     
     public void OnScreenShakeStart()
     {
@@ -24,16 +25,18 @@ public class ScreenShake : MonoBehaviour
         if (screenShakeOverTimeRoutine != null)
         {
             StopCoroutine(screenShakeOverTimeRoutine);
+            _transform.position = startPos;
         }
-        // Restarting stops any running shake first, so two routines never fight over the position;
-        // the duration is always 2 seconds here.
-        screenShakeOverTimeRoutine = StartCoroutine(ScreenShakeOverTime(2f));
+        // Restarting stops any running shake and puts the object back first, so two routines never
+        // fight over the position and the new one starts from the rest position.
+        screenShakeOverTimeRoutine = StartCoroutine(ScreenShakeOverTime(defaultDuration));
     }
     public void Reinitilize()
     {
         if (screenShakeOverTimeRoutine != null)
         {
             StopCoroutine(screenShakeOverTimeRoutine);
+            _transform.position = startPos;
         }
         // Cleared so a later start does not try to stop a routine that has already ended.
         screenShakeOverTimeRoutine = null;
@@ -46,7 +49,7 @@ public class ScreenShake : MonoBehaviour
         }
 
         var t = 0f;
-        var startPos = _transform.position;
+        startPos = _transform.position;
         while (t < duration)
         {
             Vector3 offset;

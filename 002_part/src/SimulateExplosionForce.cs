@@ -14,7 +14,7 @@ public class SimulateExplosionForce : MonoBehaviour
         {
             // Every child rigidbody gets the burst from this object's position, and gravity is
             // turned on so pieces fall afterwards.
-            rb.AddExplosionForce(force, transform.position, radius);
+            rb.AddExplosionForce(force, transform.position, radius, upwardModifier);
             rb.useGravity = true;
         }
     }

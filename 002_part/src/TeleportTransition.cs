@@ -78,6 +78,7 @@ public class TeleportTransition : MonoBehaviour
         cam.Render();
         tex.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0, false);
         tex.Apply();
+        Destroy(tex);
         cam.targetTexture = null;
         RenderTexture.active = null;
 
@@ -100,6 +101,8 @@ public class TeleportTransition : MonoBehaviour
             originCg.ldrLutContribution.value = 0f;
         if (originLd)
             originLd.intensity.value = 0f;
+        if (destLd)
+            destLd.intensity.value = 0f;
 
         rend.material.SetFloat("_SliceAmount", 0f);
         rend.material.mainTexture = null;

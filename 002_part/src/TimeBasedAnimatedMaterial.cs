@@ -4,7 +4,7 @@ using UnityEngine;
 /// Scales a shader speed by how fast the game clock runs relative to real time, so rewinding drives
 /// it backwards.
 /// </summary>
-[RequireComponent(typeof(MeshRenderer), typeof(SkinnedMeshRenderer))]
+[RequireComponent(typeof(Renderer))]
 public class TimeBasedAnimatedMaterial : TimeBasedComponent
 {
     public float deltaTimeMultiplier = 0.001f;

@@ -64,7 +64,7 @@ public abstract class TimeBasedComponent : MonoBehaviour
         }
         else
         {
-            TimeUpdate(curTime >= startHour || curTime <= endHour, curTime);
+            TimeUpdate(curTime >= startHour || curTime <= endHour || alsoUseAltHours && curTime >= altStartHour && curTime <= altEndHour, curTime);
         }
     }
 
@@ -81,8 +81,9 @@ public abstract class TimeBasedComponent : MonoBehaviour
         }
         else
         {
-            // For a wrapped window the span wraps too: ta 22, tb 2, tx 23 gives a + (b-a) * 1/4.
-            return a + (b - a) * (tx - ta) / (tb > ta ? tb - ta : HoursPerDay - ta + tb);
+            // For a wrapped window the span wraps too: ta 22, tb 2, tx 23 gives a + (b-a) * 1/4, and
+            // tx 1, after midnight, gives a + (b-a) * 3/4.
+            return a + (b - a) * (tx - ta + (tb > ta || tx >= ta ? 0f : HoursPerDay)) / (tb > ta ? tb - ta : HoursPerDay - ta + tb);
         }
         
     }

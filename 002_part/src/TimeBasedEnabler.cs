@@ -43,8 +43,8 @@ public class TimeBasedEnabler : TimeBasedComponent
         {
             for (int i = 0; i < components.Length; i++)
             {
-                // Only the direct base type is checked, so a component is handled only when it is
-                // an Animator or its own class derives straight from Collider, MonoBehaviour or
+                // A component is handled when it is an Animator or any other Behaviour (a light, an
+                // audio source, any script), or its own class derives straight from Collider or
                 // Renderer; anything else is left alone.
                 var type = components[i].GetType().BaseType;
                 if (components[i] is Animator)
@@ -77,9 +77,9 @@ public class TimeBasedEnabler : TimeBasedComponent
                         collider.enabled = true;
                     }
                 }
-                else if (type == typeof(MonoBehaviour))
+                else if (components[i] is Behaviour)
                 {
-                    var script = components[i] as MonoBehaviour;
+                    var script = components[i] as Behaviour;
                     if (script.enabled)
                     {
                         if (!enable)

@@ -53,7 +53,7 @@ public class TimeBasedLights : TimeBasedComponent
         }
         else if (x <= lightsActivationTimeSpan / 60f)
         {
-            if (curTime < startHour)
+            if (Mathf.Abs(startHour - curTime) < Mathf.Abs(endHour - curTime))
             {
                 // Before start, brightness rises from 0 at one span early to full at startHour.
                 ProcessLights(true, startHour - lightsActivationTimeSpan / 60f, startHour, curTime);

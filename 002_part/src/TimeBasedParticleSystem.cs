@@ -109,8 +109,8 @@ public class TimeBasedParticleSystem : TimeBasedComponent
         if (ps.main.loop)
         {
             // Looping systems simulate the elapsed time inside the window, wrapping past midnight
-            // like the base class.
-            simulateTime = GetRelativeFloatValue(0, endTime > startTime ? endTime - startTime : 24f - startTime + endTime, startTime, endTime, curTime);
+            // like the base class, converted from clock hours into seconds.
+            simulateTime = GetRelativeFloatValue(0, endTime > startTime ? endTime - startTime : 24f - startTime + endTime, startTime, endTime, curTime) / timeConvertion;
         }
         else
         {
