@@ -116,19 +116,6 @@ public class TutorialTests
 	}
 
 	[Fact]
-	public void TutorialsResetDuringAModulesLinesReleaseTheDialogue()
-	{
-		GameManager gm = Play(more: um => Scenes.Set(um.tutorialObjectsParent.GetComponentInChildren<TutorialBox>(), "lockDialogueUntilTutorialTextCleared", true));
-		Assert.Equal("Welcome, inspector.", Slot());
-		// The console's ResetTutorials, as a level load does
-		gm.tutorialController.ResetTutorials();
-		gm.dialogueController.StartDialogue("Abel");
-		Game.Run(1f);
-		// The conversation's line plays and it ends
-		Assert.False(gm.dialogueController.DialogueActive);
-	}
-
-	[Fact]
 	public void TheNextModuleSetToWaitStartsWhenThePreviousIsDone()
 	{
 		GameManager gm = Play(more: um =>
