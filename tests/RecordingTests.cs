@@ -69,26 +69,17 @@ public class RecordingTests
 	[Fact]
 	public void MergingAWitnessedGroupCopiesOnlyItsSpanOfSnapshotsIntoTheAlibi()
 	{
-		RecordableActor guard = null;
-		Game.Start();
-		Game.Play("Two Brothers Case", () =>
+		RecordableActor guard = StrollSeen((seen, schedules) =>
 		{
-			TimelineScene.Build();
-			guard = TimelineScene.Actor("Guard", Vector3.zero, Vector3.right);
-			List<ScheduleData> schedules = guard.GetComponent<ActorScheduleController>().scheduleDataList;
-			schedules.Add(new ScheduleData(1) { actorID = "Guard", scheduleID = "Seen" });
-			schedules[1].AddStartActionGroupToData();
-			guard.time.AddNewSnapshotData();
 			// Both schedules walk, stroll and rest; recorded along x in the first, along z in the second.
 			for (int s = 0; s < 2; s++)
 			{
 				schedules[s].AddActionGroupToData(1f, 2f, 1).id = "Walk";
 				schedules[s].AddActionGroupToData(2f, 3f, 2).id = "Stroll";
 				schedules[s].AddActionGroupToData(3f, 9f, 3).id = "Rest";
-				TimelineScene.Walked(guard.time, s, s == 0 ? Vector3.right : Vector3.forward);
+				TimelineScene.Walked(seen.time, s, s == 0 ? Vector3.right : Vector3.forward);
 			}
 		});
-		guard.scheduleController.MergeScheduleAtSpecificAction(1, "Stroll");
 
 		SnapshotData alibi = guard.time.snapshotDataList[0];
 		Assert.Equal(9, alibi.times.Count);
@@ -107,6 +98,23 @@ public class RecordingTests
 	[Fact]
 	public void MergingAGroupThatBeginsInsideAnEarlierGroupReplacesThatGroupToo()
 	{
+		RecordableActor guard = StrollSeen((seen, schedules) =>
+		{
+			// He says he walked until 3 s; she saw him stroll from 2 s.
+			schedules[0].AddActionGroupToData(1f, 3f, 1).id = "Walk";
+			schedules[0].AddActionGroupToData(3f, 5f, 2).id = "Stroll";
+			schedules[1].AddActionGroupToData(1f, 2f, 1).id = "Walk";
+			schedules[1].AddActionGroupToData(2f, 5f, 2).id = "Stroll";
+		});
+		Assert.Equal(new[] { 0f, 2f, 5f }, guard.scheduleController.activeTimelineData.items.ConvertAll(g => g.endTime));
+	}
+
+	/// <summary>
+	/// The guard with his own schedule and the schedule "Seen", each with its snapshot set; groups fills them as the
+	/// level loads. Then the stroll that was seen is merged into his alibi.
+	/// </summary>
+	static RecordableActor StrollSeen(System.Action<RecordableActor, List<ScheduleData>> groups)
+	{
 		RecordableActor guard = null;
 		Game.Start();
 		Game.Play("Two Brothers Case", () =>
@@ -117,14 +125,10 @@ public class RecordingTests
 			schedules.Add(new ScheduleData(1) { actorID = "Guard", scheduleID = "Seen" });
 			schedules[1].AddStartActionGroupToData();
 			guard.time.AddNewSnapshotData();
-			// He says he walked until 3 s; she saw him stroll from 2 s.
-			schedules[0].AddActionGroupToData(1f, 3f, 1).id = "Walk";
-			schedules[0].AddActionGroupToData(3f, 5f, 2).id = "Stroll";
-			schedules[1].AddActionGroupToData(1f, 2f, 1).id = "Walk";
-			schedules[1].AddActionGroupToData(2f, 5f, 2).id = "Stroll";
+			groups(guard, schedules);
 		});
 		guard.scheduleController.MergeScheduleAtSpecificAction(1, "Stroll");
-		Assert.Equal(new[] { 0f, 2f, 5f }, guard.scheduleController.activeTimelineData.items.ConvertAll(g => g.endTime));
+		return guard;
 	}
 
 	[Fact]
