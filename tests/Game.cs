@@ -72,6 +72,17 @@ static class Game
 		Assert.True(done(), "timed out");
 	}
 
+	/// <summary>The exceptions logged while act runs.</summary>
+	public static int Exceptions(Action act)
+	{
+		int errors = 0;
+		Application.LogCallback count = (message, trace, type) => { if (type == LogType.Exception) errors++; };
+		Application.logMessageReceived += count;
+		try { act(); }
+		finally { Application.logMessageReceived -= count; }
+		return errors;
+	}
+
 	public static void Press(KeyCode key)
 	{
 		InputDevice.PressKey(key);

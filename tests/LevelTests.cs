@@ -70,14 +70,13 @@ public class LevelTests
 				new AudioController.SoundEvent { name = "Gong", time = 1.01f, validActorContradictions = new[] { new AudioController.ActorContradictionPairs { actorID = "Abel" } } }
 			};
 		});
-		int bells = 0, errors = 0;
-		Application.LogCallback count = (message, trace, type) => { if (message.StartsWith("Triggering SoundEvent : Bell")) bells++; if (type == LogType.Exception) errors++; };
+		int bells = 0;
+		Application.LogCallback count = (message, trace, type) => { if (message.StartsWith("Triggering SoundEvent : Bell")) bells++; };
 		Application.logMessageReceived += count;
 		// The player plays the time line past the events' time.
 		gm.timelineController.IsPaused = false;
-		Game.Run(2f);
+		Assert.Equal(0, Game.Exceptions(() => Game.Run(2f)));
 		Application.logMessageReceived -= count;
-		Assert.Equal(0, errors);
 		Assert.Equal(1, bells);
 	}
 

@@ -258,15 +258,13 @@ public class PlayerTests
 		Game.Start();
 		Teleporter teleporter = null;
 		PlayerActor player = Game.Play("Two Brothers Case", () => teleporter = AddTeleporter(Build(), new Vector3(0f, 0f, 1f))).GetPlayer();
-		int errors = 0;
-		Application.LogCallback count = (message, trace, type) => { if (type == LogType.Exception) errors++; };
-		Application.logMessageReceived += count;
-		teleporter.OnUse(player.gameObject);
-		Game.Run(0.2f);
-		teleporter.OnUse(player.gameObject);
-		Game.Run(3f);
-		Application.logMessageReceived -= count;
-		Assert.Equal(0, errors);
+		Assert.Equal(0, Game.Exceptions(() =>
+		{
+			teleporter.OnUse(player.gameObject);
+			Game.Run(0.2f);
+			teleporter.OnUse(player.gameObject);
+			Game.Run(3f);
+		}));
 		Assert.True(Vector3.Distance(player.transform.position, new Vector3(30f, 0f, 29f)) < 0.2f, player.transform.position.ToString());
 
 		teleporter.transform.position = new Vector3(30f, 0f, 28f);

@@ -310,12 +310,7 @@ public class ScheduleEditorTests
 		UI_ScheduleActorLabel label = Label("Gideon");
 		// A section a schedule, each clicked without switching testimonies (the editor hooks none up).
 		Assert.Equal(2, label.GetComponentsInChildren<UI_ScheduleActorLabelSection>().Length);
-		int errors = 0;
-		Application.LogCallback count = (message, trace, type) => { if (type == LogType.Exception) errors++; };
-		Application.logMessageReceived += count;
-		PointerDevice.Click(Sections("Gideon")[1].gameObject);
-		Application.logMessageReceived -= count;
-		Assert.Equal(0, errors);
+		Assert.Equal(0, Game.Exceptions(() => PointerDevice.Click(Sections("Gideon")[1].gameObject)));
 		label.OnAddScheduleData();
 		Sections("Gideon")[2].OnNameChanged("Truth");
 		Sections("Gideon")[2].OnNameChanged("Alibi");
