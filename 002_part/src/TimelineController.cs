@@ -196,17 +196,17 @@ public class TimelineController : MonoBehaviour
 
     public float GetCurTime()
     {
-        return (float) centralTimeline.time;
+        return centralTimeline.time;
     }
 
     public void SetCurTime(float time)
     {
-        centralTimeline.time = (float) time;
+        centralTimeline.time = time;
     }
 
     public float GetTotalTime()
     {
-        return (float) centralTimeline.totalTime;
+        return centralTimeline.totalTime;
     }
 
     /// <summary>
@@ -214,7 +214,7 @@ public class TimelineController : MonoBehaviour
     /// </summary>
     public float GetTargetTime()
     {
-        return (float) centralTimeline.targetTime;
+        return centralTimeline.targetTime;
     }
 
     public bool IsLerpingToTargetTime()
