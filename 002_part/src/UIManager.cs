@@ -437,11 +437,11 @@ public class UIManager : MonoBehaviour
 		var messagePanel = GetPanel(PanelGroupType.System, "message") as MessagePanel;
 		// Deferred: the popup appears when the event manager runs this event, inserted first.
 		// Hiding the panel completes the event in OnPanelHidden.
-		var event_t = new UnityAction(() => {
+		var showPopup = new UnityAction(() => {
 			messagePanel.ShowPanel("Pop up", "Pop Up test",
 				Tuple<string, UnityAction>.Create("OK", null));
 		});
-		em.AddManuallyCompletedEvent("showMessage", event_t, EventInsertionType.First);
+		em.AddManuallyCompletedEvent("showMessage", showPopup, EventInsertionType.First);
 	}
 
 	public void ShowSingularTimeline()
