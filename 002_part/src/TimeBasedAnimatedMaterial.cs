@@ -17,12 +17,12 @@ public class TimeBasedAnimatedMaterial : TimeBasedComponent
 
     Material m;
     float prevTime;
-    int _AnimationSpeed;
+    int speedPropertyId;
 
     void Awake()
     {
         m = GetComponent<Renderer>().material;
-        _AnimationSpeed = Shader.PropertyToID(materialProperty);
+        speedPropertyId = Shader.PropertyToID(materialProperty);
     }
 
     protected override void TimeUpdate(bool enable, float curTime)
@@ -30,7 +30,7 @@ public class TimeBasedAnimatedMaterial : TimeBasedComponent
         // With base 5 and multiplier 0.001, clock moving 2 units over a 0.02s frame gives speed
         // 0.5; a paused clock gives 0.
         var newSpeed = baseSpeed * deltaTimeMultiplier * (curTime - prevTime) / Time.deltaTime;
-        m.SetFloat(_AnimationSpeed, newSpeed);
+        m.SetFloat(speedPropertyId, newSpeed);
         prevTime = curTime;
 
         if (debug)
