@@ -70,10 +70,9 @@ public class DialogueController : MonoBehaviour
 
         dialogueActor = null;
 
-        DialogueController dialogueController = this;
         // Resets every state flag in one statement so a reinitialised level starts with no
         // dialogue in progress.
-        IsEventDialogue = DialogueActive = dialogueController.DialogueActive = this.isEndingDialogue = dialogueController.dialogueSkipActive = dialogueController.dialogueTransitionInputReceived = false;
+        IsEventDialogue = DialogueActive = isEndingDialogue = dialogueSkipActive = dialogueTransitionInputReceived = false;
         Clear();
         dialogues.Clear();
         postDialogueAction = null;
