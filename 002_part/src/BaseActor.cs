@@ -55,14 +55,14 @@ public class BaseActor : MonoBehaviour, IHighlightable
     /// </summary>
     public string GetDisplayName()
     {
-        string term_60 = GameManager.CurrentLevelName + "/KNOWLEDGE_NAME_";
-        string term_7 = "Two Brothers Case/KNOWLEDGE_NAME_";
+        string levelTermPrefix = GameManager.CurrentLevelName + "/KNOWLEDGE_NAME_";
+        string fallbackTermPrefix = Constants.LV_ID_TWO_BROTHERS + "/KNOWLEDGE_NAME_";
         string id = actorKnowledgeDataContainer ? actorKnowledgeDataContainer.data.id : gameObject.name;
 
-        string retval = I2.Loc.LocalizationManager.GetTranslation(term_60 + id);
+        string retval = I2.Loc.LocalizationManager.GetTranslation(levelTermPrefix + id);
         if (string.IsNullOrEmpty(retval))
         {
-            retval = I2.Loc.LocalizationManager.GetTranslation(term_7 + id);
+            retval = I2.Loc.LocalizationManager.GetTranslation(fallbackTermPrefix + id);
         }
 
         if (string.IsNullOrEmpty(retval))
@@ -433,8 +433,8 @@ public class BaseActor : MonoBehaviour, IHighlightable
     /// is to the right, and the result lies within -180..180.
     /// </summary>
     float GetAngleFromAgentVelocity() {
-        Vector3 localDesiredVelocity = agent.desiredVelocity; 
-        Vector3 relativeDirection = Quaternion.Inverse(transform.rotation) * localDesiredVelocity; 
+        Vector3 desiredVelocity = agent.desiredVelocity; 
+        Vector3 relativeDirection = Quaternion.Inverse(transform.rotation) * desiredVelocity; 
         return (Mathf.Atan2(relativeDirection.x, relativeDirection.z) * 180) / 3.14159f; 
     }
 
