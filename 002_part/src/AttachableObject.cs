@@ -16,7 +16,7 @@ public class AttachableObject : MonoBehaviour {
     protected Quaternion childOriginalRotation;
 
     public bool attached;
-    Rigidbody rgb;
+    Rigidbody body;
     LocalTimeline time;
     public bool debug;
 
@@ -39,7 +39,7 @@ public class AttachableObject : MonoBehaviour {
         }
         childOriginalPosition = child.transform.localPosition;
         childOriginalRotation = child.transform.localRotation;
-        rgb = child.GetComponent<Rigidbody>();
+        body = child.GetComponent<Rigidbody>();
         time = child.GetComponent<LocalTimeline>();
 
         // Starts every object detached, with the child unparented.
@@ -125,17 +125,16 @@ public class AttachableObject : MonoBehaviour {
         attached = true;
         this.attachmentPoint = attachmentPoint;
 
-        if (rgb)
+        if (body)
         {
-            rgb.isKinematic = true;
+            body.isKinematic = true;
         }
 
         // The off-hand point is used only for right-hand attachment with two hands requested and a
         // configured target; otherwise it is cleared.
         if (attachmentPoint.type == AttachmentPointType.RightHand & attachOffHand && offhandAttachmentTarget != null)
         {
-            ActorAttachmentPoint oh = attachmentController.GetAttachmentPoint(AttachmentPointType.LeftHand);
-            offHandAttachmentPoint = oh;
+            offHandAttachmentPoint = attachmentController.GetAttachmentPoint(AttachmentPointType.LeftHand);
         }
         else
         {
@@ -168,7 +167,7 @@ public class AttachableObject : MonoBehaviour {
         child.transform.parent = null;
         attachmentPoint = null;
         offHandAttachmentPoint = null;
-        if (rgb)
+        if (body)
         {
             // With a timeline that is not recording, the body stays kinematic whatever is
             // requested; physics only runs while recording or without a timeline.
@@ -176,16 +175,16 @@ public class AttachableObject : MonoBehaviour {
             {
                 if (!time.isRecording)
                 {
-                    rgb.isKinematic = true;
+                    body.isKinematic = true;
                 }
                 else
                 {
-                    rgb.isKinematic = !physicsEnabled;
+                    body.isKinematic = !physicsEnabled;
                 }
             }
             else
             {
-                rgb.isKinematic = !physicsEnabled;
+                body.isKinematic = !physicsEnabled;
             }
         }
         attachmentController = null;
