@@ -12,7 +12,7 @@ public class AnimatedFootstepSounds : FootstepSounds
     [HideInInspector]
     public float minimumBlendWeight = 0.5f;
 
-    private GameObject other;
+    private GameObject currentSurface;
 
     [SerializeField]
     protected bool debug;
@@ -23,9 +23,9 @@ public class AnimatedFootstepSounds : FootstepSounds
     /// </summary>
     public void OnFootstepTriggered()
     {
-        if (other != null)
+        if (currentSurface != null)
         {
-            PlaySoundsIfMatch(other);
+            PlaySoundsIfMatch(currentSurface);
         }
         else
         {
@@ -39,7 +39,7 @@ public class AnimatedFootstepSounds : FootstepSounds
         // Reverb volumes are triggers too, so they are skipped to keep them from replacing the
         // walked-on surface.
         if (other != null && other.gameObject.CompareTag("Reverb")) { return; }
-        this.other = other.gameObject;
+        currentSurface = other.gameObject;
 
         if (other != null && debug)
         {
@@ -51,9 +51,9 @@ public class AnimatedFootstepSounds : FootstepSounds
     {
         // Clears only when leaving the trigger that was stored, so exiting an older overlapping
         // trigger keeps the newer surface.
-        if (this.other == other.gameObject)
+        if (currentSurface == other.gameObject)
         {
-            this.other = null;
+            currentSurface = null;
         }
     }
 
