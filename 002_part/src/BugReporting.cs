@@ -266,8 +266,8 @@ public class BugReporting : MonoBehaviour
 
 		// Log stuff
 		byte[] screenshot	= TakeScreenshot();
-		string log1 = "";
-		string log2 = "";
+		string currentLog = "";
+		string previousLog = "";
 		try
 		{
 		    // Closing the handle flushes pending writes, so the read below sees the whole current
@@ -290,7 +290,7 @@ public class BugReporting : MonoBehaviour
 			{
 				using (StreamReader reader = new StreamReader (currentLogFilename))
 				{
-					log1 = reader.ReadToEnd();
+					currentLog = reader.ReadToEnd();
 				}
 			}
 
@@ -298,7 +298,7 @@ public class BugReporting : MonoBehaviour
 			{
 				using (StreamReader reader = new StreamReader (previousFilename))
 				{
-					log2 = reader.ReadToEnd ();
+					previousLog = reader.ReadToEnd ();
 				}
 			}
 		}
@@ -312,8 +312,8 @@ public class BugReporting : MonoBehaviour
 		form.AddField("summary", RestrictLength(summary, maxSummaryLength));
 		form.AddField("description", "The bug I'm reporting " + severitySelections[severityIndex] + ".\n\n" + RestrictLength (description, maxDescriptionLength) + "\n\n" + GetStatusInfo());
 		form.AddBinaryData("log", Encoding.UTF8.GetBytes (RestrictLength(GetLog(), maxLogLength)));
-		form.AddBinaryData("currentLogFile", Encoding.UTF8.GetBytes (RestrictLength(log1, maxLogLength)));
-		form.AddBinaryData("previousLogFile", Encoding.UTF8.GetBytes (RestrictLength(log2, maxLogLength)));
+		form.AddBinaryData("currentLogFile", Encoding.UTF8.GetBytes (RestrictLength(currentLog, maxLogLength)));
+		form.AddBinaryData("previousLogFile", Encoding.UTF8.GetBytes (RestrictLength(previousLog, maxLogLength)));
 		form.AddBinaryData("screenshot", screenshot);
 
         // The file is reopened in append mode so logging to disk resumes after the read. While the
@@ -407,7 +407,7 @@ public class BugReporting : MonoBehaviour
 	{
 		// Objects with no parent are roots. Recursing from each root dumps every subtree exactly
 		// once.
-		Transform[] transforms = FindObjectsOfType<Transform>() as Transform[];
+		Transform[] transforms = FindObjectsOfType<Transform>();
 		List<string> result = new List<string>();
 		foreach (Transform transform in transforms)
 		{
