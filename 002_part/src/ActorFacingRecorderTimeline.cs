@@ -30,22 +30,18 @@ public class ActorFacingRecorderTimeline : RecorderTimeline<ActorFacingControlle
 
     protected override Snapshot LerpSnapshots(Snapshot from, Snapshot to, float t)
     {
-        Snapshot newSnapshot = new Snapshot
+        return new Snapshot
         {
             headRotation = Quaternion.Lerp(from.headRotation, to.headRotation, t)
         };
-
-        return newSnapshot;
     }
 
     protected override Snapshot CopySnapshot()
     {
-        Snapshot newSnapshot = new Snapshot
+        return new Snapshot
         {
             headRotation = component.headTransform.localRotation
         };
-
-        return newSnapshot;
     }
 
     protected override void ApplySnapshot(Snapshot snapshot)

@@ -43,9 +43,7 @@ public class ActorFootprintRecorderTimeline : RecorderTimeline<ActorFootprintCon
     protected override Snapshot LerpSnapshots(Snapshot from, Snapshot to, float t)
     {
         // Footprints don't interpolate; the earlier snapshot holds until the next one is reached.
-        Snapshot newSnapshot = from;
-
-        return newSnapshot;
+        return from;
     }
 
     protected override void ApplySnapshot(Snapshot snapshot)

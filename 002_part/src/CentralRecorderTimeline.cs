@@ -9,13 +9,11 @@ public partial class CentralRecorderTimeline : RecorderTimeline<TimelineControll
     }
 
     protected override Snapshot LerpSnapshots(Snapshot from, Snapshot to, float t) {
-        Snapshot snapshot = new Snapshot();
-        return snapshot;
+        return new Snapshot();
     }
 
     protected override Snapshot CopySnapshot() {
-        Snapshot snapshot = new Snapshot();
-        return snapshot;
+        return new Snapshot();
     }
 
     protected override void Progress() {
