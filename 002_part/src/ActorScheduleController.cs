@@ -247,8 +247,7 @@ public class ActorScheduleController : ScheduleController
             finalTestimonyData.elements.Find(e => e.actorID == actor.name);  
         
         if(validWitnessTimeline != null) {
-            int index = validWitnessTimeline.scheduleIndex;
-            activeTimelineData = new ScheduleData(scheduleDataList[index], true);
+            activeTimelineData = new ScheduleData(scheduleDataList[validWitnessTimeline.scheduleIndex], true);
             UpdateVerificationStates();
         }
     }

@@ -192,8 +192,7 @@ public class AudioController : MonoBehaviour
     {
         if (masterAudioMixer)
         {
-            float val = Mathf.Abs(speed);
-            masterAudioMixer.SetFloat(timelineSpeedParameter, val);
+            masterAudioMixer.SetFloat(timelineSpeedParameter, Mathf.Abs(speed));
         }
     }
 

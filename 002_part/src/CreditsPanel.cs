@@ -34,10 +34,9 @@ public class CreditsPanel : BasePanel
         sc = gm.sceneController;
         cc = gm.cursorController;
 
-        var inputController  = gm.inputController;
         // Every key press tries End. End ignores it until skipping is allowed and the panel is
         // visible.
-        inputController.onAnyKeyPress += End;
+        gm.inputController.onAnyKeyPress += End;
 
     }
 
