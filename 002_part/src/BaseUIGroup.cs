@@ -98,8 +98,8 @@ public class BaseUIGroup : MonoBehaviour {
 		}
 	}
 
-	public virtual void ForceVisibility (bool _isVisible) {
-		isVisible = _isVisible;
+	public virtual void ForceVisibility (bool visible) {
+		isVisible = visible;
 		animator.SetBool ("Show", isVisible);
 		
 		if (disableWhenHidden && isVisible)
