@@ -448,14 +448,14 @@ public class UI_SchedulePanel : BasePanel, IGridHandler {
 	/// </summary>
 	/// <param name="id"></param>
 	public UI_ScheduleActionGroup SetActionGroupsInteractable(string id) {
-		UI_ScheduleActionGroup lastResult = null;
+		UI_ScheduleActionGroup firstMatch = null;
 		UI_ScheduleActionGroup current = null;
 		for (int i = 0; i < rowGroups.Count; ++i) {
 			current = rowGroups[i].FirstRow.SetActionGroupInteractable(id);
 			// Every row group is updated, but only the first non-null match is returned.
-			if (lastResult == null) lastResult = current;
+			if (firstMatch == null) firstMatch = current;
 		}
-		return lastResult;
+		return firstMatch;
 	}
 
 	/// <summary>
@@ -465,27 +465,27 @@ public class UI_SchedulePanel : BasePanel, IGridHandler {
 	/// <param name="groupIndex"></param>
 	public void OnScheduleActionGroupSelected(string actorID, int scheduleIndex, int groupIndex, Vector3 pos) {
 
-		ScheduleController tContr = schedules.Find(s => s.name == actorID);
-		if (tContr == null) {
+		ScheduleController scheduleController = schedules.Find(s => s.name == actorID);
+		if (scheduleController == null) {
 			Debug.LogError("Failed to select action group: couldn't find actor with id " + actorID);
-		} else if (tContr.scheduleDataList == null) {
+		} else if (scheduleController.scheduleDataList == null) {
 			Debug.LogError("Failed to select action group: couldn't get schedule list!");
 		}
 
 		var actor = lc.GetActor(actorID);
 
 		// collect the schedule data
-		ScheduleData data = tContr.scheduleDataList[scheduleIndex];
+		ScheduleData data = scheduleController.scheduleDataList[scheduleIndex];
 
 		// if we can't find a schedule in the given schedule index, make an empty one for the actor
 		if (data == null) {
-			data = tContr.scheduleDataList[scheduleIndex] = new ScheduleData(scheduleIndex);
+			data = scheduleController.scheduleDataList[scheduleIndex] = new ScheduleData(scheduleIndex);
 		}
 
 		// if we are in gameplay mode (not editing) and the schedule index is 0, we are on the combined timeline
 		// which shows the main timeline. Otherwise, we're on a testimony and want to show the schedule for that testimony.
 
-		if (GameManager.Mode != GameMode.Editing && scheduleIndex == 0) data = tContr.MainTimeline;
+		if (GameManager.Mode != GameMode.Editing && scheduleIndex == 0) data = scheduleController.MainTimeline;
 
 		if (data != null) {
 			if (data.items.Count > groupIndex) {
@@ -880,9 +880,9 @@ public class UI_SchedulePanel : BasePanel, IGridHandler {
 	// Syncs the scroll rects and the scroll bars between both sides of the schedule panel
 	public void OnActorColumnScrolled(Vector2 v) {
 		if (mainColumn == null) return;
-		Vector2 v2 = mainColumn.content.anchoredPosition;
-		v2.y = actorColumn.content.anchoredPosition.y;
-		mainColumn.content.anchoredPosition = v2;
+		Vector2 contentPos = mainColumn.content.anchoredPosition;
+		contentPos.y = actorColumn.content.anchoredPosition.y;
+		mainColumn.content.anchoredPosition = contentPos;
 	}
 
 	public void OnMainColumnScrolled(Vector2 v) {
@@ -895,9 +895,9 @@ public class UI_SchedulePanel : BasePanel, IGridHandler {
 			return;
 		}
 
-		Vector2 v2 = actorColumn.content.anchoredPosition;
-		v2.y = mainColumn.content.anchoredPosition.y;
-		actorColumn.content.anchoredPosition = v2;
+		Vector2 contentPos = actorColumn.content.anchoredPosition;
+		contentPos.y = mainColumn.content.anchoredPosition.y;
+		actorColumn.content.anchoredPosition = contentPos;
 
 		// The horizontal pan is read from the row parent after the scroll, so the markers, which
 		// are positioned from scheduleViewOffset, follow the rows on the next frame.
@@ -982,24 +982,24 @@ public class UI_SchedulePanel : BasePanel, IGridHandler {
 		// The tooltip id has the form actor_schedule_group, split on underscores, so none of the
 		// three parts may contain an underscore of its own.
 		var idParts = id.Split('_');
-		ScheduleController actorScheduleData = null;
+		ScheduleController actorSchedule = null;
 		ScheduleData data = null;
 		ScheduleActionGroupData matchingGroup = null;
 		for (int i = 0; i < actors.Count; ++i) {
 			if (actors[i].name == idParts[0]) {
-				actorScheduleData = actors[i];
+				actorSchedule = actors[i];
 			}
 		}
 
-		for (int i = 0; i < actorScheduleData.scheduleDataList.Count; ++i) {
-			if (idParts[1] == actorScheduleData.scheduleDataList[i].scheduleID) {
+		for (int i = 0; i < actorSchedule.scheduleDataList.Count; ++i) {
+			if (idParts[1] == actorSchedule.scheduleDataList[i].scheduleID) {
 				// The first schedule entry resolves to the actor's active timeline data rather
 				// than the stored entry, matching the combined timeline at index 0.
 				if (i == 0) {
-					data = actorScheduleData.activeTimelineData;
+					data = actorSchedule.activeTimelineData;
 					break;
 				}
-				data = actorScheduleData.scheduleDataList[i];
+				data = actorSchedule.scheduleDataList[i];
 				break;
 			}
 		}
@@ -1019,7 +1019,7 @@ public class UI_SchedulePanel : BasePanel, IGridHandler {
 		if (matchingGroup != null) {
 			// The tooltip names the actor by the id of its first knowledge entry, which is also
 			// the key used for the localized display name.
-			currentTooltipActorID = actorScheduleData.GetComponent<NonPlayerActor>().GetKnowledgeData()[0].id;
+			currentTooltipActorID = actorSchedule.GetComponent<NonPlayerActor>().GetKnowledgeData()[0].id;
 			// to get the actor name: the schedule data now has an id which is the actor's KD id
 			string titleText;
 			string text = GetTooltipText(matchingGroup, out titleText);
@@ -1049,29 +1049,29 @@ public class UI_SchedulePanel : BasePanel, IGridHandler {
 	string GetTooltipText(ScheduleActionGroupData data, out string titleText) {
 		var tooltipText = "";
 		// actor's chosen display name
-		var hud = I2.Loc.LocalizationManager.GetTranslation(GameManager.CurrentLevelName + 
+		var translation = I2.Loc.LocalizationManager.GetTranslation(GameManager.CurrentLevelName + 
 				"/KNOWLEDGE_NAME_" + currentTooltipActorID, true,0,true, false, null, null);
 
 		// localized name of action/alibi
 		var loc = I2.Loc.LocalizationManager.GetTermTranslation(data.locID, true, 0, true, false, null, null);
 
-		titleText = "<color=#E4AF09><b>"+(string.IsNullOrEmpty(hud) ? currentTooltipActorID : hud) + "</b></color> - " + (string.IsNullOrEmpty(loc) ? data.id : loc)+": ";
+		titleText = "<color=#E4AF09><b>"+(string.IsNullOrEmpty(translation) ? currentTooltipActorID : translation) + "</b></color> - " + (string.IsNullOrEmpty(loc) ? data.id : loc)+": ";
 		if (data.IsVerified) {
-			hud = I2.Loc.LocalizationManager.GetTranslation("UI/SchedulePanel/TextVerifiedAlibi", true, 0, true, false, null, null);
-			titleText += string.IsNullOrEmpty(hud) ? textVerifiedAlibi : hud;
+			translation = I2.Loc.LocalizationManager.GetTranslation("UI/SchedulePanel/TextVerifiedAlibi", true, 0, true, false, null, null);
+			titleText += string.IsNullOrEmpty(translation) ? textVerifiedAlibi : translation;
 		} else {
-			hud = I2.Loc.LocalizationManager.GetTranslation("UI/SchedulePanel/TextUnverifiedAlibi", true, 0, true, false, null, null);
-            titleText += string.IsNullOrEmpty(hud) ? textUnverifiedAlibi : hud;
+			translation = I2.Loc.LocalizationManager.GetTranslation("UI/SchedulePanel/TextUnverifiedAlibi", true, 0, true, false, null, null);
+            titleText += string.IsNullOrEmpty(translation) ? textUnverifiedAlibi : translation;
 		}
 
 		if (data.corroborated) {
-			hud = I2.Loc.LocalizationManager.GetTranslation("UI/SchedulePanel/TextCorroborated", true, 0, true, false, null, null);
+			translation = I2.Loc.LocalizationManager.GetTranslation("UI/SchedulePanel/TextCorroborated", true, 0, true, false, null, null);
 			// This assignment replaces the text instead of appending to it, so corroboration
 			// always starts the body. Nothing has been added to the body before this point.
-			tooltipText = string.IsNullOrEmpty(hud) ? textCorroborated : hud; 
+			tooltipText = string.IsNullOrEmpty(translation) ? textCorroborated : translation; 
 		} else {
-			hud = I2.Loc.LocalizationManager.GetTranslation("UI/SchedulePanel/TextUnverified", true, 0, true, false, null, null);
-			tooltipText += string.IsNullOrEmpty(hud) ? textUnverified : hud;
+			translation = I2.Loc.LocalizationManager.GetTranslation("UI/SchedulePanel/TextUnverified", true, 0, true, false, null, null);
+			tooltipText += string.IsNullOrEmpty(translation) ? textUnverified : translation;
 		}
 
 		if (data.corroborated) {
@@ -1079,36 +1079,36 @@ public class UI_SchedulePanel : BasePanel, IGridHandler {
 		}
 
 		if (data.truthOfSpecificity) {
-			hud = I2.Loc.LocalizationManager.GetTranslation("UI/SchedulePanel/TextSpecific", true, 0, true, false, null, null);
-			tooltipText += "\n"+(string.IsNullOrEmpty(hud) ? textSpecific : hud);
+			translation = I2.Loc.LocalizationManager.GetTranslation("UI/SchedulePanel/TextSpecific", true, 0, true, false, null, null);
+			tooltipText += "\n"+(string.IsNullOrEmpty(translation) ? textSpecific : translation);
 		} else {
-			hud = I2.Loc.LocalizationManager.GetTranslation("UI/SchedulePanel/TextVague", true, 0, true, false, null, null);
-			tooltipText += "\n"+(string.IsNullOrEmpty(hud) ? textVague : hud);
+			translation = I2.Loc.LocalizationManager.GetTranslation("UI/SchedulePanel/TextVague", true, 0, true, false, null, null);
+			tooltipText += "\n"+(string.IsNullOrEmpty(translation) ? textVague : translation);
 		}
 
 		if (kc.IsKnowledgeDiscovered(data.truthOfMotiviationEvidenceID)) {
-			hud = I2.Loc.LocalizationManager.GetTranslation("UI/SchedulePanel/TextPsychology", true, 0, true, false, null, null);
-			tooltipText += "\n" + (string.IsNullOrEmpty(hud) ? textPsychology : hud);
+			translation = I2.Loc.LocalizationManager.GetTranslation("UI/SchedulePanel/TextPsychology", true, 0, true, false, null, null);
+			tooltipText += "\n" + (string.IsNullOrEmpty(translation) ? textPsychology : translation);
 
-			hud = I2.Loc.LocalizationManager.GetTranslation(GameManager.CurrentLevelName + 
+			translation = I2.Loc.LocalizationManager.GetTranslation(GameManager.CurrentLevelName + 
 				"/KNOWLEDGE_NAME_" + data.truthOfMotiviationEvidenceID, true, 0, true, false, null, null);
-			tooltipText += " <color={positive}>" + (string.IsNullOrEmpty(hud) ? kc.GetKnowledge(data.truthOfMotiviationEvidenceID).name : hud)+ "</color>";
+			tooltipText += " <color={positive}>" + (string.IsNullOrEmpty(translation) ? kc.GetKnowledge(data.truthOfMotiviationEvidenceID).name : translation)+ "</color>";
 		}
 
 		if (kc.IsKnowledgeDiscovered(data.truthOfPhysicialityEvidenceID)) {
-			hud = I2.Loc.LocalizationManager.GetTranslation("UI/SchedulePanel/TextPhysicality", true, 0, true, false, null, null);
-			tooltipText += "\n" + (string.IsNullOrEmpty(hud) ? textPhysicality : hud);
+			translation = I2.Loc.LocalizationManager.GetTranslation("UI/SchedulePanel/TextPhysicality", true, 0, true, false, null, null);
+			tooltipText += "\n" + (string.IsNullOrEmpty(translation) ? textPhysicality : translation);
 
-			hud = I2.Loc.LocalizationManager.GetTranslation(GameManager.CurrentLevelName +
+			translation = I2.Loc.LocalizationManager.GetTranslation(GameManager.CurrentLevelName +
 				"/KNOWLEDGE_NAME_" + data.truthOfPhysicialityEvidenceID, true, 0, true, false, null, null);
-			tooltipText += " <color={positive}>" + (string.IsNullOrEmpty(hud) ? kc.GetKnowledge(data.truthOfPhysicialityEvidenceID).name : hud) + "</color>";
+			tooltipText += " <color={positive}>" + (string.IsNullOrEmpty(translation) ? kc.GetKnowledge(data.truthOfPhysicialityEvidenceID).name : translation) + "</color>";
 		}
 
 		if (data.conflicting) {
-			hud = I2.Loc.LocalizationManager.GetTranslation("UI/SchedulePanel/TextConflict", true, 0, true, false, null, null);
+			translation = I2.Loc.LocalizationManager.GetTranslation("UI/SchedulePanel/TextConflict", true, 0, true, false, null, null);
 			// A conflicting statement replaces everything gathered above, so the body keeps only
 			// the conflict notice and the quote added below.
-			tooltipText = "\n" + (string.IsNullOrEmpty(hud) ? textConflict : hud) + "\n";
+			tooltipText = "\n" + (string.IsNullOrEmpty(translation) ? textConflict : translation) + "\n";
 		}
 		
 		loc = I2.Loc.LocalizationManager.GetTermTranslation(data.locDescID, true, 0, true, false, null, null);
@@ -1211,16 +1211,16 @@ public class UI_SchedulePanel : BasePanel, IGridHandler {
 	[HideInInspector] public ScheduleController originalScheduleController;
 	[HideInInspector] public ScheduleData originalSchedule;
 	[HideInInspector] public ScheduleActionGroupData originalGroup;
-	public void CopyGroup(string actorID, string scheduleID, ScheduleActionGroupData sagd) {// Calls schedule panel again to look up the schedule controller for this actor
+	public void CopyGroup(string actorID, string scheduleID, ScheduleActionGroupData groupData) {// Calls schedule panel again to look up the schedule controller for this actor
 		originalScheduleController = schedules.Find(s => s.name == actorID);
 		originalSchedule = originalScheduleController.scheduleDataList.Find(s => s.scheduleID == scheduleID);
-		originalGroup = sagd;
+		originalGroup = groupData;
 	}
 	
 	public void PasteGroup(string actorID, string scheduleID, int index, SchedulePasteMode mode) {
 		
-		ScheduleController tContr = schedules.Find(s => s.name == actorID);
-		ScheduleData data = tContr.scheduleDataList.Find(s => s.scheduleID == scheduleID);
+		ScheduleController scheduleController = schedules.Find(s => s.name == actorID);
+		ScheduleData data = scheduleController.scheduleDataList.Find(s => s.scheduleID == scheduleID);
 
 		if (data == null) {
 			Debug.LogError(scheduleID+": Paste failed! Schedule with given id not found in ScheduleDataList");
@@ -1283,7 +1283,7 @@ public class UI_SchedulePanel : BasePanel, IGridHandler {
 		// new one
 		if (mode == SchedulePasteMode.ExactTimeAndSnapshot) {
 			var originalTimeline = originalScheduleController.GetComponent<Timeline>();
-			var newTimeline = tContr.GetComponent<Timeline>();
+			var newTimeline = scheduleController.GetComponent<Timeline>();
 			if (originalTimeline && newTimeline) {
 				Debug.Log("Copying from schedule id "+originalSchedule.scheduleID+" to "+data.scheduleID);
 				Debug.Log("Copying from snapshot index " + originalSchedule.SnapshotIndex + " to " + data.SnapshotIndex);
