@@ -580,9 +580,7 @@ public class UI_SchedulePanel : BasePanel, IGridHandler {
 
 		// The slider value in 0..1 is mapped linearly onto the level's zoom range. For example,
 		// min 1, max 5 and value 0.25 give a scale of 2, and an inverted scale of 0.5.
-		float val = Mathf.Lerp(lc.minZoom, lc.maxZoom, value);
-		
-		timeScale = val;
+		timeScale = Mathf.Lerp(lc.minZoom, lc.maxZoom, value);
 		invertedTimeScale = (1f / timeScale);
 
 		Vector3 newScale = new Vector3(timeScale, 1, 1);
@@ -733,8 +731,7 @@ public class UI_SchedulePanel : BasePanel, IGridHandler {
 	}
 
 	public void SkipTimeToUIX() {
-		float x = GetUIXFromMousePos();
-		SkipTimeToUIX(x);
+		SkipTimeToUIX(GetUIXFromMousePos());
 	}
 	
 	private void SkipTimeToUIX(float x) {
