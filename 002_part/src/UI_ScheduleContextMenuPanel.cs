@@ -53,17 +53,17 @@ public class UI_ScheduleContextMenuPanel : BasePanel
         // Update paste buttons
         bool selectedGroupIsStart = (target.data.id == "Start");
         // Paste is only offered when something has been copied with a non-empty id.
-        bool anyCopyGroupedSelected = (panel.originalGroup != null) && !string.IsNullOrEmpty(panel.originalGroup.id);
+        bool hasCopiedGroup = (panel.originalGroup != null) && !string.IsNullOrEmpty(panel.originalGroup.id);
         bool copiedGroupIsStart = (panel.originalGroup != null) && (panel.originalGroup.id == "Start");
 
-        pasteTimeButton.SetActive(anyCopyGroupedSelected);
-        pasteContentButton.SetActive(anyCopyGroupedSelected);
+        pasteTimeButton.SetActive(hasCopiedGroup);
+        pasteContentButton.SetActive(hasCopiedGroup);
         // && binds tighter than ||, so the result is (copied and target isn't Start) or copied is
         // Start. The timing paste modes are hidden for a Start target unless the copy is itself
         // Start.
-        pasteSameLengthButton.SetActive(anyCopyGroupedSelected && !selectedGroupIsStart || copiedGroupIsStart);
-        pasteExactTimeButton.SetActive(anyCopyGroupedSelected && !selectedGroupIsStart || copiedGroupIsStart);
-        pasteExactTimeAndSnapshotButton.SetActive(anyCopyGroupedSelected && !selectedGroupIsStart || copiedGroupIsStart);
+        pasteSameLengthButton.SetActive(hasCopiedGroup && !selectedGroupIsStart || copiedGroupIsStart);
+        pasteExactTimeButton.SetActive(hasCopiedGroup && !selectedGroupIsStart || copiedGroupIsStart);
+        pasteExactTimeAndSnapshotButton.SetActive(hasCopiedGroup && !selectedGroupIsStart || copiedGroupIsStart);
     }
     public override void Hide()
     {
