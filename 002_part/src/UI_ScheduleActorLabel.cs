@@ -57,7 +57,7 @@ public class UI_ScheduleActorLabel : UI_Collapsable
 
     private bool init = false;
     private bool isPrimary = false;
-    private string nameLable = null;
+    private string displayName = null;
 
     #endregion Fields
 
@@ -150,11 +150,11 @@ public class UI_ScheduleActorLabel : UI_Collapsable
         }
 
         // Initialize each of the label sections with schedule data
-        nameLable = (actor ? actor.GetDisplayName() : ID);
+        displayName = (actor ? actor.GetDisplayName() : ID);
         for (int i = 0; i < scheduleController.scheduleDataList.Count; ++i)
         {
             sections[i].Initialize(scheduleController.scheduleDataList[i].scheduleID,
-                                   nameLable,
+                                   displayName,
                                    scheduleController.scheduleDataList[i].witnessID,
                                    i,
                                    scheduleController.scheduleDataList[i].reuseSnapshot,
@@ -263,8 +263,8 @@ public class UI_ScheduleActorLabel : UI_Collapsable
             {
                 // Indexes scheduleDataList by section index, which relies on GenerateSchedules
                 // having matched the counts.
-                bool inspectedBeforeAndHaveWitness = !string.IsNullOrEmpty(scheduleController.scheduleDataList[i].witnessID) && !isCollapsed;
-                if (!inspectedBeforeAndHaveWitness)
+                bool expandedWithWitness = !string.IsNullOrEmpty(scheduleController.scheduleDataList[i].witnessID) && !isCollapsed;
+                if (!expandedWithWitness)
                 {
                     collapsableSections[i].gameObject.SetActive(scheduleController.scheduleIndex == i);
                 }
