@@ -168,9 +168,8 @@ public class UI_ScheduleActionRow : MonoBehaviour
             {
                 // The gap is measured in row UI units. An insert button only appears where more
                 // than 40 units of space separate this group from the next one.
-                float disX = nextGroup.GetStartPoint().x - groups[i].GetEndPoint().x;
-                bool activeState = disX > 40;
-                groups[i].SetInsertButtonActive(activeState);
+                float gap = nextGroup.GetStartPoint().x - groups[i].GetEndPoint().x;
+                groups[i].SetInsertButtonActive(gap > 40);
             }
 
         }
@@ -348,9 +347,9 @@ public class UI_ScheduleActionRow : MonoBehaviour
 
         // If the new group overlaps its successor, its width is shortened by that overlap. A group
         // inserted last has no successor.
-        float disX = index + 1 < groups.Count ? group.GetEndPoint().x - groups[index + 1].GetStartPoint().x : 0;
-        if (disX > 0)
-            group.rectTransform.sizeDelta = new Vector2(group.rectTransform.sizeDelta.x - disX, group.rectTransform.sizeDelta.y);
+        float overlap = index + 1 < groups.Count ? group.GetEndPoint().x - groups[index + 1].GetStartPoint().x : 0;
+        if (overlap > 0)
+            group.rectTransform.sizeDelta = new Vector2(group.rectTransform.sizeDelta.x - overlap, group.rectTransform.sizeDelta.y);
         return group;
     }
 
