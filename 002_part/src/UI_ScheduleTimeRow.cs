@@ -58,7 +58,6 @@ public class UI_ScheduleTimeRow : MonoBehaviour, IPointerUpHandler, IPointerDown
     /// negative or overflowing, so it must be positive.
     /// </summary>
     public void GenerateMarkersInEngineTime(float startTime, float endTime, float interval) {
-        float lastTime = startTime;
         // Ceiling keeps a partial final interval, e.g. 0 to 10 by 3 gives 4 markers at 0, 3, 6 and
         // 9.
         int count = Mathf.CeilToInt((endTime - startTime) / interval);
@@ -69,7 +68,7 @@ public class UI_ScheduleTimeRow : MonoBehaviour, IPointerUpHandler, IPointerDown
 
         for (int i = 0; i < count; i++) {
             markers[i].gameObject.SetActive(true);
-            markers[i].AssignEngineTimeText(lastTime + i * interval);
+            markers[i].AssignEngineTimeText(startTime + i * interval);
         }
         for (int i = count; i < markers.Count; i++) {
             markers[i].gameObject.SetActive(false);
@@ -135,16 +134,16 @@ public class UI_ScheduleTimeRow : MonoBehaviour, IPointerUpHandler, IPointerDown
 		// Shows every Nth label where N is the rounded zoom, e.g. zoom 3 shows markers 0, 3, 6. A
 		// zoom below 0.5 rounds to 0, and the countdown then goes negative so only the first label
 		// is shown.
-		int changeRatio = Mathf.RoundToInt(z);
-		float toRatio = 1 / (z);
+		int labelStep = Mathf.RoundToInt(z);
+		float inverseZoom = 1 / (z);
 		int count = 0;
 
-		if (tiledTimeMarker) { tiledTimeMarker.rectTransform.localScale = new Vector3(toRatio, 1, 1); }
+		if (tiledTimeMarker) { tiledTimeMarker.rectTransform.localScale = new Vector3(inverseZoom, 1, 1); }
 
         for (int i = 0; i < markers.Count; i++) {
             markers[i].EnableTimeText(count == 0);
-			markers[i].ScaleTimeText(toRatio);
-			if (count == 0) { count = changeRatio; }
+			markers[i].ScaleTimeText(inverseZoom);
+			if (count == 0) { count = labelStep; }
 			count--;	
         }
     }
