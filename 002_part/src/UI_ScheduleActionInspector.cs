@@ -428,10 +428,10 @@ public class UI_ScheduleActionInspector : UI_Collapsable
         actionData.rotationInstant = instant;
     }
 
-    public void OnVisibleToggle(bool visible)
+    public void OnVisibleToggle(bool invisible)
     {
         // The toggle value is stored as-is into invisible.
-        actionData.invisible = visible;
+        actionData.invisible = invisible;
     }
 
     public void OnFootprintsToggle(bool spawn)
