@@ -103,7 +103,6 @@ public class WaypointController : MonoBehaviour
 
     public void AssignWaypointColor(Color c)
     {
-        var colors = lineRenderer.colorGradient.colorKeys;
         // Only the end colour is set, so the line fades from whatever start colour the renderer
         // already has.
         lineRenderer.endColor = colour = c;
