@@ -241,17 +241,17 @@ public class GameManager : MonoBehaviour
     private void InitializeLevelDependentControllers()
     {
         // Find references
-        GameObject levelController = GameObject.FindGameObjectWithTag("LevelController");
+        GameObject levelControllerObject = GameObject.FindGameObjectWithTag("LevelController");
         // A missing tag is only logged. The matching field keeps its earlier value or stays null,
         // and the Initialize calls further down then run on it.
-        if (levelController == null) Debug.LogError("GameManager: Level load error! Level Controller is missing!");
-        else this.levelController = levelController.GetComponent<LevelController>();
-        GameObject timelineController = GameObject.FindGameObjectWithTag("TimelineController");
-        if (timelineController == null) Debug.LogError("GameManager: Level load error! Timeline Controller is missing!");
-        else this.timelineController = timelineController.GetComponent<TimelineController>();
-        GameObject audioController = GameObject.FindGameObjectWithTag("AudioController");
-        if (audioController  == null) Debug.LogError("GameManager: Level load error! Audio Controller is missing!");
-        else this.audioController = audioController.GetComponent<AudioController>();
+        if (levelControllerObject == null) Debug.LogError("GameManager: Level load error! Level Controller is missing!");
+        else this.levelController = levelControllerObject.GetComponent<LevelController>();
+        GameObject timelineControllerObject = GameObject.FindGameObjectWithTag("TimelineController");
+        if (timelineControllerObject == null) Debug.LogError("GameManager: Level load error! Timeline Controller is missing!");
+        else this.timelineController = timelineControllerObject.GetComponent<TimelineController>();
+        GameObject audioControllerObject = GameObject.FindGameObjectWithTag("AudioController");
+        if (audioControllerObject  == null) Debug.LogError("GameManager: Level load error! Audio Controller is missing!");
+        else this.audioController = audioControllerObject.GetComponent<AudioController>();
 
         // Initialize Controllers
         this.levelController.Initialize(this, inputController, uiManager, recordingController, audioListenerController, knowledgeController, this.audioController);
