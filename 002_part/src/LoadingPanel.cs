@@ -161,13 +161,13 @@ public class LoadingPanel : BasePanel
 
         if (illustration)
         {
-            Vector2 zeroVec;
-            illustration.overrideSprite = levelLoadTextData.GetLevelLoadIllustration(levelName, out zeroVec);
+            Vector2 illustrationPos;
+            illustration.overrideSprite = levelLoadTextData.GetLevelLoadIllustration(levelName, out illustrationPos);
             illustration.SetNativeSize();
             // A zero offset means none was given, so the saved original position is used.
-            if (zeroVec != Vector2.zero)
+            if (illustrationPos != Vector2.zero)
             {
-                illustration.rectTransform.anchoredPosition = zeroVec;
+                illustration.rectTransform.anchoredPosition = illustrationPos;
             }
             else
             {
