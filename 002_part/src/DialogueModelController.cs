@@ -10,7 +10,7 @@ public class DialogueModelController : MonoBehaviour
     public Transform pivotRight;
     public Transform pivotLeft;
 
-    Dictionary<string, Animator> dict = new Dictionary<string, Animator>();
+    Dictionary<string, Animator> models = new Dictionary<string, Animator>();
 
     Coroutine talkRotine;
 
@@ -32,11 +32,11 @@ public class DialogueModelController : MonoBehaviour
     /// </summary>
     public void Initialize()
     {
-        dict.Clear();
+        models.Clear();
         for (int i = 0; i < transform.childCount; i++)
         {
             Animator anim = transform.GetChild(i).GetComponent<Animator>();
-            dict.Add(anim.name, anim);
+            models.Add(anim.name, anim);
             anim.gameObject.SetActive(false);
         }
     }
@@ -49,26 +49,26 @@ public class DialogueModelController : MonoBehaviour
     {
         if (line.speaker == DialogueSpeaker.Right)
         {
-            if (dict.ContainsKey(line.speakerModel))
+            if (models.ContainsKey(line.speakerModel))
             {
-                speakerAnim = dict[line.speakerModel];
-                SetRightModel(dict[line.speakerModel]);
+                speakerAnim = models[line.speakerModel];
+                SetRightModel(models[line.speakerModel]);
             }
-            if (dict.ContainsKey(line.listenerModel))
+            if (models.ContainsKey(line.listenerModel))
             {
-                SetLeftModel(dict[line.listenerModel]);
+                SetLeftModel(models[line.listenerModel]);
             }
         }
         else
         {
-            if (dict.ContainsKey(line.listenerModel))
+            if (models.ContainsKey(line.listenerModel))
             {
-                SetRightModel(dict[line.listenerModel]);
+                SetRightModel(models[line.listenerModel]);
             }
-            if (dict.ContainsKey(line.speakerModel))
+            if (models.ContainsKey(line.speakerModel))
             {
-                speakerAnim = dict[line.speakerModel];
-                SetLeftModel(dict[line.speakerModel]);
+                speakerAnim = models[line.speakerModel];
+                SetLeftModel(models[line.speakerModel]);
             }
         }
     }
