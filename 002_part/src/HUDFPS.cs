@@ -35,8 +35,7 @@ public class HUDFPS : MonoBehaviour {
         if(timeleft <= 0.0) {
             // display two fractional digits (f2 format)
             float fps = accum / frames;
-            string format = System.String.Format("{0:F2} FPS", fps);
-            text.text = format;
+            text.text = System.String.Format("{0:F2} FPS", fps);
 
             if(fps < 10) {
                 text.color = Color.red;
