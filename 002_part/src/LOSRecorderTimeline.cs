@@ -32,14 +32,12 @@ public class LOSRecorderTimeline : RecorderTimeline<LOSController, LOSRecorderTi
     }
 
     protected override Snapshot LerpSnapshots(Snapshot from, Snapshot to, float t) {
-        var snap = new Snapshot() {
+        return new Snapshot() {
             adjustLOS = from.adjustLOS, 
             innerLOS = Mathf.Lerp(from.innerLOS, to.innerLOS, t),
             outerLOS = Mathf.Lerp(from.outerLOS, to.outerLOS, t),
             useDistanceVisibility = from.useDistanceVisibility
         };
-
-        return snap;
     }
 
     protected override void ApplySnapshot(Snapshot snapshot) {
