@@ -65,8 +65,7 @@ public class DialogueNode
     {
         for (int i = 0; i < node.lines.Count; i++)
         {
-            DialogueLine line = new DialogueLine(node.lines[i]);
-            lines.Add(line);
+            lines.Add(new DialogueLine(node.lines[i]));
         }
         // Nothing shown here ever sets complete to true.
         complete = false;
