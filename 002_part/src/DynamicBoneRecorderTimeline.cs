@@ -35,8 +35,6 @@ public class DynamicBoneRecorderTimeline : RecorderTimeline<DynamicBone, Dynamic
 	}
 
 	protected override void ApplySnapshot (Snapshot s) {
-		Vector3 pos;
-
 		for (int i = 0; i < component.m_Particles.Count; i++)
 		{
 			if (s.positionShorts != null)
@@ -47,8 +45,7 @@ public class DynamicBoneRecorderTimeline : RecorderTimeline<DynamicBone, Dynamic
 					return;
 				}
 
-				pos = Util.ShortsToVector3(s.positionShorts[i * 3], s.positionShorts[i * 3 + 1], s.positionShorts[i * 3 + 2]);
-				component.m_Particles[i].m_Position = pos;
+				component.m_Particles[i].m_Position = Util.ShortsToVector3(s.positionShorts[i * 3], s.positionShorts[i * 3 + 1], s.positionShorts[i * 3 + 2]);
 
 			}
 		}

@@ -51,7 +51,6 @@ public class HideableObject : MonoBehaviour
     private IEnumerator Fade(Color a, Color b, float speed, UnityEngine.Events.UnityAction completeAction)
     {
         float t = 0.0f;
-        Color c;
 
         while (t < 1.0f)
         {
@@ -59,8 +58,7 @@ public class HideableObject : MonoBehaviour
             yield return null;
             t += Time.deltaTime * speed;
 
-            c = Color.Lerp(a, b, t);
-            transparentMaterial.color = c;
+            transparentMaterial.color = Color.Lerp(a, b, t);
         }
 
         if (completeAction != null)
