@@ -17,7 +17,7 @@ public class DialogueLine
     public string lGesture;
     public string knowledgeToAdd;
     public EventTransitionType transitionType = EventTransitionType.WaitForInput;
-    public float delayDuration = 1;
+    public float delayDuration = Constants.DIALOGUE_DEFAULT_DELAY;
     [TextArea]
     public string text;
     public bool useScreenShake;
