@@ -308,10 +308,10 @@ public class UI_ScheduleActionGroup : StretchableElement, IPointerClickHandler, 
             // Offsets are relative to the group's own start time and scaled by 10 UI units per
             // engine-time unit, e.g. an action from 105 to 108 in a group starting at 100 sits at
             // x=50 with width 30.
-            var actionStartTime = (data.actions[i].startTime - data.startTime) * 10f;
-            var actionEndTime = (data.actions[i].endTime - data.startTime) * 10f;
-            Vector2 pos = new Vector2(actionStartTime, 0);
-            Vector2 delta = new Vector2(actionEndTime - actionStartTime, rt.sizeDelta.y);
+            var actionStartX = Util.EngineTimeToUISpace(data.actions[i].startTime - data.startTime);
+            var actionEndX = Util.EngineTimeToUISpace(data.actions[i].endTime - data.startTime);
+            Vector2 pos = new Vector2(actionStartX, 0);
+            Vector2 delta = new Vector2(actionEndX - actionStartX, rt.sizeDelta.y);
 
             rt.anchoredPosition = pos;
             rt.sizeDelta = delta;
