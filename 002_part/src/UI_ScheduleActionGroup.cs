@@ -652,12 +652,12 @@ public class UI_ScheduleActionGroup : StretchableElement, IPointerClickHandler, 
         // its width.
         element.transformUnassigned = true;
 
-        ScheduleActionData data = this.data.AddAction(Util.UISpaceToEngineTime(element.GetStartPoint().x),
+        ScheduleActionData newAction = this.data.AddAction(Util.UISpaceToEngineTime(element.GetStartPoint().x),
             Util.UISpaceToEngineTime(element.GetEndPoint().x), this.data.actions.Count);
 
         // AddAction was given the old count, so the new action's index is count minus one after it
         // was added.
-        element.AssignData(data, this.data.actions.Count - 1);
+        element.AssignData(newAction, this.data.actions.Count - 1);
         Arrange();
 
         onRefreshInspector();
@@ -676,10 +676,10 @@ public class UI_ScheduleActionGroup : StretchableElement, IPointerClickHandler, 
         var newIndex = clickedIndex + 1;
         var element = InsertElement(newIndex);
         
-        ScheduleActionData data = this.data.AddAction(Util.UISpaceToEngineTime(element.GetStartPoint().x),
+        ScheduleActionData newAction = this.data.AddAction(Util.UISpaceToEngineTime(element.GetStartPoint().x),
             Util.UISpaceToEngineTime(element.GetEndPoint().x), newIndex);
 
-        element.AssignData(data, newIndex);
+        element.AssignData(newAction, newIndex);
         
         Arrange();
     }
