@@ -186,7 +186,7 @@ public class UI_ScheduleActionElement : StretchableElement, IPointerClickHandler
 
         // In editing mode the 120-unit start element sits before time zero, so its width is
         // removed from every time.
-        float levelStartTime = GameManager.Mode == GameMode.Editing ? Chronosight.Util.UISpaceToEngineTime(120.0f) : 0f;
+        float levelStartTime = Chronosight.Util.UIScheduleOffsetInEngineTime();
 
         // update this action's data within the group
         actionData.startTime = Chronosight.Util.UISpaceToEngineTime(group.GetStartPoint().x + GetStartPoint().x) - levelStartTime;
