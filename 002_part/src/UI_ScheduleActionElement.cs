@@ -161,9 +161,9 @@ public class UI_ScheduleActionElement : StretchableElement, IPointerClickHandler
             }
             // Text width follows the zoomed element width minus a 10-unit scaled margin, but never
             // below minSize.
-            float text_width_adjustment = rect.sizeDelta.x * z - 10.0f * adjustedScale.x;
+            float textWidth = rect.sizeDelta.x * z - 10.0f * adjustedScale.x;
 
-            nameTextParent.GetComponent<LayoutElement>().preferredWidth = Mathf.Max(minSize, text_width_adjustment);
+            nameTextParent.GetComponent<LayoutElement>().preferredWidth = Mathf.Max(minSize, textWidth);
         }
     }
 
@@ -248,8 +248,7 @@ public class UI_ScheduleActionElement : StretchableElement, IPointerClickHandler
 
     public void OnPointerClick(PointerEventData data)
     {
-        PointerEventData.InputButton button = data.button;
-        switch (button)
+        switch (data.button)
         {
             case PointerEventData.InputButton.Left:
                 {
