@@ -75,7 +75,7 @@ public class UI_LineRenderer : MonoBehaviour {
 	public void CheckForRepath (Vector2 affectedNode) {
 		Debug.Log ("Checking nodes around " + affectedNode);
 		// Checks the node and the four points 53 units away along each axis.
-		Vector2 [] nodes = new Vector2[] { affectedNode, affectedNode + (Vector2.right * 53), affectedNode + (Vector2.up * 53), affectedNode + (Vector2.left * 53), affectedNode + (Vector2.down * 53) };
+		Vector2 [] nodes = new Vector2[] { affectedNode, affectedNode + (Vector2.right * UI_KnowledgePanel.GRID_UNIT), affectedNode + (Vector2.up * UI_KnowledgePanel.GRID_UNIT), affectedNode + (Vector2.left * UI_KnowledgePanel.GRID_UNIT), affectedNode + (Vector2.down * UI_KnowledgePanel.GRID_UNIT) };
 		bool foundMatch = false;
 		for (int a = 0; a < nodes.Length; a++) {
 			if (allPoints.Contains (nodes[a])) {
