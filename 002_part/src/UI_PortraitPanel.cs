@@ -102,14 +102,14 @@ public class UI_PortraitPanel : BasePanel,
         }
     }
 
-    public void OnPointerEnter(PointerEventData dataName)
+    public void OnPointerEnter(PointerEventData eventData)
     {
         // Marks the pointer as over UI where camera panning is still allowed; exiting clears it,
         // whatever other panels may have set.
         ic.overAllowedPanningUI = true;
     }
 
-    public void OnPointerExit(PointerEventData dataName)
+    public void OnPointerExit(PointerEventData eventData)
     {
         ic.overAllowedPanningUI = false;
     }

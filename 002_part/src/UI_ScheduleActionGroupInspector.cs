@@ -55,11 +55,11 @@ public class UI_ScheduleActionGroupInspector : MonoBehaviour, IPointerEnterHandl
 		this.ic = ic;
     }
 
-	public void OnPointerEnter(PointerEventData dataName)
+	public void OnPointerEnter(PointerEventData eventData)
     {
 		ic.overAllowedPanningUI = true;
     }
-	public void OnPointerExit(PointerEventData dataName)
+	public void OnPointerExit(PointerEventData eventData)
     {
 		ic.overAllowedPanningUI = false;
     }
