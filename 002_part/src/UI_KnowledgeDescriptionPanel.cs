@@ -59,7 +59,7 @@ public class UI_KnowledgeDescriptionPanel : BasePanel
     public override void Initialize()
     {
         base.Initialize();
-        AddNewNode();
+        AddNewEntry();
         UpdateUIState();
     }
 
@@ -159,7 +159,7 @@ public class UI_KnowledgeDescriptionPanel : BasePanel
         // Grows entryList to at least the element count, so the indexing below stays in range.
         for (int i = entryList.Count; i < kd.elements.Count; i++)
         {
-            AddNewNode();
+            AddNewEntry();
         }
 
         // Non-daemon knowledge shows only the first element's text in descText, and the entries
@@ -204,7 +204,7 @@ public class UI_KnowledgeDescriptionPanel : BasePanel
         }
     }
 
-    private void AddNewNode()
+    private void AddNewEntry()
     {
         UI_KnowledgeDescriptionEntry newEntry = Instantiate(entryTemplate, contentParent);
         // The entry's index equals its position in entryList, which OnElementSelected relies on.
