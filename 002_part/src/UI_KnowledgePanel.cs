@@ -566,9 +566,9 @@ public class UI_KnowledgePanel : BasePanel, IGridHandler
         {
             if (data.links[i].known && !node.ContainsOriginatingLink(data.links[i].linkTargetID))
             {
-                UI_KnowledgeNode childNode = nodes.Find(n => n.name == data.links[i].linkTargetID);
+                UI_KnowledgeNode targetNode = nodes.Find(n => n.name == data.links[i].linkTargetID);
 
-                if (childNode != null && !string.IsNullOrEmpty(data.links[i].linkPropertyID))
+                if (targetNode != null && !string.IsNullOrEmpty(data.links[i].linkPropertyID))
                 {
                     KnowledgePropertyData linkProperty = kc.GetKnowledgeProperty(data.links[i].linkPropertyID);
 
@@ -585,10 +585,10 @@ public class UI_KnowledgePanel : BasePanel, IGridHandler
 
                     UI_KnowledgeLineRenderer line = Instantiate(lineRendererTemplate, characterNodeParent);
                     line.Initialize(this, this);
-                    line.DrawLine(data.links[i].linkDisplayName, node, childNode);
+                    line.DrawLine(data.links[i].linkDisplayName, node, targetNode);
 
                     node.AddOriginatingLink(line);
-                    childNode.AddArrivingLink(line);
+                    targetNode.AddArrivingLink(line);
 
                     Debug.Log("Finished forming link");
                     // Add throws if the link id is already registered.
