@@ -62,9 +62,9 @@ public class UI_ScheduleActionAttachmentInspector: MonoBehaviour
         UpdateAvailableOptions();
     }
 
-    public void OnPhysicsToggle(bool enabled)
+    public void OnPhysicsToggle(bool enablePhysics)
     {
-        data.enablePhysics = enabled;
+        data.enablePhysics = enablePhysics;
         UpdateAvailableOptions();
     }
 
