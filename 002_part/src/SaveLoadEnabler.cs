@@ -61,7 +61,7 @@ public class SaveLoadEnabler : SaveLoadComponent
 			for (int k = 0; k < components.Length; k++)
 			{
 				//Returning the parent type
-				System.Type type = components[k].GetType().BaseType;
+				System.Type baseType = components[k].GetType().BaseType;
 
 				// Animator is tested with "is" first; every other Behaviour (a light, an audio source,
 				// any script) is tested with "is" below, because its direct base may be none of these.
@@ -79,7 +79,7 @@ public class SaveLoadEnabler : SaveLoadComponent
 							comp.enabled = true;
 					}
 				}
-				else if(type == typeof(Collider))
+				else if(baseType == typeof(Collider))
 				{
 					Collider comp = (components[k] as Collider);
 					if (comp.enabled)
@@ -107,7 +107,7 @@ public class SaveLoadEnabler : SaveLoadComponent
 							comp.enabled = true;
 					}
 				}
-				else if (type == typeof(Renderer))
+				else if (baseType == typeof(Renderer))
 				{
 					Renderer comp = (components[k] as Renderer);
 					if (comp.enabled)
@@ -121,7 +121,7 @@ public class SaveLoadEnabler : SaveLoadComponent
 							comp.enabled = true;
 					}
 				}
-				else if (type == typeof(UnityEngine.UI.Selectable))
+				else if (baseType == typeof(UnityEngine.UI.Selectable))
 				{
 					UnityEngine.UI.Selectable comp = (components[k] as UnityEngine.UI.Selectable);
 					if (comp.enabled)
