@@ -63,7 +63,7 @@ public class SettingsController : MonoBehaviour
     /// Copy of resolution taken when the screen is actually changed; ApplyCanvasScale divides by
     /// its height.
     /// </summary>
-    private Resolution _resolution;
+    private Resolution appliedResolution;
     private Resolution resolution;
     private Resolution[] resolutions;
     private FullScreenMode fullscreenMode;
@@ -585,9 +585,9 @@ public class SettingsController : MonoBehaviour
     private void ApplyScreenSettings()
     {
         // Stores the applied resolution; ApplyCanvasScale reads its height.
-        _resolution = resolution;
+        appliedResolution = resolution;
 
-        Screen.SetResolution(_resolution.width, _resolution.height, fullscreenMode, this._resolution.refreshRate);
+        Screen.SetResolution(appliedResolution.width, appliedResolution.height, fullscreenMode, this.appliedResolution.refreshRate);
 
         ApplyCanvasScale();
     }
@@ -595,14 +595,14 @@ public class SettingsController : MonoBehaviour
     private void ApplyCanvasScale()
     {
         // Without an applied resolution (settings not applied at start) there is no ratio to scale to.
-        if (setCanvasWidthHeightFactor == null || _resolution.height == 0)
+        if (setCanvasWidthHeightFactor == null || appliedResolution.height == 0)
         {
             return;
         }
 
         // Aspect ratio times 100, floored; for example 1920 x 1080 gives 177.7, which floors to
         // 177, so 16:9 and wider screens get a factor of 1.
-        int screenAspectRatio = Mathf.FloorToInt(((resolution.width * 100) / (float)_resolution.height) * (100 * 0.01f));
+        int screenAspectRatio = Mathf.FloorToInt(((resolution.width * 100) / (float)appliedResolution.height) * (100 * 0.01f));
 
         int limit = 177; //equivalent to 1.77
         setCanvasWidthHeightFactor((screenAspectRatio >= limit) ? 1 : 0);
