@@ -663,7 +663,7 @@ public class SettingsController : MonoBehaviour
 
     public SavedGameData.Settings GetCurrentSettings()
     {
-        SavedGameData.Settings settings = new SavedGameData.Settings
+        return new SavedGameData.Settings
         {
             currentLanguage = currentLanguage,
             resolutionHeight = resolution.height,
@@ -681,8 +681,6 @@ public class SettingsController : MonoBehaviour
             graphicsQuality = graphicsQuality,
             enableVsync = vSyncEnabled
         };
-
-        return settings;
     }
 
     /// <summary>
