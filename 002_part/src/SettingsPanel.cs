@@ -18,7 +18,7 @@ public class SettingsPanel : BasePanel
 
 	[SerializeField] SettingParameter[] parameters;
     SettingsController sc;
-    Dictionary<string, SettingParameter> _parameters;
+    Dictionary<string, SettingParameter> parametersByType;
     LoadingPanel demoLoadingPanel;
 
     public override void Initialize() {
@@ -31,10 +31,10 @@ public class SettingsPanel : BasePanel
         graphicsButton.onPointerEnter = OnGraphicsTab;
         audioButton.onPointerEnter = OnAudioTab;
 
-        _parameters = new Dictionary<string, SettingParameter>();
+        parametersByType = new Dictionary<string, SettingParameter>();
         for(int i = 0; i < parameters.Length; i++) {
             // Keys come from the SettingType name, so two entries with the same type throw on Add.
-            _parameters.Add(parameters[i].type.ToString(), parameters[i]);
+            parametersByType.Add(parameters[i].type.ToString(), parameters[i]);
         }
     }
 
@@ -64,7 +64,7 @@ public class SettingsPanel : BasePanel
     public void InitParameterOptions(string type, string[] options, bool translate) {
         // Ids stay untranslated and line up with dropdown indices, so OnValueChanged can send back
         // the id rather than the shown text.
-        _parameters[type].dropdownIds = options;
+        parametersByType[type].dropdownIds = options;
         List<string> displayedOptions = new List<string>(options);
         if (translate) {
             for (int i = 0; i < displayedOptions.Count; i++) {
@@ -72,12 +72,12 @@ public class SettingsPanel : BasePanel
                 displayedOptions[i] = LocalizationManager.GetTranslation("UI/Settings/" + options[i]).ToUpper();
             }
         }
-        _parameters[type].dropdown.ClearOptions();
-        _parameters[type].dropdown.AddOptions(displayedOptions);
+        parametersByType[type].dropdown.ClearOptions();
+        parametersByType[type].dropdown.AddOptions(displayedOptions);
     }
 
     public void UpdateParameter(string type, string value) {
-		SettingParameter param = _parameters[type];
+		SettingParameter param = parametersByType[type];
 
 		if (param.scrollbar) {
 			// Values arrive on a 0 to 100 scale: the label shows the whole number and the control
@@ -98,11 +98,11 @@ public class SettingsPanel : BasePanel
             }
         }
         // The entry is a class, so this re-store writes back the same reference.
-        _parameters[type] = param;
+        parametersByType[type] = param;
     }
 
 	public void OnValueChanged(string type) {
-		SettingParameter param = _parameters[type];
+		SettingParameter param = parametersByType[type];
 
 		// Controls are checked in a fixed order, scrollbar then slider then dropdown, and only the
 		// first assigned one reports. Scrollbar and slider send their raw 0 to 1 value, not the 0
