@@ -62,14 +62,14 @@ public class SimpleAnimationTimeline : RecorderTimeline<SimpleAnimation, SimpleA
 		}
 
 
-		IEnumerable<SimpleAnimation.State> otherStates = component.GetStates();
+		IEnumerable<SimpleAnimation.State> componentStates = component.GetStates();
 		var states = new List<StateSnapshot>();
-		foreach (SimpleAnimation.State otherState in otherStates) {
+		foreach (SimpleAnimation.State componentState in componentStates) {
 			StateSnapshot state = new StateSnapshot();
-			state.nameHash = otherState.nameHash;
-			state.normalizedTime = otherState.normalizedTime;
-			state.weight = otherState.weight;
-			state.enabled = otherState.enabled;
+			state.nameHash = componentState.nameHash;
+			state.normalizedTime = componentState.normalizedTime;
+			state.weight = componentState.weight;
+			state.enabled = componentState.enabled;
 			states.Add(state);
 		}
 		snapshot.states = states.ToArray();
@@ -202,8 +202,8 @@ public class SimpleAnimationTimeline : RecorderTimeline<SimpleAnimation, SimpleA
 		}
 
 		elementList.Clear ();
-		foreach (SimpleAnimation.State otherState in component.GetStates()) {
-			elementList.Add (GenerateStateSnapshot (otherState.name, otherState.nameHash, snapshot, false));
+		foreach (SimpleAnimation.State componentState in component.GetStates()) {
+			elementList.Add (GenerateStateSnapshot (componentState.name, componentState.nameHash, snapshot, false));
 		}
 
 		// Trees with child trees contribute their children, which are weighted in a second pass
