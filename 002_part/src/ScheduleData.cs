@@ -449,8 +449,8 @@ public class ScheduleActionGroupData
     {
         Debug.Log("Start Time: " + startTime + "/ End Time: " + endTime);
 
-        int prevIndex = index < actions.Count ? actions[index].waypointIndex : actions[index - 1].waypointIndex;
-        ScheduleActionData action = new ScheduleActionData("New Action", startTime, endTime, prevIndex);
+        int waypointIndex = index < actions.Count ? actions[index].waypointIndex : actions[index - 1].waypointIndex;
+        ScheduleActionData action = new ScheduleActionData("New Action", startTime, endTime, waypointIndex);
 
         if(index < actions.Count)
             actions.Insert(index, action);
@@ -660,23 +660,23 @@ public class ScheduleData
 
         // The new group starts at the waypoint of the last action of the group now at index, or of
         // the last group when appending; index 0 always starts from waypoint 0.
-        int prevIndex = 0;
+        int waypointIndex = 0;
         if (index > 0)
         {
             int actionIndex = 0;
             if (index < items.Count)
             {
                 actionIndex = items[index].actions.Count - 1;
-                prevIndex = items[index].actions[actionIndex].waypointIndex;
+                waypointIndex = items[index].actions[actionIndex].waypointIndex;
             }
             else
             {
                 actionIndex = items[index - 1].actions.Count - 1;
-                prevIndex = items[index - 1].actions[actionIndex].waypointIndex;
+                waypointIndex = items[index - 1].actions[actionIndex].waypointIndex;
             }
         }
 
-        ScheduleActionGroupData group = new ScheduleActionGroupData("New Action Group ", startTime, endTime, startPos, prevIndex);
+        ScheduleActionGroupData group = new ScheduleActionGroupData("New Action Group ", startTime, endTime, startPos, waypointIndex);
 
         if (index < items.Count)
             items.Insert(index, group);
