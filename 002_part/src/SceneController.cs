@@ -43,7 +43,7 @@ public class SceneController : MonoBehaviour
 		activeScenes.Remove(activeLevelScene);
 		// Dropping the current level and its audio scene from activeScenes makes
 		// UnloadInactiveScenes unload them.
-		activeScenes.Remove(activeLevelScene + "_AUDIO");
+		activeScenes.Remove(activeLevelScene + AUDIO_SUFFIX);
 
 		//Unload all non-active scenes
 		UnloadInactiveScenes();
@@ -224,7 +224,7 @@ public class SceneController : MonoBehaviour
     {
 		//Remove the scene and it's audio from the to-be-unloaded list
 		activeScenes.Remove(activeLevelScene);
-		activeScenes.Remove(activeLevelScene + "_AUDIO");
+		activeScenes.Remove(activeLevelScene + AUDIO_SUFFIX);
 
 		//Unload all non-active scenes
 		UnloadInactiveScenes();
