@@ -161,9 +161,9 @@ public class PlayerActionPanel : BasePanel
         // below rather than destroyed.
         for (int i = buttons.Count; i < actions.Count; i++)
         {
-            GameObject group = Instantiate<GameObject>(buttonTemplate, buttonParent);
-            buttonGOs.Add(group);
-            buttons.Add(group.GetComponent<Button>());
+            GameObject buttonGO = Instantiate<GameObject>(buttonTemplate, buttonParent);
+            buttonGOs.Add(buttonGO);
+            buttons.Add(buttonGO.GetComponent<Button>());
         }
 
         for (int i = 0; i < actions.Count; i++)
