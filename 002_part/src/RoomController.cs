@@ -171,11 +171,11 @@ public class RoomController : MonoBehaviour
         return false;
     }
 
-    private void UpdateWalls(bool val)
+    private void UpdateWalls(bool hide)
     {
         for (int i = 0; i < wallSegments.Count; i++)
         {
-            if (val)
+            if (hide)
             {
                 wallSegments[i].Hide();
             }
